@@ -1,0 +1,7 @@
+namespace FDLink
+{
+    /// <summary>
+    /// Returns up to wordCount words of context next to the insertion point.
+    /// </summary>
+    public delegate void GetContextDelegate(int wordCount, out string context);
+}

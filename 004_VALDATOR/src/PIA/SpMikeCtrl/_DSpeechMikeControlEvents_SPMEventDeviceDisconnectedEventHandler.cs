@@ -1,0 +1,12 @@
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.InteropServices;
+
+namespace PIA.SpMikeCtrl
+{
+    /// <summary>
+    /// Receives the id of the device that was disconnected.
+    /// </summary>
+    [SuppressMessage("ReSharper", "InconsistentNaming")]
+    [TypeIdentifier("90d8c17a-63dc-489c-9742-0eaa2f48d236", "PIA.SpMikeCtrl._DSpeechMikeControlEvents_SPMEventDeviceDisconnectedEventHandler")]
+    public delegate void _DSpeechMikeControlEvents_SPMEventDeviceDisconnectedEventHandler([In] int lDeviceID);
+}
