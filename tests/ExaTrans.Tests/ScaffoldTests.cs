@@ -1,0 +1,10 @@
+using Xunit;
+
+namespace ExaTrans.Tests
+{
+    public class ScaffoldTests
+    {
+        [Fact]
+        public void Runs() { Assert.True(true); }
+    }
+}
