@@ -73,6 +73,7 @@ namespace FDLink
                 {
                     processNowClosed = true;
                 }
+                Kernel32.CloseHandle(hProcess);
             }
             
             if (processNowClosed)
@@ -158,8 +159,8 @@ namespace FDLink
             try
             {
                 Oleaut32.RevokeActiveObject(_activeObjectId);
-                _activeObjectId = 0;
                 log.Info("SSOService::RevokeActiveObject id=" + _activeObjectId);
+                _activeObjectId = 0;
             }
             catch (Exception ex)
             {

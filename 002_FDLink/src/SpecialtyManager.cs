@@ -4,7 +4,6 @@ using Microsoft.Win32;
 using System;
 using System.Runtime.InteropServices;
 
-using WelreVan.Common.WindowsApi;
 
 namespace FDLink
 {

@@ -4,28 +4,6 @@ using MModal.Common.WindowsApi;
 
 namespace FDLink
 {
-    /// Various delegates 
-    public delegate void GetTextDelegate(int length, out string text);
-    /// <summary>
-    /// Getters return their results through out parameters. TextControl supplies its own default
-    /// whenever no handler is attached.
-    /// </summary>
-    public delegate void GetTextLengthDelegate(out int length);
-    public delegate void GetContextDelegate(int len, out string context);
-    public delegate void GetSelectedTextDelegate(out string text);
-    public delegate void InsertTextDelegate(string text);
-    public delegate void FormatTextDelegate(TextFormat format);
-    public delegate void GetSelectionDelegate(out int selectionStart, out int selectionLength);
-    public delegate void SetSelectionDelegate(int selectionStart, int selectionLength);
-    public delegate void DeleteSelectionDelegate();
-    public delegate void ClipboardOperationDelegate();
-    public delegate void UndoDelegate();
-    public delegate void ScrollDelegate();
-    public delegate void GetTextInsertionRectangleDelegate(out int x,
-        out int y,
-        out int width,
-        out int height);
-
     /// <summary>
     /// TextControl implements the default interfaces and
     /// contains event handlers that can be used to override the

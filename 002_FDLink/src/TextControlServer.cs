@@ -45,12 +45,12 @@ namespace FDLink
 
         public TextControlServer()
         {
-            // Registers in the running object table first; if this throws, the constructor fails
-            // and no timer is started.
-            RegisterActiveObject();
             // Random start for the per-instance counter, in the range 0 to 9999.
             _id = new Random().Next(10000);
             _textControls = new Dictionary<string, TextControl>();
+            // Registers in the running object table once the session table exists, so an early
+            // caller finds it; if this throws, the constructor fails and no timer is started.
+            RegisterActiveObject();
             // One-shot timer: the period is Infinite, and each callback re-arms it with Change.
             _unregisterInactiveTextControlsTimer = new System.Threading.Timer(UnregisterInactiveTextControls, null, UnregisterTimerInterval_Milliseconds, System.Threading.Timeout.Infinite);
         }
@@ -66,8 +66,8 @@ namespace FDLink
                 _unregisterInactiveTextControlsTimer = null;
             }
 
-            // A cookie of zero means registration never produced a cookie, so there is nothing to
-            // revoke.
+            // A cookie of zero means registration never produced a cookie or an earlier Dispose
+            // revoked it, so there is nothing to revoke.
             if (_activeObjectId > 0)
             {
                 RevokeActiveObject();
@@ -80,16 +80,16 @@ namespace FDLink
         /// </summary>
         public ITextControl RegisterTextControl(string name)
         {
-            _id++;
-            string sessionId = name + _id;
-            var textControl = new TextControl(sessionId);
             lock (_textControlsLock)
             {
+                _id++;
+                string sessionId = name + _id;
+                var textControl = new TextControl(sessionId);
                 _textControls[sessionId] = textControl;
                 writeLineToLog(string.Format("TextControlServer::RegisterTextControl name='{0}', id={1}", name, _id));
-            }
 
-            return textControl;
+                return textControl;
+            }
         }
 
         public bool IsTextControlRegistered(string sessionId)
@@ -175,6 +175,7 @@ namespace FDLink
             {
                 Oleaut32.RevokeActiveObject(_activeObjectId);
                 writeLineToLog("TextControlServer::RevokeActiveObject id=" + _activeObjectId);
+                _activeObjectId = 0;
             }
             catch (Exception ex)
             {

@@ -54,6 +54,11 @@ namespace CLI
                 this.AutoDispose();
             }
         }
+
+        ~ControllerHandle()
+        {
+            this.Dispose(false);
+        }
 #pragma warning restore 1591
         /// <summary>
         /// Releases the native instance and suppresses finalization.
@@ -76,6 +81,11 @@ namespace CLI
         : ControllerHandle
     {
 #pragma warning disable 1591
+        public unsafe mic_controller(exa.mic_controller* instance)
+            : base(instance)
+        {
+        }
+
         private void AutoDispose()
         {
         }

@@ -263,8 +263,8 @@ namespace FendaVik
 		[HandleProcessCorruptedStateExceptions]
 		protected virtual void Dispose(bool disposing)
 		{
-			// Only one path runs: an explicit Dispose releases through ReleaseManaged, and only
-			// the false path reaches ReleaseUnmanaged.
+			// Only one path runs: an explicit Dispose releases through ReleaseManaged, which ends
+			// with ReleaseUnmanaged; the false path releases only the native side.
 			if (disposing)
 			{
 				ReleaseManaged();

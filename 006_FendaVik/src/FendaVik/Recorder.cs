@@ -237,8 +237,8 @@ namespace FendaVik
 		[HandleProcessCorruptedStateExceptions]
 		protected virtual void Dispose(bool disposing)
 		{
-			// Explicit disposal releases through ReleaseManaged; ReleaseUnmanaged runs only when
-			// disposing is false.
+			// Explicit disposal releases through ReleaseManaged, which also runs ReleaseUnmanaged;
+			// when disposing is false only ReleaseUnmanaged runs.
 			if (disposing)
 			{
 				ReleaseManaged();

@@ -117,14 +117,15 @@ namespace msclr.interop
 		}
 
 		/// <summary>
-		/// The zero check covers a buffer that was never allocated; the handle is not reset
-		/// afterwards, so a second Dispose would free it again.
+		/// The zero check covers a buffer that was never allocated or is already freed; the handle
+		/// is reset afterwards, so a second Dispose frees nothing.
 		/// </summary>
 		private void Cleanup()
 		{
 			if (_ip != IntPtr.Zero)
 			{
 				Marshal.FreeHGlobal(_ip);
+				_ip = IntPtr.Zero;
 			}
 		}
 
@@ -608,7 +609,7 @@ namespace FendaVik
 				return AudioFormat.AudioFormatPCM16kHz16bitMono;
 
 			case Nuance.Capture.Internal.AudioFormat.AudioFormatPCM:
-				return AudioFormat.AudioFormatPCM;
+				return AudioFormat.AudioFormatPCM22KHz16bitMono;
 
 			default:
 				return AudioFormat.AudioFormatSpeex16kHz16bitMono;
