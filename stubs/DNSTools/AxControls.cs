@@ -87,6 +87,13 @@ namespace AxDNSTools
         {
         }
 
+        // Releasing the control releases its hold on the engine, as releasing the ActiveX does.
+        protected override void Dispose(bool disposing)
+        {
+            Registered = false;
+            base.Dispose(disposing);
+        }
+
         // Runs action on the UI thread without waiting: through this control or the nearest
         // parent with a window, else through the context the control was made on.
         internal void Dispatch(Action action)

@@ -108,6 +108,40 @@ namespace VALDATOR.ExaTrans.WinApp
             }
         }
 
+        /// <summary>
+        /// Leaves the study when the editor closes: stops dictation and the player, unlocks the
+        /// study, keeps the spelling dictionaries and ends the speech engine that was started.
+        /// </summary>
+        private void ExaTx_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            logger.LogDebug("ExaTx_FormClosed()");
+            timer1.Stop();
+            shutdownTimer.Stop();
+            StopEvent();
+            sh?.Close();
+            Unlock();
+            SaveDictionary();
+            try
+            {
+                if (bDS360Enabled)
+                {
+                    CloseSharedSession();
+                }
+                if (_startedFD)
+                {
+                    LogoutFDUser();
+                }
+                if (bDgnUserLoaded)
+                {
+                    ReleaseDragonSDKObjects();
+                }
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, "Unable to end the speech engine");
+            }
+        }
+
         //for auto correct on space
         private void textControl1_KeyPress(object sender, KeyPressEventArgs e)
         {
@@ -376,9 +410,9 @@ namespace VALDATOR.ExaTrans.WinApp
                     if (ccb.SelectedItem != null)
                     {
 
-                        // Id "-1" marks the placeholder entry, meaning no flag was chosen. On any
+                        // Value -1 marks the placeholder entry, meaning no flag was chosen. On any
                         // exception the result stays false and approval is blocked.
-                        if (((TemplateListItem)ccb.SelectedItem).Id == "-1")
+                        if (((CCBoxItem)ccb.SelectedItem).Value == -1)
                         {
                             result = this.ShowMessageBox("Flag has not changed. Would you still like to proceed...", "", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes;
                         }

@@ -16,7 +16,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using TXSpell;
 using TXTextControl;
 using WebSocketSharp;
 
@@ -44,7 +43,7 @@ namespace VALDATOR.ExaTrans.WinApp
                     }, token);
                 }
 
-                logger.LogDebug(" ---> Record Release command", e.Button);
+                logger.LogDebug("{Command} ---> Record Release command", e.Button);
                 return;
             }
         }
@@ -154,7 +153,12 @@ namespace VALDATOR.ExaTrans.WinApp
         {
             logger.LogInformation("nVoq - Recording stopped");
             _signalRecordingStopped.Set();
-            StopAudio();
+            // StopAudio stops and drops the source itself before this event arrives; only a
+            // capture that ended on its own still needs StopAudio (and one AUDIODONE).
+            if (sender == _waveSource)
+            {
+                StopAudio();
+            }
         }
 
         /**
@@ -196,29 +200,36 @@ namespace VALDATOR.ExaTrans.WinApp
                         if (lowerVoiceText.IndexOf("select", StringComparison.CurrentCultureIgnoreCase) == 0 && lowerVoiceText.Length > 6)
                         {
                             // Remove the command out of the text
-                            string thisText = Regex.Replace(lowerVoiceText, "select", "", RegexOptions.IgnoreCase);
+                            string thisText = Regex.Replace(lowerVoiceText, "^select", "", RegexOptions.IgnoreCase);
 
-                            // Attempt to find the string in the text
-                            int foundPos = textControl1.Find(thisText.Trim(), textControl1.InputPosition.TextPosition, FindOptions.MatchCase);
-                            // On a miss from the caret onward, the caret is moved to the start and
-                            // the search runs once more over the whole document, so a spoken
-                            // phrase above the caret is still found.
-                            if (foundPos == -1)
+                            // The document belongs to the UI thread; the spoken text is lower case, so
+                            // the search ignores case.
+                            this.RunOnUiThread(() =>
                             {
-                                textControl1.InputPosition = new InputPosition(0);
-                                foundPos = textControl1.Find(thisText.Trim(), 0, FindOptions.MatchCase);
-                            }
+                                // Attempt to find the string in the text
+                                int foundPos = textControl1.Find(thisText.Trim(), textControl1.InputPosition.TextPosition, FindOptions.NoMessageBox);
+                                // On a miss from the caret onward, the caret is moved to the start and
+                                // the search runs once more over the whole document, so a spoken
+                                // phrase above the caret is still found.
+                                if (foundPos == -1)
+                                {
+                                    textControl1.InputPosition = new InputPosition(0);
+                                    foundPos = textControl1.Find(thisText.Trim(), 0, FindOptions.NoMessageBox);
+                                }
 
-                            // If you still don't have any luck, we give up
-                            textControl1.Selection.Start = foundPos;
-                            // The selection start is set but its length is left as it was, so the
-                            // highlight covers whatever length the previous selection had; a -1
-                            // from both searches also goes straight into Start.
-                            textControl1.Selection.TextBackColor = Color.LightBlue;
+                                // If you still don't have any luck, we give up
+                                if (foundPos == -1)
+                                {
+                                    return;
+                                }
+                                textControl1.Selection.Start = foundPos;
+                                textControl1.Selection.Length = thisText.Trim().Length;
+                                textControl1.Selection.TextBackColor = Color.LightBlue;
 
-                            // Trigger an autosave when the text of the doc changes
-                            bTxChanged = true;
-                            doAutoSave = true;
+                                // Trigger an autosave when the text of the doc changes
+                                bTxChanged = true;
+                                doAutoSave = true;
+                            });
                         }
                         else if (!message.Data.TextDone || voiceText.Trim() != string.Empty)
                         {
@@ -601,6 +612,10 @@ namespace VALDATOR.ExaTrans.WinApp
                             textControl1.Selection = selMemory;
                         }
                     }
+                    else if (content == "undo")
+                    {
+                        textControl1.Undo();
+                    }
                     else if (content == "scratch that" || content == "delete that")
                     {
                         // If there is something selected, attempt to replace it first
@@ -857,6 +872,8 @@ namespace VALDATOR.ExaTrans.WinApp
                 {
                     logger.LogWarning("WebSocket failed to connect: {Result}", _connectionResult);
                     this.ShowMessageBox("Connection failed: " + _connectionResult);
+                    StopAudio();
+                    return;
                 }
 
                 // Audio will be sent during OnWaveDataAvailable

@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using AxDNSTools;
 using AxLordeTro;
 using DNSTools;
-using VALDATOR.ExaTrans.SpeechMicSdk.Events;
 using VALDATOR.ExaTrans.WinApp.Extensions;
 using Microsoft.Extensions.Logging;
 
@@ -225,6 +224,121 @@ namespace VALDATOR.ExaTrans.WinApp
             txtMacroKeywordUpdate.Text = "";
             txtMacroKeywordDelete.Text = "";
         }
+        private void tcTM_Selected(object sender, TabControlEventArgs e)
+        {
+            updateTMPage(e.TabPage?.Text);
+        }
+
+        /// <summary>
+        /// Ids of the checked modalities, comma separated, as the template API takes them.
+        /// </summary>
+        private static string CheckedModalities(CheckedListBox chkList)
+        {
+            return string.Join(",", chkList.CheckedItems.Cast<VALDATOR.ExaTrans.WinApp.Common.TemplateListItem>().Select(m => m.Id));
+        }
+
+        /// <summary>
+        /// Creates a template from the editor's report, with the name, macro keyword and
+        /// modalities of the New page.
+        /// </summary>
+        private void btnTemplateSave_Click(object sender, EventArgs e)
+        {
+            logger.LogDebug("btnTemplateSave_Click()");
+            if (string.IsNullOrWhiteSpace(txtTemplateName.Text) || chkModalityAddList.CheckedItems.Count == 0)
+            {
+                this.ShowMessageBox("Please enter the template name and select a modality.");
+                return;
+            }
+            try
+            {
+                textControl1.Save(out string content, TXTextControl.StringStreamType.RichTextFormat, new TXTextControl.SaveSettings());
+                var result = api.SaveReportTemplate(TranscriptionObj.host_name, TranscriptionObj.company_id, TranscriptionObj.user_id, content,
+                    txtTemplateName.Text.Trim(), true, false, CheckedModalities(chkModalityAddList), txtMacroKeyword.Text.Trim());
+                if (result == "EXISTS")
+                {
+                    this.ShowMessageBox("A template with this name already exists.");
+                    return;
+                }
+                if (result != "INSERT")
+                {
+                    this.ShowMessageBox("Unable to save the template.");
+                    return;
+                }
+                LoadTemplates(cmbTemplate);
+                pnlTemplate.Visible = false;
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, "Unable to btnTemplateSave_Click");
+            }
+        }
+
+        /// <summary>
+        /// Replaces the chosen template's text with the editor's report and sets its keyword and
+        /// modalities from the Update page.
+        /// </summary>
+        private void btnTMUpdate_Click(object sender, EventArgs e)
+        {
+            logger.LogDebug("btnTMUpdate_Click()");
+            var item = ddTMUpdate.SelectedItem as VALDATOR.ExaTrans.WinApp.Common.TemplateListItem;
+            if (item == null || item.Id == "-1" || chkModalityUpdateList.CheckedItems.Count == 0)
+            {
+                this.ShowMessageBox("Please select a template and a modality.");
+                return;
+            }
+            try
+            {
+                textControl1.Save(out string content, TXTextControl.StringStreamType.RichTextFormat, new TXTextControl.SaveSettings());
+                var result = api.UpdateReportTemplate(TranscriptionObj.host_name, TranscriptionObj.company_id, TranscriptionObj.user_id, content,
+                    item.Name, true, false, Convert.ToInt64(item.Id), CheckedModalities(chkModalityUpdateList), txtMacroKeywordUpdate.Text.Trim());
+                if (result == "EXISTS")
+                {
+                    this.ShowMessageBox("A template with this name already exists.");
+                    return;
+                }
+                if (result != "UPDATE")
+                {
+                    this.ShowMessageBox("Unable to update the template.");
+                    return;
+                }
+                LoadTemplates(cmbTemplate);
+                pnlTemplate.Visible = false;
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, "Unable to btnTMUpdate_Click");
+            }
+        }
+
+        private void btnTMDelete_Click(object sender, EventArgs e)
+        {
+            logger.LogDebug("btnTMDelete_Click()");
+            var item = ddTMDelete.SelectedItem as VALDATOR.ExaTrans.WinApp.Common.TemplateListItem;
+            if (item == null || item.Id == "-1")
+            {
+                this.ShowMessageBox("Please select a template.");
+                return;
+            }
+            if (this.ShowMessageBox("Delete the template " + item.Name + "?", "Question", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+            {
+                return;
+            }
+            try
+            {
+                if (string.IsNullOrEmpty(api.DeleteReportTemplate(TranscriptionObj.host_name, TranscriptionObj.company_id, TranscriptionObj.user_id, Convert.ToInt64(item.Id))))
+                {
+                    this.ShowMessageBox("Unable to delete the template.");
+                    return;
+                }
+                LoadTemplates(cmbTemplate);
+                pnlTemplate.Visible = false;
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, "Unable to btnTMDelete_Click");
+            }
+        }
+
         private void ddTMDelete_SelectedIndexChanged(object sender, EventArgs e)
         {
             logger.LogDebug("ddTMDelete_SelectedIndexChanged()");
@@ -508,6 +622,32 @@ namespace VALDATOR.ExaTrans.WinApp
         {
             btnApprove.Enabled = chkEnableApprovals.Checked;
             btnApproveNext.Enabled = chkEnableApprovals.Checked;
+        }
+
+        private void picboxUndo_Click(object sender, EventArgs e)
+        {
+            textControl1.Undo();
+        }
+
+        private void picboxRedo_Click(object sender, EventArgs e)
+        {
+            textControl1.Redo();
+        }
+
+        private void picboxFind_Click(object sender, EventArgs e)
+        {
+            textControl1.Find();
+        }
+
+        private void pictureBox1_Click(object sender, EventArgs e)
+        {
+            textControl1.SpellCheckDialog();
+        }
+
+        private void btnPreviewReport_Click(object sender, EventArgs e)
+        {
+            logger.LogDebug("btnPreviewReport_Click()");
+            textControl1.PrintPreview("Report " + TranscriptionObj.study_id);
         }
 
         private void btnAllCaps_Click(object sender, EventArgs e)

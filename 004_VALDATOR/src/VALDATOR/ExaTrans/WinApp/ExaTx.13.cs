@@ -9,15 +9,12 @@ using System.Web;
 using System.Drawing.Imaging;
 using WebSocketSharp;
 using TXTextControl.DocumentServer;
-using TXSpell;
 using RestSharp;
-using TXTextControl.Windows.Forms;
 using System.Net.Http;
 using System.Net.NetworkInformation;
 using Microsoft.Web.WebView2.Core;
 using Newtonsoft.Json;
 using Microsoft.Extensions.Logging;
-using VALDATOR.ExaTrans.SpeechMicSdk;
 using System.Net.Http.Headers;
 using FDLink;
 
@@ -44,22 +41,13 @@ namespace VALDATOR.ExaTrans.WinApp
         private delegate void ClipboardOperationDelegate();
         private delegate void UndoDelegate();
 
-        private delegate void LoadStudyInfoDelegate(string transInfoJson);
-
         private delegate void PauseStopDelegate();
-        private delegate void ShowLoadingEvent(bool isVisible);
 
-        private delegate void LoadUrlDelegate(string url);
         private delegate void ScrollDelegate();
         private delegate void GetApproveEvent();
         private delegate void GetApproveNextEvent();
         private delegate void GetStopEvent();
 
-        private delegate void GetTransTextDelete(string str);
-
-        private delegate void GetHypoTransTextDelete(string str);
-
-        private delegate void BindVoiceCommandsDelete(string str, TemplateListItem item);
         /// <summary>
         /// A null token means no cancellation was supplied.
         /// </summary>

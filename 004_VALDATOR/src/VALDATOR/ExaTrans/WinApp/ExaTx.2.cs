@@ -15,18 +15,8 @@ using System.Web;
 using System.Windows.Forms;
 using System.Xml;
 using VALDATOR.ExaTrans.WinApp.Common;
-using VALDATOR.ExaTrans.WinApp.DragonWrapper;
 using VALDATOR.ExaTrans.WinApp.Exa;
 using VALDATOR.ExaTrans.WinApp.Extensions;
-using VALDATOR.ExaTrans.WinApp.GALaxi;
-using VALDATOR.ExaTrans.WinApp.Nuance;
-using VALDATOR.ExaTrans.WinApp.Nvoq;
-using VALDATOR.ExaTrans.WinApp.SpeechMicSdk;
-using VALDATOR.ExaTrans.WinApp.UserControls;
-using VALDATOR.ExaTrans.WinApp.Zalviria;
-using DS360Lib;
-using Microsoft.CognitiveServices.Speech;
-using Microsoft.CognitiveServices.Speech.Audio;
 using Microsoft.Extensions.Logging;
 using Microsoft.VisualBasic.FileIO;
 using Microsoft.Web.WebView2.Core;
@@ -37,7 +27,6 @@ using Microsoft.Web.WebView2.WinForms;
 using NAudio.Wave;
 using Newtonsoft.Json;
 using Nuance.SpeechAnywhere;
-using TXSpell;
 using WebSocket4Net;
 using EventArgs = System.EventArgs;
 using File = System.IO.File;
@@ -530,7 +519,7 @@ namespace VALDATOR.ExaTrans.WinApp
             SetUrl();
             ShowLoading(true);
             string param = string.Empty;
-            string transInfoJson = RemoteCall.Send(url.Replace("cmd/" + TranscriptionObj.company_code, string.Format("study_transcription/{0}", TranscriptionObj.study_id)), param, "GET", 
+            string transInfoJson = RemoteCall.Send(this.url.Replace("cmd/" + TranscriptionObj.company_code, string.Format("study_transcription/{0}", TranscriptionObj.study_id)), param, "GET", 
                 TranscriptionObj.csrfToken, TranscriptionObj.csrfCookie);
             var root = JSONParser.JsonToObj<StudyRoot>(transInfoJson);
 
@@ -602,7 +591,7 @@ namespace VALDATOR.ExaTrans.WinApp
 
                     EnableButtons();
 
-                    if (TranscriptionObj.study_status != "APP" || TranscriptionObj.study_status != "APCD")
+                    if (TranscriptionObj.study_status != "APP" && TranscriptionObj.study_status != "APCD")
                     {
                         LoadFont();
                         textControl1.EditMode = TXTextControl.EditMode.Edit;
@@ -699,7 +688,7 @@ namespace VALDATOR.ExaTrans.WinApp
                 if (root.response.report_count > 0)
                 {
                     int report_count_ms = Convert.ToInt32(Math.Round(root.response.report_count * 1000));
-                    for (int i = 1; i < cmbReportCount.Items.Count; i++)
+                    for (int i = 0; i < cmbReportCount.Items.Count; i++)
                     {
                         if (double.TryParse((string)cmbReportCount.Items[i], out double c))
                         {
@@ -858,6 +847,28 @@ namespace VALDATOR.ExaTrans.WinApp
             {
                 logger.LogError(ex, "Unable to EnableButtons");
             }
+        }
+
+        /// <summary>
+        /// Counterpart of EnableButtons: disables what it enables, so nothing can be saved or
+        /// approved until the next study is loaded.
+        /// </summary>
+        private void disableButtons()
+        {
+            logger.LogDebug("disableButtons()");
+            chkEnableApprovals.Enabled = false;
+            btnApprove.Enabled = btnApproveNext.Enabled = false;
+            btnDoNotApprove.Enabled = btnSave.Enabled = false;
+            btnSkip.Enabled = btnPrelimApprove.Enabled = false;
+            btnAddendApprove.Enabled = btnAddendSaveRad.Enabled = false;
+        }
+
+        /// <summary>
+        /// Shows or hides the page navigation buttons beside the editor.
+        /// </summary>
+        private void hideShowButtons(bool show)
+        {
+            btnPageUp.Visible = btnPageDown.Visible = show;
         }
     }
         #endregion

@@ -68,10 +68,10 @@ namespace VALDATOR.ExaTrans.WinApp {
                      logger.LogError(ex, "Unable to LoadFont");
                   }
                }
-               // The size is given in points and multiplied by 20 for the control. For example,
-               // 10.5 pt becomes 210 and 12 pt becomes 240. Convert.ToInt32 rounds to the nearest
-               // whole number, with halves going to the even number.
-               textControl1.Font = new Font(font, Convert.ToInt32(fontsize * 20));
+               // The size is given in points; the selection takes it multiplied by 20 (twips). For
+               // example, 10.5 pt becomes 210 and 12 pt becomes 240. Convert.ToInt32 rounds to the
+               // nearest whole number, with halves going to the even number.
+               textControl1.Font = new Font(font, fontsize);
                textControl1.Selection.FontName = font;
                textControl1.Selection.FontSize = Convert.ToInt32(fontsize * 20);
             }
@@ -86,6 +86,39 @@ namespace VALDATOR.ExaTrans.WinApp {
          } catch (Exception ex) {
             logger.LogError(ex, "Unable to LoadAudio");
          }
+      }
+      /// <summary>
+      /// Opens the study's dictation in the player off the UI thread, since OpenDictation waits
+      /// for the player's socket.
+      /// </summary>
+      private void backgroundWorker1_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e) {
+         logger.LogDebug("backgroundWorker1_DoWork()");
+         OpenDictation();
+      }
+      /// <summary>
+      /// The editor's report in the study's text_type: TX plain text, RT RTF, PD Base64
+      /// WordprocessingML, HT HTML. Any other type is saved as RTF and the type becomes RT, so
+      /// detected content goes back in a known format.
+      /// </summary>
+      private string GetText() {
+         string data;
+         switch (TranscriptionObj.text_type) {
+            case "TX":
+               textControl1.Save(out data, StringStreamType.PlainText, new SaveSettings());
+               break;
+            case "PD":
+               textControl1.Save(out byte[] bytes, BinaryStreamType.WordprocessingML, new SaveSettings());
+               data = Convert.ToBase64String(bytes);
+               break;
+            case "HT":
+               textControl1.Save(out data, StringStreamType.HTMLFormat, new SaveSettings());
+               break;
+            default:
+               textControl1.Save(out data, StringStreamType.RichTextFormat, new SaveSettings());
+               TranscriptionObj.text_type = "RT";
+               break;
+         }
+         return data;
       }
       public void LoadReportTemplate() {
          logger.LogInformation("LoadReportTemplate()");
@@ -288,7 +321,7 @@ namespace VALDATOR.ExaTrans.WinApp {
       #endregion Public Methods
 
       #region Private Methods
-      private void LoadTransInfo(List<Trans> txList, bool facilityTemplateReload, String facilityTemplate) {
+      private void LoadTransInfo(List<Trans> txList, bool facilityTemplateReload = false, String facilityTemplate = null) {
          logger.LogDebug("LoadTransInfo(txList, {FacilityTemplateReload}, {FacilityTemplate})", facilityTemplateReload, facilityTemplate);
          string trans_data = string.Empty;
          bTxChanged = false;
@@ -497,7 +530,7 @@ namespace VALDATOR.ExaTrans.WinApp {
 
                // Create the mail merge
                try {
-                  this.mailMerge1.LoadTemplateFromMemory(img, DocumentServer.FileFormat.InternalUnicodeFormat);
+                  this.mailMerge1.LoadTemplateFromMemory(img, TXTextControl.DocumentServer.FileFormat.InternalUnicodeFormat);
                   // Dates are formatted on the table before Merge, so the merged text carries the
                   // formatted values.
                   this.dateFormat(this.dTable);
@@ -635,7 +668,7 @@ namespace VALDATOR.ExaTrans.WinApp {
 
                textControl1.Save(out img, BinaryStreamType.InternalUnicodeFormat, saveSettings);
                try {
-                  this.mailMerge1.LoadTemplateFromMemory(img, DocumentServer.FileFormat.InternalUnicodeFormat);
+                  this.mailMerge1.LoadTemplateFromMemory(img, TXTextControl.DocumentServer.FileFormat.InternalUnicodeFormat);
                   this.dateFormat(this.dTable);
                   this.mailMerge1.Merge(this.dTable);
                   this.mailMerge1.SaveDocumentToMemory(out img, BinaryStreamType.InternalUnicodeFormat, saveSettings);

@@ -74,7 +74,7 @@ public partial class ExaTx : Form
         try
         {
             // An unknown or empty theme name falls back to the Light theme.
-            theme = !string.IsNullOrEmpty(userSettings.Theme) && Common.Theme.StandardThemes.TryGetValue(userSettings.Theme, out var t) ? t : Common.Theme.StandardThemes["Light"];
+            theme = !string.IsNullOrEmpty(userSettings.Theme) && Theme.StandardThemes.TryGetValue(userSettings.Theme, out var t) ? t : Theme.StandardThemes["Light"];
             userSettingsControl.Theme = theme;
             theme.Apply(this);
             // Mic icons are chosen to match the theme so the record image stays visible on dark
@@ -678,7 +678,7 @@ public partial class ExaTx : Form
         try
         {
             // The file is per user, named "<user>-mycommands.xml" in the application folder.
-            myCommandsFile = folder + "\\" + userName + "-mycommands.xml";
+            myCommandsFile = Path.Combine(folder, userName + "-mycommands.xml");
             if (File.Exists(myCommandsFile))
             {
                 XmlDocument doc = new XmlDocument();

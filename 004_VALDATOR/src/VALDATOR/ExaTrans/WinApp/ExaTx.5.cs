@@ -5,6 +5,7 @@ using FDLink;
 using VALDATOR.ExaTrans.WinApp.Common;
 using VALDATOR.ExaTrans.WinApp.Extensions;
 using VALDATOR.ExaTrans.WinApp.Models;
+using VALDATOR.ExaTrans.WinApp.MModalWin32;
 using Microsoft.Extensions.Logging;
 using Nuance.SpeechAnywhere;
 using Nuance.SpeechAnywhere.MedRad;
@@ -19,8 +20,6 @@ using System.Web.Script.Serialization;
 using System.Web.UI;
 using System.Windows.Forms;
 using System.Xml.XPath;
-using TXSpell;
-using TXSpell.Windows.Forms;
 using TXTextControl;
 
 namespace VALDATOR.ExaTrans.WinApp
@@ -157,15 +156,15 @@ namespace VALDATOR.ExaTrans.WinApp
                         int tPosition = textControl1.InputPosition.TextPosition;
                         // The recognized phrase is the key into myCommands; the fixed "macro ...
                         // cervical spine" entries also carry id 2, and a phrase with no entry
-                        // there throws here and is logged below.
+                        // there throws at f.Length, before anything is inserted, and is logged below.
                         string f = myCommands[eventArgs.command];
                         logger.LogTrace("Content: {Content}", f);
                         logger.LogTrace("Input pos: {Position}", tPosition);
-                        // A single space goes in before the macro so the inserted text does not
-                        // run into the preceding word.
-                        textControl1.Selection.Load(" ", StringStreamType.PlainText);
                         if (f.Length > 0)
                         {
+                            // A single space goes in before the macro so the inserted text does not
+                            // run into the preceding word.
+                            textControl1.Selection.Load(" ", StringStreamType.PlainText);
                             // Content holding an RTF header is loaded as rich text; anything else
                             // is inserted as plain text.
                             if (f.Contains("{\\rtf"))
@@ -337,9 +336,9 @@ namespace VALDATOR.ExaTrans.WinApp
             logger.LogDebug("MakeChanges()");
             try
             {
-                // Dictated changes are applied only while the control is in ReadAndSelect mode; in
-                // any other mode the engine's edit is dropped.
-                if (textControl1.EditMode == EditMode.ReadAndSelect)
+                // Dictated changes are applied unless the control is in ReadAndSelect mode (an
+                // approved or locked report); there the engine's edit is dropped.
+                if (textControl1.EditMode != EditMode.ReadAndSelect)
                 {
                     if (!textControl1.Focused) textControl1.Focus();
 
@@ -483,7 +482,7 @@ namespace VALDATOR.ExaTrans.WinApp
                     // After the loop, a null server always means all six attempts were used.
                     if (_fdServer == null && iTryCnt > 5)
                     {
-                        ShowMessageBox("Failed to start or connect to a running instance of FD.  Did you forget to install Fluency Direct?", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        this.ShowMessageBox("Failed to start or connect to a running instance of FD.  Did you forget to install Fluency Direct?", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return;
                     }
                     else
@@ -525,6 +524,27 @@ namespace VALDATOR.ExaTrans.WinApp
             catch (Exception ex)
             {
                 logger.LogError(ex, "Unable to InitFD");
+            }
+        }
+
+        /// <summary>
+        /// Creates the message-only window that Fluency Direct posts to. The window procedure is
+        /// kept in a static field so the garbage collector cannot free it while Windows holds it.
+        /// </summary>
+        private void CreateMessageWindow()
+        {
+            logger.LogDebug("CreateMessageWindow()");
+            if (_msgWindowHandle != IntPtr.Zero)
+            {
+                return;
+            }
+            _wndProcCallback = User32.DefWindowProcW;
+            var wndClass = new User32.WNDCLASS { lpfnWndProc = _wndProcCallback, lpszClassName = "ExaTransFDMessageWindow" };
+            User32.RegisterClassW(ref wndClass);
+            _msgWindowHandle = User32.CreateWindowExW(0, wndClass.lpszClassName, Name, 0, 0, 0, 0, 0, User32.HWND_MESSAGE, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
+            if (_msgWindowHandle == IntPtr.Zero)
+            {
+                logger.LogWarning("Unable to create the FD message window: error {Error}", System.Runtime.InteropServices.Marshal.GetLastWin32Error());
             }
         }
 

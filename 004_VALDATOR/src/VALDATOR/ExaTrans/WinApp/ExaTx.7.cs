@@ -3,23 +3,16 @@ using MetroFramework.Forms;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Net.NetworkInformation;
 using System.Windows.Forms;
 using VALDATOR.ExaTrans.WinApp.Common;
-using VALDATOR.ExaTrans.WinApp.CustomObjects;
 using VALDATOR.ExaTrans.WinApp.Extensions;
-using VALDATOR.ExaTrans.WinApp.Forms;
-using VALDATOR.ExaTrans.WinApp.Managers;
-using VALDATOR.ExaTrans.WinApp.Operations;
-using VALDATOR.ExaTrans.WinApp.UC;
-using VALDATOR.Medscribe.TXTextControl7;
-using VALDATOR.Medscribe.Utilities;
 using MetroFramework.Controls;
 using Microsoft.Extensions.Logging.Abstractions;
 using Newtonsoft.Json;
 using RestSharp;
 using TXTextControl;
-using TXTextControl.DocumentServer.Spelling;
 
 namespace VALDATOR.ExaTrans.WinApp
 {
@@ -151,6 +144,225 @@ namespace VALDATOR.ExaTrans.WinApp
 			}
 
 			return isOperationSuccessful;
+		}
+
+		/// <summary>
+		/// Saves the editor's report with the given save type (see ApiCalls' save_type cases).
+		/// </summary>
+		private bool ProcessSave(string from)
+		{
+			return GatherInfoForPost(true, from);
+		}
+
+		/// <summary>
+		/// Takes the report from the editor into txTransText (in the study's text_type) and
+		/// txTransPlainText, then posts it when post is set.
+		/// </summary>
+		private bool GatherInfoForPost(bool post, string from)
+		{
+			logger.LogDebug("GatherInfoForPost({Post}, {From})", post, from);
+			try
+			{
+				txTransText = GetText();
+				txTransPlainText = textControl1.Text;
+			}
+			catch (Exception ex)
+			{
+				logger.LogError(ex, "Unable to GatherInfoForPost");
+				return false;
+			}
+			logger.LogInformation("Report of study {StudyId} gathered ({From}): {Length} characters", TranscriptionObj.study_id, from, txTransPlainText.Length);
+			return !post || PostTrans(from);
+		}
+
+		/// <summary>
+		/// Saves with the given type and, on success, leaves the study: the editor is cleared and
+		/// unlocked, the buttons disabled, the window minimized and the viewer closed.
+		/// </summary>
+		private bool SaveAndCloseStudy(string from)
+		{
+			// A new report needs typed content; an existing one may be saved unchanged.
+			if (TranscriptionObj.transcription_id == 0 && !CheckBlank())
+				return false;
+			if (!ProcessSave(from))
+				return false;
+			bTxChanged = false;
+			disableButtons();
+			CloseViewer();
+			MinimizeWindow();
+			return true;
+		}
+
+		private void DoApprove()
+		{
+			if (InvokeRequired)
+			{
+				BeginInvoke(new GetApproveEvent(DoApprove));
+				return;
+			}
+			logger.LogDebug("DoApprove()");
+			if (!btnApprove.Enabled || !CheckBeforeApprove())
+				return;
+			isApprove = SaveAndCloseStudy("StudyApprove");
+		}
+
+		/// <summary>
+		/// Approves, then opens the next study the server names; with none, leaves the study.
+		/// </summary>
+		private async void DoApproveNext()
+		{
+			if (InvokeRequired)
+			{
+				BeginInvoke(new GetApproveNextEvent(DoApproveNext));
+				return;
+			}
+			logger.LogDebug("DoApproveNext()");
+			if (!btnApproveNext.Enabled || !CheckBeforeApprove())
+				return;
+			if (TranscriptionObj.transcription_id == 0 && !CheckBlank())
+				return;
+			if (!GatherInfoForPost(false, "StudyApproveNext") || !await PostTransAsync("StudyApproveNext"))
+				return;
+			isApprove = true;
+			bTxChanged = false;
+			string nextStudyId = TranscriptionObj.next_study_id;
+			if (!string.IsNullOrEmpty(nextStudyId) && nextStudyId != "0")
+			{
+				// The next study opens through the launch URL of this one with its study id swapped.
+				LoadUrl(Regex.Replace(rawUrl, @"([?&]study_id=)[^&]*", "${1}" + nextStudyId, RegexOptions.IgnoreCase));
+			}
+			else
+			{
+				disableButtons();
+				CloseViewer();
+				MinimizeWindow();
+			}
+		}
+
+		private void btnApprove_Click(object sender, EventArgs e)
+		{
+			DoApprove();
+		}
+
+		private void btnApproveNext_Click(object sender, EventArgs e)
+		{
+			StopEvent();
+			DoApproveNext();
+		}
+
+		private void btnDoNotApprove_Click(object sender, EventArgs e)
+		{
+			logger.LogDebug("btnDoNotApprove_Click()");
+			SaveAndCloseStudy("StudyNotApprove");
+		}
+
+		private void btnSave_Click(object sender, EventArgs e)
+		{
+			logger.LogDebug("btnSave_Click()");
+			if (ProcessSave("save"))
+				bTxChanged = false;
+		}
+
+		private void btnPrelimApprove_Click(object sender, EventArgs e)
+		{
+			logger.LogDebug("btnPrelimApprove_Click()");
+			// A preliminary report is not autosaved over afterwards.
+			bPrelimStatus = SaveAndCloseStudy("StudyPreApprove");
+		}
+
+		/// <summary>
+		/// Skips the study: the server is told through the skip lock, then the study is left.
+		/// </summary>
+		private void btnSkip_Click(object sender, EventArgs e)
+		{
+			logger.LogDebug("btnSkip_Click()");
+			StopEvent();
+			StudyLock("skip_study");
+			disableButtons();
+			CloseViewer();
+			MinimizeWindow();
+		}
+
+		private void btnSubmitForReview_Click(object sender, EventArgs e)
+		{
+			logger.LogDebug("btnSubmitForReview_Click()");
+			SaveAndCloseStudy("SubmitForReview");
+		}
+
+		private void btnSubmitForReviewNext_Click(object sender, EventArgs e)
+		{
+			logger.LogDebug("btnSubmitForReviewNext_Click()");
+			StopEvent();
+			SaveAndCloseStudy("SubmitForReview");
+		}
+
+		private void btnTranSave_Click(object sender, EventArgs e)
+		{
+			btnSave_Click(sender, e);
+		}
+
+		/// <summary>
+		/// Wet read: the preliminary approval of a pre-read study.
+		/// </summary>
+		private void button1_Click(object sender, EventArgs e)
+		{
+			btnPrelimApprove_Click(sender, e);
+		}
+
+		/// <summary>
+		/// Starts an addendum to the approved report: a new, empty transcription of type "A" with
+		/// the next addendum number, editable and autosaved like a draft.
+		/// </summary>
+		private void StartAddendum()
+		{
+			logger.LogDebug("StartAddendum()");
+			TranscriptionObj.addendum_no += 1;
+			TranscriptionObj.transcription_id = 0;
+			TranscriptionObj.transcription_type = "A";
+			TranscriptionObj.text_type = "RT";
+			textControl1.Text = string.Empty;
+			textControl1.EditMode = TXTextControl.EditMode.Edit;
+			isAddendum = true;
+			doAutoSave = true;
+			bTxChanged = false;
+			LoadFont();
+			btnAddAddendRad.Visible = btnAddAddendTrans.Visible = false;
+			btnAddendApprove.Visible = btnAddendSaveRad.Visible = btnAddendApprove.Enabled = btnAddendSaveRad.Enabled = true;
+			btnAddendSR.Visible = btnAddendTransSave.Visible = true;
+			textControl1.Focus();
+		}
+
+		private void btnAddAddendRad_Click(object sender, EventArgs e)
+		{
+			StartAddendum();
+		}
+
+		private void btnAddAddendTrans_Click(object sender, EventArgs e)
+		{
+			StartAddendum();
+		}
+
+		private void btnAddendSaveRad_Click(object sender, EventArgs e)
+		{
+			if (ProcessSave("AddendumSaveRad"))
+				bTxChanged = false;
+		}
+
+		private void btnAddendTransSave_Click(object sender, EventArgs e)
+		{
+			if (ProcessSave("AddendumSaveTran"))
+				bTxChanged = false;
+		}
+
+		private void btnAddendSR_Click(object sender, EventArgs e)
+		{
+			SaveAndCloseStudy("AddendumSubmitForReviewTran");
+		}
+
+		private void btnAddendApprove_Click(object sender, EventArgs e)
+		{
+			if (CheckBeforeApprove())
+				isApprove = SaveAndCloseStudy("AddendumApproveRad");
 		}
 
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Microsoft.Extensions.Logging;
@@ -37,33 +38,33 @@ namespace VALDATOR.ExaTrans.WinApp
                 // is updated rather than saved again.
                 if (TranscriptionObj.transcription_id > 0)
                 {
-                    var response = await api.UpdateTranscriptionAsync(
+                    Dictionary<string, dynamic> response = await api.UpdateTranscriptionAsync(
                      patient_id: TranscriptionObj.patient_id,
                      study_id: TranscriptionObj.study_id,
                      order_id: TranscriptionObj.order_id,
                      url: TranscriptionObj.url,
                      host_name: TranscriptionObj.host_name,
-                     txt_transcription: txTransText,
+                     content: txTransText,
                      text_type: TranscriptionObj.text_type,
-                     user_id: user_id,
-                     studyname: TranscriptionObj.patient_name,
-                     AddendumNo: TranscriptionObj.addendum_no,
+                     created_by: user_id,
+                     patient_name: TranscriptionObj.patient_name,
+                     addendum_no: TranscriptionObj.addendum_no,
                      transcription_type: TranscriptionObj.transcription_type,
                      session_id: TranscriptionObj.session_id,
                      transcription_id: TranscriptionObj.transcription_id,
                      company_id: TranscriptionObj.company_id,
-                     ip_address: TranscriptionObj.client_ip,
-                     userTyped: TranscriptionObj.user_id,
+                     client_ip: TranscriptionObj.client_ip,
+                     user_id: TranscriptionObj.user_id,
                      study_status: TranscriptionObj.study_status,
-                     approve_next: from,
-                     launched_from: TranscriptionObj.exatrans_launched_from,
-                     provider_radiology_contact_id: provider_radiology_contact_id,
-                     provider_radiology_id: TranscriptionObj.provider_radiology_id,
+                     save_type: from,
+                     exatrans_launched_from: TranscriptionObj.exatrans_launched_from,
+                     provider_contact_id: provider_radiology_contact_id,
+                     provider_id: TranscriptionObj.provider_radiology_id,
                      referring_phy_id: TranscriptionObj.referring_phy_id,
                      specialist_id: TranscriptionObj.specialist_id,
                      facility_id: TranscriptionObj.facility_id,
-                     txt_report_eartype_fulltext: txTransPlainText,
-                     report_count: RC,
+                     txPlainText: txTransPlainText,
+                     reportCount: RC,
                      isViewerOpen: TranscriptionObj.isViewerOpen
                     );
 
@@ -95,32 +96,32 @@ namespace VALDATOR.ExaTrans.WinApp
                 }
                 else
                 {
-                    var response = await api.SaveTranscriptionDataAsync(
+                    Dictionary<string, dynamic> response = await api.SaveTranscriptionDataAsync(
                     patient_id: TranscriptionObj.patient_id,
                     study_id: TranscriptionObj.study_id,
                     order_id: TranscriptionObj.order_id,
                     url: TranscriptionObj.url,
                     host_name: TranscriptionObj.host_name,
-                    txt_transcription: txTransText,
+                    content: txTransText,
                     text_type: TranscriptionObj.text_type,
-                    user_id: user_id,
-                    studyname: TranscriptionObj.patient_name,
-                    AddendumNo: TranscriptionObj.addendum_no,
+                    created_by: user_id,
+                    patient_name: TranscriptionObj.patient_name,
+                    addendum_no: TranscriptionObj.addendum_no,
                     transcription_type: TranscriptionObj.transcription_type,
                     session_id: TranscriptionObj.session_id,
                     company_id: TranscriptionObj.company_id,
-                    ip_address: TranscriptionObj.client_ip,
-                    userTyped: TranscriptionObj.user_id,
+                    client_ip: TranscriptionObj.client_ip,
+                    user_id: TranscriptionObj.user_id,
                     study_status: TranscriptionObj.study_status,
-                    approve_next: from,
-                    launched_from: TranscriptionObj.exatrans_launched_from,
-                    provider_radiology_contact_id: provider_radiology_contact_id,
-                    provider_radiology_id: TranscriptionObj.provider_radiology_id,
+                    save_type: from,
+                    exatrans_launched_from: TranscriptionObj.exatrans_launched_from,
+                    provider_contact_id: provider_radiology_contact_id,
+                    provider_id: TranscriptionObj.provider_radiology_id,
                     referring_phy_id: TranscriptionObj.referring_phy_id,
                     specialist_id: TranscriptionObj.specialist_id,
                     facility_id: TranscriptionObj.facility_id,
-                    txt_report_eartype_fulltext: txTransPlainText,
-                    report_count: RC,
+                    txPlainText: txTransPlainText,
+                    reportCount: RC,
                     isViewerOpen: TranscriptionObj.isViewerOpen);
 
                     

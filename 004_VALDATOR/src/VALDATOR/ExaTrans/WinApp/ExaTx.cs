@@ -16,8 +16,6 @@ using System.Threading;
 using System.Web;
 using System.Windows.Forms;
 using System.Xml;
-using ANYMODALCAPTURECTRLLib;
-using AnyDockApp.Server;
 using AxDNSTools;
 using AxLordeTro;
 using DNSTools;
@@ -33,31 +31,18 @@ using Nuance.SpeechAnywhere.Enumerators;
 using NAudio.Wave;
 using Newtonsoft.Json;
 using RestSharp;
-using TXDocumentServer;
-using TXSpell;
 using TXTextControl;
-using TXTextControl.DocumentServer.Extensions;
 using TXTextControl.Proofing;
 using WebSocketSharp;
-using WModalCtrlLib;
 using VALDATOR.ExaTrans.WinApp.Common;
 using VALDATOR.ExaTrans.WinApp.Controls;
 using VALDATOR.ExaTrans.WinApp.Dragon360;
-using VALDATOR.ExaTrans.WinApp.Drawing;
-using VALDATOR.ExaTrans.WinApp.EventHandlers;
 using VALDATOR.ExaTrans.WinApp.Exa;
 using VALDATOR.ExaTrans.WinApp.Extensions;
-using VALDATOR.ExaTrans.WinApp.Forms;
 using VALDATOR.ExaTrans.WinApp.Microphones;
-using VALDATOR.ExaTrans.WinApp.MMetric;
 using VALDATOR.ExaTrans.WinApp.MModalWin32;
-using VALDATOR.ExaTrans.WinApp.Secrets;
-using VALDATOR.ExaTrans.WinApp.SpeechMike;
 using VALDATOR.ExaTrans.WinApp.UserSettings;
-using VALDATOR.ExaTrans.WinApp.UserSettings.Model;
-using VALDATOR.ExaTrans.WinApp.Voice;
-using VALDATOR.ExaTrans.WinApp.Voice.V2;
-using VALDATOR.ExaTrans.WinApp.Voice.V2.Commands;
+using VALDATOR.ExaTrans.WinApp.Models;
 
 namespace VALDATOR.ExaTrans.WinApp;
 
@@ -327,7 +312,7 @@ public partial class ExaTx : Form
 
 	private ITextControlServer _textControlServer;
 
-	private object _textControl;
+	private FDLink.TextControl _textControl;
 
 	private DictationControl _dicControl;
 
@@ -360,242 +345,6 @@ public partial class ExaTx : Form
 	private CancellationTokenSource tokenSource = new CancellationTokenSource();
 
 	private VuiController vuiController;
-
-	private IContainer components;
-
-	private TabPage tabOptions;
-
-	private PictureBox btnAllCaps;
-
-	private Label lblVersion;
-
-	private Button btnAddAddendRad;
-
-	private Button button1;
-
-	private Label lblStatus;
-
-	private TabPage tabPage5;
-
-	private Button btnAddendSaveRad;
-
-	private Button btnAddendTransSave;
-
-	private Button btnAddendSR;
-
-	private TabPage tabPage4;
-
-	private Button btnAddendApprove;
-
-	private BackgroundWorker DragonBW;
-
-	private ImageList imageList1;
-
-	private Label lblStudyDesc;
-
-	private Label lblChCount;
-
-	private BackgroundWorker backgroundWorker1;
-
-	private System.Windows.Forms.Timer timer1;
-
-	private Label lblWordCount;
-
-	private Button btnAddAddendTrans;
-
-	private TabControl tabControl2;
-
-	private TabPage tabPage1;
-
-	private Button btnSkip;
-
-	private Button btnApproveNext;
-
-	private Button btnSave;
-
-	private Button btnDoNotApprove;
-
-	private Button btnApprove;
-
-	private TabPage tabPage2;
-
-	private Button btnSkipTrans;
-
-	private Button btnSubmitForReviewNext;
-
-	private Button btnSubmitForReview;
-
-	private Button btnTranSave;
-
-	private TabPage tabPage3;
-
-	private CheckBox cbAllTemplate;
-
-	private PictureBox picboxFind;
-
-	private PictureBox picboxRedo;
-
-	private PictureBox picboxUndo;
-
-	private MetroStyleExtender metroStyleExtender1;
-
-	private PictureBox pictureBox1;
-
-	private ColoredTabControl tabControl1;
-
-	private TabPage tabTrans;
-
-	private PictureBox btnPreviewReport;
-
-	private MetroFramework.Controls.MetroComboBox cmbTemplate;
-
-	private MetroFramework.Controls.MetroComboBox cmbFacility;
-
-	private Label label10;
-
-	private Label lblFacility;
-
-	private TextControl textControl1;
-
-	private Label lblDgnMicStatus;
-
-	private TXTextControl.DocumentServer.MailMerge mailMerge1;
-
-	private Panel pnlTemplate;
-
-	private TabControl tcTM;
-
-	private TabPage tabPage7;
-
-	private Button btnTemplateSave;
-
-	private TextBox txtTemplateName;
-
-	private TabPage tpTMUpdate;
-
-	private Button btnTMUpdate;
-
-	private ComboBox ddTMUpdate;
-
-	private TabPage tpTMDelete;
-
-	private Button btnTMDelete;
-
-	private ComboBox ddTMDelete;
-
-	private TXTextControl.Proofing.TXSpellChecker txSpellChecker1;
-
-	private CheckedComboBox ccb;
-
-	private Label lblFlag;
-
-	private RulerBar rulerBar1;
-
-	private ButtonBar buttonBar1;
-
-	private System.Windows.Forms.Timer shutdownTimer;
-
-	private TabPage tabDocuments;
-
-	private Microsoft.Web.WebView2.WinForms.WebView2 wbDocs;
-
-	private TabPage tabPriorReports;
-
-	private Microsoft.Web.WebView2.WinForms.WebView2 wbPriors;
-
-	private Label label1;
-
-	private MetroFramework.Controls.MetroComboBox cmbReportCount;
-
-	private CheckBox chkEnableApprovals;
-
-	private Button btnPrelimApprove;
-
-	private Button btnPageDown;
-
-	private Button btnPageUp;
-
-	private Panel pnlPlayer;
-
-	private Label lblPlayerTimer;
-
-	private Button btnPlay;
-
-	private Button btnStop;
-
-	private Button btnForward;
-
-	private Button btnRewind;
-
-	private TrackBar trackBar1;
-
-	private TabPage tabMonitorSettings;
-
-	private Button btnMonitor;
-
-	private MetroFramework.Controls.MetroComboBox cmbFindings;
-
-	private Label label3;
-
-	private PictureBox btnTemplate;
-
-	private PictureBox picRecord;
-
-	private Panel pnlRecord;
-
-	private Label lblRecordStatus;
-
-	private Panel panel1;
-
-	private Label label2;
-
-	private TextBox txtMacroKeyword;
-
-	private CheckedListBox chkModalityAddList;
-
-	private TextBox txtMacroKeywordUpdate;
-
-	private Label lblKeywordUpdate;
-
-	private Label lblNameUpdate;
-
-	private Label lblModalityUpdate;
-
-	private CheckedListBox chkModalityUpdateList;
-
-	private TextBox txtMacroKeywordDelete;
-
-	private CheckedListBox chkModalityDeleteList;
-
-	private Label lblRequiredModalityUpdate;
-
-	private Label lblRequiredNameUpdate;
-
-	private PictureBox picEdit;
-
-	private PictureBox picCancel;
-
-	private Label lblRequiredModalityNew;
-
-	private Label lblRequiredNameNew;
-
-	private Label lblModalityNew;
-
-	private Label lblKeywordNew;
-
-	private Label lblNameNew;
-
-	private Label lblRequiredModalityDelete;
-
-	private Label lblRequiredNameDelete;
-
-	private Label lblModalityDelete;
-
-	private Label lblKeywordDelete;
-
-	private Label lblDeleteNew;
-
-	private UserSettingsControl userSettingsControl;
 
 	public ExaTx()
 	{
@@ -635,7 +384,7 @@ public partial class ExaTx : Form
 		Hide();
 		splashScreen = new SplashScreen();
 		splashScreen.Show();
-		Application.DoEvents();
+		System.Windows.Forms.Application.DoEvents();
 		lblFacility.Visible = false;
 		cmbFacility.Visible = false;
 		textControl1.ButtonBar = buttonBar1;
@@ -748,7 +497,7 @@ public partial class ExaTx : Form
 				}
 			}
 
-			SetTab(setAlways: false);
+			SetTab(reload: false);
 			lblDgnMicStatus.Visible = Options.DisplayDragonMicLabel;
 			lblVersion.Text = Version;
 			// StudyLock runs only after the study info has been loaded above.
@@ -788,19 +537,22 @@ public partial class ExaTx : Form
 			// Any earlier player socket is closed before a new one replaces it, so messages from
 			// the old one stop.
 			sh?.Close();
-			sh = new SocketHandler("wss://exarecord.example:8422/ws");
-			// This loop blocks the calling thread, with no timeout, until the socket reports that
-			// it is open.
-			while (!sh.WSIsOpen)
+			sh = new SocketHandler(Options.DictationPlayerUrl);
+			// This blocks the calling thread until the socket reports that it is open, for at most
+			// TimeoutMillis; a player that never answers is logged and not used.
+			logger.LogDebug("Waiting for websocket to open....");
+			if (!SpinWait.SpinUntil(() => sh.WSIsOpen, TimeoutMillis))
 			{
-				logger.LogDebug("Waiting for websocket to open....");
+				logger.LogWarning("Dictation player did not open its websocket");
+				return;
 			}
 
 			// The OPEN command carries the study id, the base session id, and a dictation path for
 			// addendum 0, followed by four trailing zero fields.
 			sh.msg = $"DICT OPEN {TranscriptionObj.study_id} {TranscriptionObj.base_session_id} {TranscriptionObj.host_name}/dictation?study_id={TranscriptionObj.study_id}&addendum_no=0 0 0 0";
-			sh.Send();
+			// Subscribed before the OPEN is sent, so the player's first reply is not lost.
 			sh.pMsgRecvd += sh_pMsgRecvd;
+			sh.Send();
 		}
 		catch (Exception e)
 		{
@@ -812,6 +564,12 @@ public partial class ExaTx : Form
 	{
 		try
 		{
+			// The socket raises this on its own thread; the controls are set on the UI thread.
+			if (InvokeRequired)
+			{
+				BeginInvoke(new Action(() => sh_pMsgRecvd(sender, e)));
+				return;
+			}
 			logger.LogDebug("Player message recvd - {Message}", e.Message);
 			PlayerResponse playerResponse = JsonConvert.DeserializeObject<PlayerResponse>(e.Message);
 			// Messages with an empty id or the status "EMPTY" are ignored.

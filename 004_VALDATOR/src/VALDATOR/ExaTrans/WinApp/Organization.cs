@@ -1,4 +1,5 @@
 using System;
+using VALDATOR.ExaTrans.WinApp.Common;
 using System.Collections.Generic;
 
 namespace VALDATOR.ExaTrans.WinApp

@@ -1,5 +1,6 @@
 using Microsoft.Extensions.Logging;
 using System;
+using VALDATOR.ExaTrans.WinApp.Common;
 using System.IO;
 using System.Windows.Forms;
 using System.Xml;

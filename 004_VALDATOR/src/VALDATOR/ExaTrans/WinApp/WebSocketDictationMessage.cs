@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace VALDATOR.ExaTrans.WinApp
+namespace VALDATOR.ExaTrans.WinApp.Common
 {
     /// <summary>
     /// Shape of the dictation messages exchanged over the websocket; ApiVersion defaults to "1.0".
@@ -48,6 +48,7 @@ namespace VALDATOR.ExaTrans.WinApp
             /// <summary>
             /// BuiltinSubstitutions defaults to true, so it is sent as enabled unless cleared.
             /// </summary>
+            [Newtonsoft.Json.JsonProperty(DefaultValueHandling = Newtonsoft.Json.DefaultValueHandling.Include)]
             public bool BuiltinSubstitutions { get; set; } = true;
             public bool HandsFree { get; set; }
             public string[] ReturnSubscriptions { get; set; }

@@ -74,7 +74,7 @@ namespace VALDATOR.ExaTrans.WinApp.Common
             return null;
         }
 
-        public List<TemplateListItem> GetAllReportTemplates(string host_name, long company_id, long user_id, bool load_all)
+        public List<TemplateListItem> GetAllReportTemplates(string host_name, long company_id, long user_id, bool load_all = false)
         {
             var list = new List<TemplateListItem>();
             // macroList is replaced on every call, so it reflects the last template query only,
@@ -2077,7 +2077,7 @@ namespace VALDATOR.ExaTrans.WinApp.Common
                 }
                 else if (result != null)
                 {
-                    logger.LogInformation("Study unlocked");
+                    logger.LogInformation(lockType == "unlock" ? "Study unlocked" : "Study locked");
                 }
             }
             catch (Exception ex)
@@ -2258,7 +2258,7 @@ namespace VALDATOR.ExaTrans.WinApp.Common
                     result = (dynamic)detail.Result?[0];
                     error = string.IsNullOrEmpty(detail.Error);
                 }
-                catch (InvalidOperationException)
+                catch (Exception shape) when (shape is InvalidOperationException || shape is InvalidCastException) // Mono's serializer throws InvalidCastException here
                 {
                     var detail = serializer.Deserialize<ExaResult<string>>(response.Content);
 

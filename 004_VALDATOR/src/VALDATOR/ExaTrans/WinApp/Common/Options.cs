@@ -34,6 +34,7 @@ namespace VALDATOR.ExaTrans.WinApp.Common
         public static readonly string DefaultNextVariable;
         public static readonly string DateFormat;
         public static readonly string DefaultTag;
+        public static readonly string DictationPlayerUrl;
         public static readonly string Font;
         public static readonly float FontSize;
         public static readonly string ScreenName;
@@ -94,6 +95,8 @@ namespace VALDATOR.ExaTrans.WinApp.Common
             DefaultNextVariable = ConfigurationManager.AppSettings["DefaultNextVariable"];
             DateFormat = ConfigurationManager.AppSettings["DateFormat"];
             DefaultTag = ConfigurationManager.AppSettings["DefaultTag"];
+            // The local dictation player's WebSocket.
+            DictationPlayerUrl = ConfigurationManager.AppSettings["DictationPlayerUrl"] ?? "wss://exarecord.example:8422/ws";
             Font = ConfigurationManager.AppSettings["Font"];
             ScreenName = ConfigurationManager.AppSettings["ScreenName"];
             // TlsValidation defaults to "Alert" only when the key is absent; an empty value stays
