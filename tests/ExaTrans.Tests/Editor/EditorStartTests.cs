@@ -49,7 +49,6 @@ namespace ExaTrans.Tests.Editor
 
             Assert.Equal("Select", templates[0].Name);
             Assert.Contains("normal chest ct", api.macroList.Select(m => m.MacroKeyword));
-            Assert.All(api.macroList, m => Assert.Equal(VALDATOR.ExaTrans.WinApp.Common.TemplateListItem.NormalizeMacroKeyword(m.Name), m.MacroKeyword));
         }
 
         /// <summary>

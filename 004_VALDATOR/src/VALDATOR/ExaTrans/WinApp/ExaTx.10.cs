@@ -150,12 +150,16 @@ namespace VALDATOR.ExaTrans.WinApp
             TranscriptionObj.bTxChanged = true;
             //New autocorrect feature, on key press text will be autocorrect only after space and punctuation         
             var validKeys = new char[] { ',', '.', '\r', '\t', ' ' };
-            if (!validKeys.Contains(e.KeyChar) || textControl1.MisspelledWords == null || textControl1.MisspelledWords.Count == 0) return;
+            if (!validKeys.Contains(e.KeyChar)) return;
+            // The counts follow each word typed, spelled right or not; an autocorrect below counts again.
+            CountCalc();
+            if (textControl1.MisspelledWords == null || textControl1.MisspelledWords.Count == 0) return;
 
             var currentPosition = textControl1.InputPosition.TextPosition;
             var mw = textControl1.MisspelledWords.GetItem(currentPosition);
             // Autocorrect acts only when the misspelled word ends right at the caret, i.e. at the
-            // word just typed before this separator key.
+            // word just typed before this separator key; no misspelled word there means nothing to do.
+            if (mw == null) return;
             if (((mw.Start + mw.Length) != currentPosition + 1))
             {
                 previousText = mw.Text;
@@ -177,8 +181,9 @@ namespace VALDATOR.ExaTrans.WinApp
                     e.Handled = true;
                     var existingWord = htAutoCorrect[previousText]?.ToString() + " ";
                     textControl1.MisspelledWords.Remove(mw, existingWord);
-                    // Places the caret after the replacement and its trailing space.
-                    textControl1.Select(mw.Start + existingWord.Length, 0);
+                    // Places the caret after the replacement and its trailing space (mw.Start is
+                    // one-based, Select zero-based).
+                    textControl1.Select(mw.Start - 1 + existingWord.Length, 0);
                 }
             }
             CountCalc();
@@ -407,12 +412,14 @@ namespace VALDATOR.ExaTrans.WinApp
             {
                 if (Options.CheckFlagBeforeApprove)
                 {
-                    if (ccb.SelectedItem != null)
+                    // The flag combo marks its flags by checking them and leaves SelectedItem
+                    // null, so the first checked flag stands in for it.
+                    CCBoxItem flag = (CCBoxItem)ccb.SelectedItem ?? ccb.CheckedItems.Cast<CCBoxItem>().FirstOrDefault(f => f.Value != -1);
                     {
 
-                        // Value -1 marks the placeholder entry, meaning no flag was chosen. On any
-                        // exception the result stays false and approval is blocked.
-                        if (((CCBoxItem)ccb.SelectedItem).Value == -1)
+                        // Value -1 marks the placeholder entry, and no entry at all means no flag
+                        // was chosen. On any exception the result stays false and approval is blocked.
+                        if (flag == null || flag.Value == -1)
                         {
                             result = this.ShowMessageBox("Flag has not changed. Would you still like to proceed...", "", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes;
                         }
@@ -662,6 +669,8 @@ namespace VALDATOR.ExaTrans.WinApp
             ResetTemplateFields();
             updateTMPage(tcTM.SelectedTab.Text);
             pnlTemplate.Visible = true;
+            // The panel is made on first show; Mono stacks that new window under the editor.
+            pnlTemplate.BringToFront();
         }
 
         private void BindModalities()

@@ -626,21 +626,25 @@ namespace VALDATOR.ExaTrans.WinApp
 
         private void picboxUndo_Click(object sender, EventArgs e)
         {
+            logger.LogDebug("picboxUndo_Click()");
             textControl1.Undo();
         }
 
         private void picboxRedo_Click(object sender, EventArgs e)
         {
+            logger.LogDebug("picboxRedo_Click()");
             textControl1.Redo();
         }
 
         private void picboxFind_Click(object sender, EventArgs e)
         {
+            logger.LogDebug("picboxFind_Click()");
             textControl1.Find();
         }
 
         private void pictureBox1_Click(object sender, EventArgs e)
         {
+            logger.LogDebug("pictureBox1_Click()");
             textControl1.SpellCheckDialog();
         }
 

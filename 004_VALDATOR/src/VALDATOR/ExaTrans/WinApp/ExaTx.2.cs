@@ -173,7 +173,7 @@ namespace VALDATOR.ExaTrans.WinApp
                     break;
                 case "Prior Reports":
                     bNoPriorReports = false;
-                    tabControl1.SelectedTab = tabControl1.TabPages[1];
+                    tabControl1.SelectedTab = tabPriorReports;
 
                     if (bNoPriorReports)
                     {
@@ -196,7 +196,7 @@ namespace VALDATOR.ExaTrans.WinApp
                         LoadDocsTab();
                     }
 
-                    tabControl1.SelectedTab = tabControl1.TabPages[2];
+                    tabControl1.SelectedTab = tabDocuments;
                     break;
 
                 default:
@@ -375,7 +375,7 @@ namespace VALDATOR.ExaTrans.WinApp
                     VerCheck myVerCheck = new VerCheck();
                     logger.LogInformation("Local Version: {Version}", localVersion);
                     int result = myVerCheck.Compare(localVersion, serverVersion);
-                    logger.LogInformation("Compare result: ", result);
+                    logger.LogInformation("Compare result: {Result}", result);
                     
                     if (result < 0)
                     {
@@ -401,7 +401,7 @@ namespace VALDATOR.ExaTrans.WinApp
                     VerCheck myVerCheck = new VerCheck();
                     logger.LogInformation("Local Version: {Version}", assemblyName.Version);
                     int result = myVerCheck.Compare(assemblyName.Version.ToString(), serverVersion);
-                    if (result != 0)
+                    if (result < 0)
                     {
                         if (this.ShowMessageBox("There is a new version on the server. Would you like to download?", "Question", MessageBoxButtons.YesNo, MessageBoxIcon.None) == DialogResult.Yes)
                         {

@@ -320,7 +320,7 @@ public partial class ExaTx : Form
             string docsUrl = restUrl + string.Format("/studyDocuments?study_id={0}&user_id={1}&company_id={2}&session_id={3}&from=exa_trans",
                           TranscriptionObj.study_id, TranscriptionObj.user_id, TranscriptionObj.company_id, TranscriptionObj.base_session_id);
             logger.LogDebug("DocsUrl: {Url}", docsUrl);
-            await wbPriors.CoreWebView2.DeleteCookiesByUri(restUrl);
+            await wbDocs.CoreWebView2.DeleteCookiesByUri(restUrl);
             wbDocs.CoreWebView2.Navigate(docsUrl);
         }
         catch (Exception ex)
@@ -367,9 +367,9 @@ public partial class ExaTx : Form
             else
             {
                 tabMonitorSettings.Controls.RemoveAt(i);
+                // Each removed control is disposed; the kept template stays alive.
+                c.Dispose();
             }
-            // Each control is disposed after it is handled in the loop.
-            c.Dispose();
         }
 
         if (setupScreenId == null)

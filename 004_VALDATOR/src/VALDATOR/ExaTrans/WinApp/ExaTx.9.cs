@@ -241,10 +241,10 @@ namespace VALDATOR.ExaTrans.WinApp
                 if (repText.StartsWith(@"{\rtf1\"))
                 {
                     var appendNewLine = false;
-                    // With no selected text, or the caret at the document start, a placeholder
+                    // With an empty report, or the caret at the document start, a placeholder
                     // space is typed. After the insert, the document's first character is removed
                     // and the caret moves to the end of the document.
-                    if (string.IsNullOrEmpty(textControl1.Selection.Text) ||
+                    if (string.IsNullOrEmpty(textControl1.Text) ||
                         textControl1.Selection.Start == 0)
                     {
                         textControl1.Selection.Text = " ";

@@ -450,13 +450,16 @@ public partial class ExaTx : Form
 
 		try
 		{
-			OpenOfficeDictionary dictionary = new OpenOfficeDictionary("en_US_OpenMedSpel.dic");
+			OpenOfficeDictionary dictionary = new OpenOfficeDictionary(Path.Combine(folder, "en_US_OpenMedSpel.dic"));
 			txSpellChecker1.Dictionaries.Add(dictionary);
 		}
 		catch (Exception exception2)
 		{
 			logger.LogError(exception2, "Unable to load OpenMedSpell dictionary");
 		}
+
+		// The autocorrect list beside the program, which textControl1_KeyPress reads.
+		LoadAutoCorrect();
 
 		// If SetUrl fails, the process exits without showing the form.
 		if (SetUrl())
@@ -500,6 +503,8 @@ public partial class ExaTx : Form
 			SetTab(reload: false);
 			lblDgnMicStatus.Visible = Options.DisplayDragonMicLabel;
 			lblVersion.Text = Version;
+			// Turns the label red when the server has a newer version (lblVersion_Click offers it).
+			CheckExaTransVersion();
 			// StudyLock runs only after the study info has been loaded above.
 			StudyLock("", 0L);
 		}

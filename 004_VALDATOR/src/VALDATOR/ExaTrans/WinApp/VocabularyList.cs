@@ -71,24 +71,26 @@ namespace VALDATOR.ExaTrans.WinApp
                 HeaderText = "",
                 Width = 50,
                 MinimumWidth = 50,
-                Text = "Edit",
-                UseColumnTextForLinkValue = true,
                 AutoSizeMode = DataGridViewAutoSizeColumnMode.None,
                 FillWeight = 50
             };
             dgvVocabulary.Columns.Insert(2, editBtn);
+            // Set once the column is in the grid: Mono's link column needs its grid for these.
+            editBtn.Text = "Edit";
+            editBtn.UseColumnTextForLinkValue = true;
 
             var deleteBtn = new DataGridViewLinkColumn
             {
                 HeaderText = "",
                 Width = 50,
                 MinimumWidth = 50,
-                Text = "Delete",
-                UseColumnTextForLinkValue = true,
                 AutoSizeMode = DataGridViewAutoSizeColumnMode.None,
                 FillWeight = 50
             };
             dgvVocabulary.Columns.Insert(3, deleteBtn);
+            // Set once the column is in the grid: Mono's link column needs its grid for these.
+            deleteBtn.Text = "Delete";
+            deleteBtn.UseColumnTextForLinkValue = true;
 
             // Account level passes an empty organization id. Organization level passes the id
             // fetched by GetOrganizationId.
@@ -350,8 +352,8 @@ namespace VALDATOR.ExaTrans.WinApp
                 // Edit copies the row into the text boxes and keeps its id, so Save becomes an
                 // update.
                 var selectedRow = dgvVocabulary.Rows[e.RowIndex];
-                //edit                
-                if (e.ColumnIndex == 0)
+                //edit (the link columns are inserted at 2 and 3, after Written and Sounds Like)
+                if (e.ColumnIndex == 2)
                 {
                     txtWritten.Text = selectedRow.Cells["written"].Value.ToString();
                     txtSoundsLike.Text = selectedRow.Cells["soundsLike"].Value.ToString();
@@ -359,7 +361,7 @@ namespace VALDATOR.ExaTrans.WinApp
                     btnSave.Text = "Update";
                 }
                 //delete
-                else if (e.ColumnIndex == 1)
+                else if (e.ColumnIndex == 3)
                 {
                     if (this.ShowMessageBox(string.Format("Do you want to delete: {0}?", selectedRow.Cells["written"].Value), "Confirmation", MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes)
                     {

@@ -138,7 +138,7 @@ namespace VALDATOR.ExaTrans.WinApp.Common
                             // Add all templates with macro commands to separate list of all commands
                             if (!string.IsNullOrEmpty(template_macro_keyword))
                             {
-                                macroList.Add(new TemplateListItem(id, template_macro_keyword.Trim(), last_updated_dt, null, null));
+                                macroList.Add(new TemplateListItem(id, template_name, last_updated_dt, null, template_macro_keyword.Trim()));
                             }
                         }
                     }
@@ -199,7 +199,7 @@ namespace VALDATOR.ExaTrans.WinApp.Common
                             // Add all templates with macro commands to separate list of all commands
                             if (!string.IsNullOrEmpty(template_macro_keyword))
                             {
-                                macroList.Add(new TemplateListItem(id, template_macro_keyword.Trim(), last_updated_dt, null, null));
+                                macroList.Add(new TemplateListItem(id, template_name, last_updated_dt, null, template_macro_keyword.Trim()));
                             }
                         }
                     }

@@ -30,10 +30,9 @@ namespace VALDATOR.ExaTrans.WinApp.Common
         public ArrayList Modalities { get; }
 
         /// <summary>
-        /// The normalised keyword. The macro list carries its keyword as Name with no keyword of
-        /// its own, so Name stands in when none was given.
+        /// The normalised keyword; empty when the template has none.
         /// </summary>
-        public string MacroKeyword => NormalizeMacroKeyword(string.IsNullOrEmpty(macroKeyword) ? Name : macroKeyword);
+        public string MacroKeyword => NormalizeMacroKeyword(macroKeyword);
 
         /// <summary>
         /// Lower case, with every run of characters other than letters and digits made one space,

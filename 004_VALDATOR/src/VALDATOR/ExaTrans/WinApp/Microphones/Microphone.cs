@@ -21,7 +21,7 @@ namespace VALDATOR.ExaTrans.WinApp.Microphones
         /// raises DeviceConnected when it does. Device families (e.g. the Philips SpeechMike) are
         /// added here.
         /// </summary>
-        private static readonly Func<IMicrophone>[] DeviceFactories = { };
+        private static readonly Func<IMicrophone>[] DeviceFactories = { () => new PhilipsSpeechMike() };
 
         private static readonly List<IMicrophone> devices = new List<IMicrophone>();
         private static IMicrophone current;
