@@ -110,7 +110,8 @@ namespace VALDATOR.ExaTrans.WinApp
 
         /// <summary>
         /// Leaves the study when the editor closes: stops dictation and the player, unlocks the
-        /// study, keeps the spelling dictionaries and ends the speech engine that was started.
+        /// study, closes the viewer, keeps the spelling dictionaries and ends the speech engine
+        /// that was started.
         /// </summary>
         private void ExaTx_FormClosed(object sender, FormClosedEventArgs e)
         {
@@ -120,6 +121,7 @@ namespace VALDATOR.ExaTrans.WinApp
             StopEvent();
             sh?.Close();
             Unlock();
+            CloseViewer();
             SaveDictionary();
             try
             {
@@ -195,8 +197,10 @@ namespace VALDATOR.ExaTrans.WinApp
             var key = e.KeyCode.ToString().ToLower();
             // These are the ASCII letter and digit ranges. 96–105 also count as numeric only when
             // the key name says numpad, because those values are shared with lowercase letters.
-            var isAlphabet = (e.KeyValue >= 65 && e.KeyValue <= 90) || (e.KeyValue >= 97 && e.KeyValue <= 122);
-            var isNumeric = (e.KeyValue >= 48 && e.KeyValue <= 57) || (e.KeyValue >= 96 && e.KeyValue <= 105 && key.Contains("numpad"));
+            // The key's own code: Mono's KeyValue also carries the Ctrl/Shift bits, so a
+            // shortcut such as Ctrl+1 would fall outside these ranges there.
+            var isAlphabet = ((int)e.KeyCode >= 65 && (int)e.KeyCode <= 90) || ((int)e.KeyCode >= 97 && (int)e.KeyCode <= 122);
+            var isNumeric = ((int)e.KeyCode >= 48 && (int)e.KeyCode <= 57) || ((int)e.KeyCode >= 96 && (int)e.KeyCode <= 105 && key.Contains("numpad"));
             // Pressing Enter inside a numbered list that restarts numbering would restart it again
             // on the new item, so the restart flag is cleared for the continued list.
             if (e.KeyCode == Keys.Return && textControl1.Selection.ListFormat.Type == TXTextControl.ListType.Numbered && textControl1.Selection.ListFormat.RestartNumbering)
@@ -219,7 +223,8 @@ namespace VALDATOR.ExaTrans.WinApp
                                                || match_key_controls(KeyShortcutControl.skip?.key, KeyShortcutControl.skip?.shortcut?.ToLower(), isNumeric, e);
 
                         //Remove explicitly typed or auto typed characters for keyboard-shortcuts
-                        if (isKeyControlEvent)
+                        // (a key held with Ctrl types no character, so nothing is removed then)
+                        if (isKeyControlEvent && !e.Control)
                         {
                             textControl1.Select(textControl1.InputPosition.TextPosition - 1, 1);
                             textControl1.Selection.Text = "";
@@ -261,8 +266,10 @@ namespace VALDATOR.ExaTrans.WinApp
         private void textControl1_KeyDown(object sender, KeyEventArgs e)
         {
             var key = e.KeyCode.ToString().ToLower();
-            var isAlphabet = (e.KeyValue >= 65 && e.KeyValue <= 90) || (e.KeyValue >= 97 && e.KeyValue <= 122);
-            var isNumeric = (e.KeyValue >= 48 && e.KeyValue <= 57) || (e.KeyValue >= 96 && e.KeyValue <= 105 && key.Contains("numpad"));
+            // The key's own code: Mono's KeyValue also carries the Ctrl/Shift bits, so a
+            // shortcut such as Ctrl+1 would fall outside these ranges there.
+            var isAlphabet = ((int)e.KeyCode >= 65 && (int)e.KeyCode <= 90) || ((int)e.KeyCode >= 97 && (int)e.KeyCode <= 122);
+            var isNumeric = ((int)e.KeyCode >= 48 && (int)e.KeyCode <= 57) || ((int)e.KeyCode >= 96 && (int)e.KeyCode <= 105 && key.Contains("numpad"));
             if (isNVoq || isDragon)
             {
                 if (isAlphabet || isNumeric)

@@ -524,7 +524,9 @@ namespace VALDATOR.ExaTrans.WinApp
             var root = JSONParser.JsonToObj<StudyRoot>(transInfoJson);
 
             CheckSession(transInfoJson, false);
-            ResetTransObj(root.response);
+            // A reply that is no study (an expired session's login page) parses to null; the
+            // load then ends through LoadStudyInfo's error path instead of an exception here.
+            ResetTransObj(root?.response);
             LoadStudyInfo(transInfoJson);
 
 
@@ -806,6 +808,9 @@ namespace VALDATOR.ExaTrans.WinApp
                             doAutoSave = true;
                             isAddendum = false;
                             textControl1.EditMode = TXTextControl.EditMode.Edit;
+                            // As on the radiologist's page: an approved study opened before
+                            // disabled the templates.
+                            cmbTemplate.Enabled = true;
                         }
                     }
                     else

@@ -136,8 +136,8 @@ public partial class ExaTx : Form
                     }
             }
 
-            // Adds the UserDic key when the loaded options had none, and overwrites it otherwise.
-            if (string.IsNullOrEmpty(Options.UserDic))
+            // Adds the UserDic key when the config file has none, and overwrites it otherwise.
+            if (settings["UserDic"] == null)
                 settings.Add("UserDic", value);
             else
                 settings["UserDic"].Value = value;

@@ -266,8 +266,9 @@ namespace VALDATOR.ExaTrans.WinApp
 		private void btnPrelimApprove_Click(object sender, EventArgs e)
 		{
 			logger.LogDebug("btnPrelimApprove_Click()");
-			// A preliminary report is not autosaved over afterwards.
-			bPrelimStatus = SaveAndCloseStudy("StudyPreApprove");
+			// The study is left once pre-approved, so nothing is autosaved over it; bPrelimStatus
+			// is not set here, or autosave would stay off for every study opened later.
+			SaveAndCloseStudy("StudyPreApprove");
 		}
 
 		/// <summary>

@@ -491,6 +491,8 @@ public partial class ExaTx : Form
 				else if (isNVoq)
 				{
 					pnlRecord.Visible = true;
+					// A panel shown only now can end up under the editor it overlaps (Mono); it is raised.
+					pnlRecord.BringToFront();
 					picRecord.Image = mic_off;
 					Microphone.SetStatus(MicrophoneStatus.Stopped);
 					lblRecordStatus.Text = string.Empty;
