@@ -155,7 +155,7 @@ namespace VALDATOR.ExaTrans.WinApp
             _signalRecordingStopped.Set();
             // StopAudio stops and drops the source itself before this event arrives; only a
             // capture that ended on its own still needs StopAudio (and one AUDIODONE).
-            if (sender != null)
+            if (sender == _waveSource)
             {
                 StopAudio();
             }

@@ -68,6 +68,7 @@ namespace VALDATOR.ExaTrans.WinApp
 
             var editBtn = new DataGridViewLinkColumn
             {
+                Name = "edit",
                 HeaderText = "",
                 Width = 50,
                 MinimumWidth = 50,
@@ -81,6 +82,7 @@ namespace VALDATOR.ExaTrans.WinApp
 
             var deleteBtn = new DataGridViewLinkColumn
             {
+                Name = "delete",
                 HeaderText = "",
                 Width = 50,
                 MinimumWidth = 50,
@@ -352,8 +354,8 @@ namespace VALDATOR.ExaTrans.WinApp
                 // Edit copies the row into the text boxes and keeps its id, so Save becomes an
                 // update.
                 var selectedRow = dgvVocabulary.Rows[e.RowIndex];
-                //edit (the link columns are inserted at 2 and 3, after Written and Sounds Like)
-                if (e.ColumnIndex == 2)
+                //edit (by name: where the bound columns land beside the link columns differs between runtimes)
+                if (dgvVocabulary.Columns[e.ColumnIndex].Name == "edit")
                 {
                     txtWritten.Text = selectedRow.Cells["written"].Value.ToString();
                     txtSoundsLike.Text = selectedRow.Cells["soundsLike"].Value.ToString();
@@ -361,7 +363,7 @@ namespace VALDATOR.ExaTrans.WinApp
                     btnSave.Text = "Update";
                 }
                 //delete
-                else if (e.ColumnIndex == 3)
+                else if (dgvVocabulary.Columns[e.ColumnIndex].Name == "delete")
                 {
                     if (this.ShowMessageBox(string.Format("Do you want to delete: {0}?", selectedRow.Cells["written"].Value), "Confirmation", MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes)
                     {
