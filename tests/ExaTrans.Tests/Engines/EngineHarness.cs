@@ -24,12 +24,8 @@ namespace ExaTrans.Tests.Engines
 
         public EngineHarness()
         {
+            // The fixture's configuration turns on the Dragon options these tests run through.
             Exa = new ExaServerFixture();
-            // The options are read-only fields the JIT folds into the methods that read them, so
-            // they are set once, before any Dragon form runs: the mic on at load, the voice
-            // menu, the player's mic switching and saving the profile at close.
-            foreach (var option in new[] { "MicOn", "OpalCommands", "MicOnOff", "SaveDragonProfile" })
-                typeof(ExaTx).Assembly.GetType("VALDATOR.ExaTrans.WinApp.Common.Options").GetField(option).SetValue(null, true);
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", registry);
             using (var key = Registry.ClassesRoot.CreateSubKey(DragonKey + "\\LocalServer32"))
                 key.SetValue("", "natspeak.exe");
@@ -48,12 +44,32 @@ namespace ExaTrans.Tests.Engines
         }
 
         /// <summary>Opens the editor as the launch URL with these engine fields does.</summary>
-        public ExaTx Open(string engineFields)
+        public ExaTx Open(string engineFields) => OnThisThread(() =>
         {
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             var form = new ExaTx { rawUrl = Exa.LaunchUrl(1001, 501, 801, "DRFT").Replace("tag=other", engineFields) };
             form.Show();
             return form;
+        });
+
+        /// <summary>
+        /// Runs start (e.g. making and showing an editor) with what it posts - a worker's
+        /// completion, the speech stand-ins' events - sent to this thread, which Pump runs. Mono's
+        /// WindowsFormsSynchronizationContext posts to one control, made on the thread that built
+        /// the process's first control: in a full run another test's thread. Controls made
+        /// meanwhile would put that context back.
+        /// </summary>
+        public static T OnThisThread<T>(Func<T> start)
+        {
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+            try
+            {
+                SynchronizationContext.SetSynchronizationContext(new ThisThread());
+                return start();
+            }
+            finally
+            {
+                WindowsFormsSynchronizationContext.AutoInstall = true;
+            }
         }
 
         public static bool Pump(Func<bool> done, int milliseconds = 10000)
@@ -95,6 +111,14 @@ namespace ExaTrans.Tests.Engines
             Environment.SetEnvironmentVariable("STUB_SPEECH_FILE", null);
             File.Delete(speechFile);
             Exa.Dispose();
+        }
+
+        private sealed class ThisThread : SynchronizationContext
+        {
+            private readonly Control marshal = new Control();
+            public ThisThread() { marshal.CreateControl(); }
+            public override void Post(SendOrPostCallback d, object state) => marshal.BeginInvoke(d, state);
+            public override void Send(SendOrPostCallback d, object state) => marshal.Invoke(d, state);
         }
 
         private sealed class Restore : IDisposable
