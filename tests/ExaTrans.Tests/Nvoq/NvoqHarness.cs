@@ -78,14 +78,16 @@ namespace ExaTrans.Tests.Nvoq
         /// <summary>Opens the editor on study 1001 as an nVoq launch URL does.</summary>
         public ExaTx Open()
         {
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             // The app has one editor; the microphone's buttons go to the one opened last.
             var microphone = typeof(ExaTx).Assembly.GetType("VALDATOR.ExaTrans.WinApp.Microphones.Microphone");
             foreach (var name in new[] { "ButtonPress", "ButtonRelease" })
                 microphone.GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            var form = new ExaTx { rawUrl = Exa.LaunchUrl(1001, 501, 801, "DRFT").Replace("tag=other", NvoqFields) };
-            form.Show();
-            return form;
+            return EngineHarness.OnThisThread(() =>
+            {
+                var form = new ExaTx { rawUrl = Exa.LaunchUrl(1001, 501, 801, "DRFT").Replace("tag=other", NvoqFields) };
+                form.Show();
+                return form;
+            });
         }
 
         /// <summary>

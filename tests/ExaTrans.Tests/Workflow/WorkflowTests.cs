@@ -41,30 +41,17 @@ namespace ExaTrans.Tests.Workflow
             {
                 [1001] = (501, 801, "DRFT"), [1002] = (502, 802, "APP"), [1004] = (502, 804, "UNR")
             }[study];
-            form = new ExaTx
+            // As under Application.Run, the form's async saves continue on its own thread.
+            return form = EngineHarness.OnThisThread(() =>
             {
-                rawUrl = exa.LaunchUrl(study, seed.patient, seed.order, seed.status).Replace("user_type=PR", "user_type=" + userType).Replace("tag=other", "tag=" + tag)
-            };
-            before?.Invoke(form);
-            form.Show();
-            // As under Application.Run, the form's async saves continue on its own thread (Mono's
-            // WindowsFormsSynchronizationContext would post to the first thread that made one).
-            SynchronizationContext.SetSynchronizationContext(new FormContext(form));
-            return form;
-        }
-
-        private sealed class FormContext : SynchronizationContext
-        {
-            private readonly Control ui;
-
-            public FormContext(Control ui)
-            {
-                this.ui = ui;
-            }
-
-            public override void Post(SendOrPostCallback d, object state) => ui.BeginInvoke(d, state);
-
-            public override void Send(SendOrPostCallback d, object state) => ui.Invoke(d, state);
+                var opened = new ExaTx
+                {
+                    rawUrl = exa.LaunchUrl(study, seed.patient, seed.order, seed.status).Replace("user_type=PR", "user_type=" + userType).Replace("tag=other", "tag=" + tag)
+                };
+                before?.Invoke(opened);
+                opened.Show();
+                return opened;
+            });
         }
 
         private T Field<T>(string name) => EngineHarness.Field<T>(form, name);
