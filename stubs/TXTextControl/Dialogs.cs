@@ -29,8 +29,10 @@ namespace TXTextControl
                     tc.Select(i, text.Text.Length);
                     tc.InputPosition.ScrollTo();
                 };
+                var close = new Button { Location = new Point(260, 38), Text = "Close", Width = 90, DialogResult = DialogResult.Cancel };
                 f.AcceptButton = next;
-                f.Controls.AddRange(new Control[] { text, matchCase, next });
+                f.CancelButton = close;
+                f.Controls.AddRange(new Control[] { text, matchCase, next, close });
                 f.ShowDialog(tc.FindForm());
             }
         }

@@ -262,6 +262,7 @@ namespace TXTextControl
                 return;
             }
             Edit(Box.Undo);
+            Box.Invalidate();
         }
 
         internal void ClearUndo()

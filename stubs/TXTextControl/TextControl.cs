@@ -54,7 +54,7 @@ namespace TXTextControl
 
         public void Undo() => Doc.Undo();
 
-        public void Redo() => Doc.Edit(Doc.Box.Redo);
+        public void Redo() { Doc.Edit(Doc.Box.Redo); Doc.Box.Invalidate(); }
 
         public void Cut() => Doc.Box.Cut();
 
