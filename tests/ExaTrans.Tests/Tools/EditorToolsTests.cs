@@ -35,10 +35,12 @@ namespace ExaTrans.Tests.Tools
 
         private ExaTx Open(string extra = "")
         {
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-            var form = new ExaTx { rawUrl = exa.LaunchUrl(1001, 501, 801, "DRFT") + extra };
-            form.Show();
-            return form;
+            return ExaTrans.Tests.Engines.EngineHarness.OnThisThread(() =>
+            {
+                var form = new ExaTx { rawUrl = exa.LaunchUrl(1001, 501, 801, "DRFT") + extra };
+                form.Show();
+                return form;
+            });
         }
 
         /// <summary>A click on a control, as the mouse gives it (pictures have no PerformClick).</summary>
