@@ -127,7 +127,7 @@ namespace ExaTrans.Tests.Tools
                     if (dialog.Text == "Find")
                     {
                         dialog.Controls.OfType<TextBox>().Single().Text = "lower lobe";
-                        dialog.Controls.OfType<Button>().Single().PerformClick();
+                        dialog.Controls.OfType<Button>().Single(b => b.Text == "Find next").PerformClick();
                     }
                 });
 
