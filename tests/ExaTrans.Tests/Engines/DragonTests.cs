@@ -112,22 +112,13 @@ namespace ExaTrans.Tests.Engines
             using (var form = engines.Open(Dragon))
             {
                 Assert.True(Loaded(form));
-                var shown = new System.Collections.Generic.List<string>();
-                var closer = new Timer { Interval = 100 };
-                closer.Tick += (s, e) =>
-                {
-                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f != form).ToList())
-                    {
-                        shown.Add((string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(box));
-                        box.Close();
-                    }
-                };
-                closer.Start();
                 var options = Field<Control>(form, "userSettingsControl");
                 ((TabControl)options.Parent.Parent).SelectedTab = (TabPage)options.Parent;
-                foreach (var name in new[] { "Add New User", "Add New Command", "Command Browser", "Options" })
-                    FindButton(options, name).PerformClick();
-                closer.Stop();
+                var shown = Answering(DialogResult.OK, () =>
+                {
+                    foreach (var name in new[] { "Add New User", "Add New Command", "Command Browser", "Options" })
+                        FindButton(options, name).PerformClick();
+                });
                 Assert.Equal(new[] { "Add New User", "Add New Command", "Command Browser", "Options" }.Select(d => "Dragon dialog: " + d), shown);
                 form.Close();
             }

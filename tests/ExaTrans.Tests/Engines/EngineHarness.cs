@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -70,6 +71,36 @@ namespace ExaTrans.Tests.Engines
             {
                 WindowsFormsSynchronizationContext.AutoInstall = true;
             }
+        }
+
+        /// <summary>
+        /// Runs the action while answering every message box (and closing every other dialog)
+        /// that opens meanwhile; returns what the boxes said or which forms opened.
+        /// </summary>
+        public static List<string> Answering(DialogResult answer, Action action)
+        {
+            var shown = new List<string>();
+            var own = Application.OpenForms.Cast<Form>().ToList();
+            var closer = new System.Windows.Forms.Timer { Interval = 100 };
+            closer.Tick += (s, e) =>
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => !own.Contains(f)).ToList())
+                {
+                    shown.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(box) ?? box.GetType().Name);
+                    box.DialogResult = answer;
+                    box.Close();
+                }
+            };
+            closer.Start();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                closer.Stop();
+            }
+            return shown;
         }
 
         public static bool Pump(Func<bool> done, int milliseconds = 10000)

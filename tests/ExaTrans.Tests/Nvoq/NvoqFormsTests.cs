@@ -24,35 +24,6 @@ namespace ExaTrans.Tests.Nvoq
             new nVoqApiCall().SetnVoqParams("nvoquser", "nvoqpass", $"http://127.0.0.1:{nvoq.HttpPort}/api");
         }
 
-        /// <summary>
-        /// Runs the action while answering every message box (and closing every other dialog)
-        /// that opens over the given forms; returns what the boxes said or which forms opened.
-        /// </summary>
-        private static List<string> Answering(Action action, DialogResult answer, params Form[] own)
-        {
-            var shown = new List<string>();
-            var closer = new Timer { Interval = 100 };
-            closer.Tick += (s, e) =>
-            {
-                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => !own.Contains(f)).ToList())
-                {
-                    var text = box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(box);
-                    shown.Add((string)text ?? box.GetType().Name);
-                    box.DialogResult = answer;
-                    box.Close();
-                }
-            };
-            closer.Start();
-            try
-            {
-                action();
-            }
-            finally
-            {
-                closer.Stop();
-            }
-            return shown;
-        }
 
         private static List<string> Column(DataGridView grid, string name) =>
             grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[name].Value?.ToString()).ToList();
@@ -70,11 +41,11 @@ namespace ExaTrans.Tests.Nvoq
             {
                 var options = Field<Control>(form, "userSettingsControl");
                 ((TabControl)options.Parent.Parent).SelectedTab = (TabPage)options.Parent;
-                var opened = Answering(() =>
+                var opened = Engines.EngineHarness.Answering(DialogResult.Cancel, () =>
                 {
                     foreach (var name in new[] { "Vocabulary", "Substitutions" })
                         Engines.EngineHarness.FindButton(options, name).PerformClick();
-                }, DialogResult.Cancel, form);
+                });
 
                 Assert.Equal(new[] { "VocabularyList", "Substitutions" }, opened);
                 form.Close();
@@ -92,19 +63,19 @@ namespace ExaTrans.Tests.Nvoq
 
                 Field<TextBox>(form, "txtWritten").Text = "Hemangioma";
                 Field<TextBox>(form, "txtSoundsLike").Text = "hem angioma";
-                Assert.Equal(new[] { "Vocabulary updated" }, Answering(() => Field<Button>(form, "btnSave").PerformClick(), DialogResult.OK, form));
+                Assert.Equal(new[] { "Vocabulary updated" }, Engines.EngineHarness.Answering(DialogResult.OK, () => Field<Button>(form, "btnSave").PerformClick()));
                 Assert.Equal(new[] { "Dr. Reader", "Hemangioma" }, Column(grid, "written"));
 
                 ClickLink(form, grid, "dgvVocabulary_CellContentClick", "Edit", 1);
                 Assert.Equal("Update", Field<Button>(form, "btnSave").Text);
                 Field<TextBox>(form, "txtSoundsLike").Text = "hemangioma";
-                Answering(() => Field<Button>(form, "btnSave").PerformClick(), DialogResult.OK, form);
+                Engines.EngineHarness.Answering(DialogResult.OK, () => Field<Button>(form, "btnSave").PerformClick());
                 Assert.Equal(new[] { "doctor reader", "hemangioma" }, Column(grid, "soundsLike"));
 
-                Answering(() => ClickLink(form, grid, "dgvVocabulary_CellContentClick", "Delete", 1), DialogResult.Yes, form);
+                Engines.EngineHarness.Answering(DialogResult.Yes, () => ClickLink(form, grid, "dgvVocabulary_CellContentClick", "Delete", 1));
                 Assert.Equal(new[] { "Dr. Reader" }, Column(grid, "written"));
 
-                Answering(() => form.ImportData(new[] { "written,soundsLike,id", "Dr. Reader,doctor reader,v1", "\"Kerley B\",kerley bee," }), DialogResult.OK, form);
+                Engines.EngineHarness.Answering(DialogResult.OK, () => form.ImportData(new[] { "written,soundsLike,id", "Dr. Reader,doctor reader,v1", "\"Kerley B\",kerley bee," }));
                 Assert.Equal(new[] { "Dr. Reader", "Kerley B" }, Column(grid, "written"));
 
                 Field<RadioButton>(form, "rdbOrganization").Checked = true;
@@ -125,13 +96,13 @@ namespace ExaTrans.Tests.Nvoq
 
                 Field<TextBox>(form, "txtOriginal").Text = "c t";
                 Field<TextBox>(form, "txtReplacement").Text = "CT";
-                Answering(() => Field<Button>(form, "btnSave").PerformClick(), DialogResult.OK, form);
+                Engines.EngineHarness.Answering(DialogResult.OK, () => Field<Button>(form, "btnSave").PerformClick());
                 ClickLink(form, grid, "dgvSubstitutions_CellContentClick", "Edit", 1);
                 Field<TextBox>(form, "txtReplacement").Text = "CT scan";
-                Answering(() => Field<Button>(form, "btnSave").PerformClick(), DialogResult.OK, form);
+                Engines.EngineHarness.Answering(DialogResult.OK, () => Field<Button>(form, "btnSave").PerformClick());
                 Assert.Equal(new[] { "X-ray", "CT scan" }, Column(grid, "replacement"));
 
-                Answering(() => ClickLink(form, grid, "dgvSubstitutions_CellContentClick", "Delete", 0), DialogResult.Yes, form);
+                Engines.EngineHarness.Answering(DialogResult.Yes, () => ClickLink(form, grid, "dgvSubstitutions_CellContentClick", "Delete", 0));
                 Assert.Equal(new[] { "CT scan" }, Column(grid, "replacement"));
                 form.Close();
             }

@@ -29,7 +29,7 @@ namespace ExaTrans.Tests.Workflow
         {
             SynchronizationContext.SetSynchronizationContext(context);
             if (form != null && !form.IsDisposed)
-                Answering(DialogResult.OK, () => form.Close());
+                EngineHarness.Answering(DialogResult.OK, () => form.Close());
             form?.Dispose();
             askFlag.Dispose();
             exa.Dispose();
@@ -65,35 +65,8 @@ namespace ExaTrans.Tests.Workflow
             typeof(ExaTx).GetField("bTxChanged", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, true);
         }
 
-        /// <summary>Runs the action while answering every message box; returns what the boxes said.</summary>
-        private static List<string> Answering(DialogResult answer, Action action)
-        {
-            var shown = new List<string>();
-            var own = Application.OpenForms.Cast<Form>().ToList();
-            var closer = new System.Windows.Forms.Timer { Interval = 100 };
-            closer.Tick += (s, e) =>
-            {
-                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => !own.Contains(f)).ToList())
-                {
-                    shown.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(box) ?? box.GetType().Name);
-                    box.DialogResult = answer;
-                    box.Close();
-                }
-            };
-            closer.Start();
-            try
-            {
-                action();
-            }
-            finally
-            {
-                closer.Stop();
-            }
-            return shown;
-        }
-
         private List<string> Click(string button, DialogResult answer = DialogResult.Yes) =>
-            Answering(answer, () => Field<Button>(button).PerformClick());
+            EngineHarness.Answering(answer, () => Field<Button>(button).PerformClick());
 
         /// <summary>
         /// What the server holds for the study: its status, whether it is locked, and its latest
@@ -232,7 +205,7 @@ namespace ExaTrans.Tests.Workflow
             Open(1001, tag: "dragon");
             Type(" By keyboard.");
             var editor = EngineHarness.ReportEditor(form);
-            Answering(DialogResult.Yes, () =>
+            EngineHarness.Answering(DialogResult.Yes, () =>
                 typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(editor, new object[] { new KeyEventArgs(keys) }));
 
             var stored = Stored(1001);
@@ -300,8 +273,8 @@ namespace ExaTrans.Tests.Workflow
             Open(1001);
             var reply = RemoteCall.Send($"http://127.0.0.1:{exa.Port}/api/ext/study_transcription/1001?session=expired", "", "GET", "csrf-tk-3f8a21", "csrf-ck-91c4d7");
 
-            Assert.Equal(new[] { "Session Expired. Please re-login." }, Answering(DialogResult.OK, () => form.CheckSession(reply, false)));
-            Assert.Empty(Answering(DialogResult.OK, () => form.CheckSession("{\"err\":null}", false)));
+            Assert.Equal(new[] { "Session Expired. Please re-login." }, EngineHarness.Answering(DialogResult.OK, () => form.CheckSession(reply, false)));
+            Assert.Empty(EngineHarness.Answering(DialogResult.OK, () => form.CheckSession("{\"err\":null}", false)));
         }
 
         [Fact]

@@ -238,6 +238,27 @@ namespace VALDATOR.ExaTrans.WinApp
         }
 
         /// <summary>
+        /// Tells the user why the server refused a template insert or update; on success reloads
+        /// the templates and closes the Template Manager.
+        /// </summary>
+        private void TemplateChanged(string result, string success, string failure)
+        {
+            if (result == "EXISTS")
+            {
+                this.ShowMessageBox("A template with this name already exists.");
+            }
+            else if (result != success)
+            {
+                this.ShowMessageBox(failure);
+            }
+            else
+            {
+                LoadTemplates(cmbTemplate);
+                pnlTemplate.Visible = false;
+            }
+        }
+
+        /// <summary>
         /// Creates a template from the editor's report, with the name, macro keyword and
         /// modalities of the New page.
         /// </summary>
@@ -254,18 +275,7 @@ namespace VALDATOR.ExaTrans.WinApp
                 textControl1.Save(out string content, TXTextControl.StringStreamType.RichTextFormat, new TXTextControl.SaveSettings());
                 var result = api.SaveReportTemplate(TranscriptionObj.host_name, TranscriptionObj.company_id, TranscriptionObj.user_id, content,
                     txtTemplateName.Text.Trim(), true, false, CheckedModalities(chkModalityAddList), txtMacroKeyword.Text.Trim());
-                if (result == "EXISTS")
-                {
-                    this.ShowMessageBox("A template with this name already exists.");
-                    return;
-                }
-                if (result != "INSERT")
-                {
-                    this.ShowMessageBox("Unable to save the template.");
-                    return;
-                }
-                LoadTemplates(cmbTemplate);
-                pnlTemplate.Visible = false;
+                TemplateChanged(result, "INSERT", "Unable to save the template.");
             }
             catch (Exception ex)
             {
@@ -291,18 +301,7 @@ namespace VALDATOR.ExaTrans.WinApp
                 textControl1.Save(out string content, TXTextControl.StringStreamType.RichTextFormat, new TXTextControl.SaveSettings());
                 var result = api.UpdateReportTemplate(TranscriptionObj.host_name, TranscriptionObj.company_id, TranscriptionObj.user_id, content,
                     item.Name, true, false, Convert.ToInt64(item.Id), CheckedModalities(chkModalityUpdateList), txtMacroKeywordUpdate.Text.Trim());
-                if (result == "EXISTS")
-                {
-                    this.ShowMessageBox("A template with this name already exists.");
-                    return;
-                }
-                if (result != "UPDATE")
-                {
-                    this.ShowMessageBox("Unable to update the template.");
-                    return;
-                }
-                LoadTemplates(cmbTemplate);
-                pnlTemplate.Visible = false;
+                TemplateChanged(result, "UPDATE", "Unable to update the template.");
             }
             catch (Exception ex)
             {
