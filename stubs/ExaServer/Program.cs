@@ -21,7 +21,7 @@ var builder = WebApplication.CreateBuilder(args);
 if (string.IsNullOrEmpty(builder.Configuration["urls"]))
     builder.WebHost.UseUrls("http://127.0.0.1:5080");
 var app = builder.Build();
-var store = Store.Load(Path.Combine(AppContext.BaseDirectory, "seed.json"));
+var store = Store.Load(builder.Configuration["seed"] ?? Path.Combine(AppContext.BaseDirectory, "seed.json"));
 
 // Registers one route: reads query and form, checks session and CSRF, then runs the handler
 // under the store lock.

@@ -18,9 +18,9 @@ namespace ExaTrans.Tests.Engines
         }
 
         [Fact]
-        public void DictatedPhrasesLandInTheReportUntilTheEditorClosesTheSession()
+        public void DictatedPhrasesLandInTheReportAndAreApprovedUntilTheEditorClosesTheSession()
         {
-            engines.Say("no acute process", "stable");
+            engines.Say("Heart size is normal.", "No focal consolidation.", "Impression stable chest.");
             int started = 0, stopped = 0;
             RecordingStarted onStart = () => started++;
             RecordingStopped onStop = () => stopped++;
@@ -28,14 +28,23 @@ namespace ExaTrans.Tests.Engines
             SharedSession.RecordingStopped += onStop;
             try
             {
-                // The organisation token travels base64-encoded in the D360 field.
-                using (var form = engines.Open("tag=&username=drsmith&D360=" + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("org-token-nsi"))))
+                // The organisation token travels base64-encoded in the D360 field; study 1004 has no report yet.
+                using (var form = engines.Open("tag=&username=drsmith&D360=" + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("org-token-nsi")),
+                    engines.Exa.LaunchUrl(1004, 502, 804, "UNR")))
                 {
                     Assert.True(Pump(() => stopped == 1));
                     Assert.Equal(1, started);
                     Assert.Equal(new System.Drawing.Point(100, 100), typeof(Nuance.SpeechAnywhere.WindowsForms.SpeechBar.SharedSpeechBar)
                         .GetProperty("InitialPosition", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null));
-                    Assert.EndsWith("IMPRESSION: no acute process stable", ReportEditor(form).Text);
+                    Assert.Equal("Heart size is normal. No focal consolidation. Impression stable chest.", ReportEditor(form).Text);
+                    Assert.Equal("W - 10", Field<System.Windows.Forms.Label>(form, "lblWordCount").Text);
+                    // Dictation alone makes the report one that may be approved (the flag question, as
+                    // the workflow tests ask it, answered Yes).
+                    using (Option("CheckFlagBeforeApprove", true))
+                        Assert.DoesNotContain("Cannot create blank reports", Answering(System.Windows.Forms.DialogResult.Yes, () => Field<System.Windows.Forms.Button>(form, "btnApprove").PerformClick()));
+                    var stored = engines.Exa.Stored(1004);
+                    Assert.Equal("APP", stored.status);
+                    Assert.Contains("No focal consolidation. Impression stable chest.", stored.report);
                     form.Close();
                 }
                 // The session is closed: a controller can no longer open on it.

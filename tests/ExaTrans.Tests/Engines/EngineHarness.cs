@@ -44,10 +44,10 @@ namespace ExaTrans.Tests.Engines
             engine.GetField("heard", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
         }
 
-        /// <summary>Opens the editor as the launch URL with these engine fields does.</summary>
-        public ExaTx Open(string engineFields) => OnThisThread(() =>
+        /// <summary>Opens the editor as the launch URL (study 1001's by default) with these engine fields does.</summary>
+        public ExaTx Open(string engineFields, string launchUrl = null) => OnThisThread(() =>
         {
-            var form = new ExaTx { rawUrl = Exa.LaunchUrl(1001, 501, 801, "DRFT").Replace("tag=other", engineFields) };
+            var form = new ExaTx { rawUrl = (launchUrl ?? Exa.LaunchUrl(1001, 501, 801, "DRFT")).Replace("tag=other", engineFields) };
             form.Show();
             return form;
         });

@@ -33,11 +33,11 @@ namespace ExaTrans.Tests.Tools
                     System.IO.File.Copy(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file), System.IO.Path.Combine(program, file));
         }
 
-        private ExaTx Open(string extra = "")
+        private ExaTx Open(string extra = "", ExaServerFixture server = null)
         {
             return ExaTrans.Tests.Engines.EngineHarness.OnThisThread(() =>
             {
-                var form = new ExaTx { rawUrl = exa.LaunchUrl(1001, 501, 801, "DRFT") + extra };
+                var form = new ExaTx { rawUrl = (server ?? exa).LaunchUrl(1001, 501, 801, "DRFT") + extra };
                 form.Show();
                 return form;
             });
@@ -316,17 +316,21 @@ namespace ExaTrans.Tests.Tools
             Assert.Equal(Color.LightGreen, skipped.BackColor);
         }
 
-        [Fact]
-        public void VersionLabelIsRedWhenTheServersVersionIsNewerAndAClickOffersIt()
+        /// <summary>The program carries 3.0.0.0, the seed's version; a newer one on the server turns the label red.</summary>
+        [Theory]
+        [InlineData("3.0.0.0", false)]
+        [InlineData("3.1.0.0", true)]
+        public void VersionLabelIsRedWhenTheServersVersionIsNewerAndAClickOffersIt(string serverVersion, bool newer)
         {
-            using (var form = Open())
+            using (var server = new ExaServerFixture(seed => seed.Replace("\"exatrans_version\": \"3.0.0.0\"", $"\"exatrans_version\": \"{serverVersion}\"")))
+            using (var form = Open(server: server))
             {
                 var label = Field<Label>(form, "lblVersion");
-                // The program carries no version (0.0.0.0); the stand-in's server has 3.0.0.0.
-                Assert.Equal(Color.Red, label.BackColor);
-                Assert.True(form.needsUpdate);
+                Assert.Equal("3.0.0.0", label.Text);
+                Assert.Equal(newer, label.BackColor == Color.Red);
+                Assert.Equal(newer, form.needsUpdate);
                 var offered = WithDialogs(form, () => Click(label));
-                Assert.Single(offered);
+                Assert.Equal(newer ? 1 : 0, offered.Count);
                 form.Close();
             }
         }

@@ -68,21 +68,16 @@ namespace ExaTrans.Tests.Workflow
         private List<string> Click(string button, DialogResult answer = DialogResult.Yes) =>
             EngineHarness.Answering(answer, () => Field<Button>(button).PerformClick());
 
-        /// <summary>
-        /// What the server holds for the study: its status, whether it is locked, and its latest
-        /// report (the newest addendum, else the main report) with that report's addendum number.
-        /// </summary>
-        private (string status, bool locked, string report, int addendum) Stored(long study)
-        {
-            var json = RemoteCall.Send($"http://127.0.0.1:{exa.Port}/api/ext/study_transcription/{study}?session=base-7e61b0a3", "", "GET", "csrf-tk-3f8a21", "csrf-ck-91c4d7");
-            var found = JSONParser.JsonToObj<StudyRoot>(json).response;
-            var api = new ApiCalls { basesessionId = "base-7e61b0a3", csrfToken = "csrf-tk-3f8a21", csrfCookie = "csrf-ck-91c4d7" };
-            bool locked = api.getLockTranscription($"http://127.0.0.1:{exa.Port}", study).Any(l => l.study_id == study);
-            var latest = found.transcription.FirstOrDefault();
-            return (found.study_status, locked, latest?.transcription_data ?? "", latest?.addendum_no ?? 0);
-        }
+        private (string status, bool locked, string report, int addendum) Stored(long study) => exa.Stored(study);
 
-        private bool Left() => EngineHarness.ReportEditor(form).Text == "" && !Field<Button>("btnSave").Enabled && !Field<Button>("btnApprove").Enabled;
+        /// <summary>Every button that can save or change the study, on all four action pages and the wet-read page.</summary>
+        private static readonly string[] ActionButtons =
+        {
+            "btnApprove", "btnApproveNext", "btnDoNotApprove", "btnSave", "btnSkip", "btnPrelimApprove", "btnSubmitForReview", "btnSubmitForReviewNext",
+            "btnTranSave", "btnSkipTrans", "btnAddAddendRad", "btnAddendApprove", "btnAddendSaveRad", "btnAddAddendTrans", "btnAddendTransSave", "btnAddendSR", "button1"
+        };
+
+        private bool Left() => EngineHarness.ReportEditor(form).Text == "" && !ActionButtons.Any(b => Field<Button>(b).Enabled);
 
         [Theory]
         [InlineData("PR", "btnSave")]
@@ -127,6 +122,9 @@ namespace ExaTrans.Tests.Workflow
             Assert.Contains("Signed off.", stored.report);
             Assert.False(stored.locked);
             Assert.True(Left());
+            // A save pressed after leaving stores nothing over the closed report.
+            Click(userType == "TR" ? "btnTranSave" : "btnSave");
+            Assert.Equal(stored, Stored(1001));
         }
 
         /// <summary>
@@ -194,6 +192,7 @@ namespace ExaTrans.Tests.Workflow
             Assert.Equal((1, status), (stored.addendum, stored.status));
             Assert.Contains("the prior. Unchanged.", stored.report);
             Assert.False(stored.locked);
+            Assert.True(Left());
         }
 
         /// <summary>Study 1001 is a CT; the seed's CT viewer tools are approve Ctrl+1 and save Ctrl+3.</summary>

@@ -478,7 +478,12 @@ namespace VALDATOR.ExaTrans.WinApp
                 Nuance.SpeechAnywhere.WindowsForms.SpeechBar.SharedSpeechBar.SetInitialPosition(100, 100, true, true);
                 OpenSharedSession();
 
-                myTxControls = new CustomTxTextControl[] { new CustomTxTextControl(textControl1) };
+                // Dictated text counts as an edit, as Dragon's MakeChanges does: recounted and marked changed.
+                myTxControls = new CustomTxTextControl[] { new CustomTxTextControl(textControl1, () =>
+                {
+                    CountCalc();
+                    bTxChanged = TranscriptionObj.bTxChanged = true;
+                }) };
 
                 InitializeVuiController();
             }

@@ -761,6 +761,8 @@ namespace VALDATOR.ExaTrans.WinApp
                     btnApprove.Enabled = btnApproveNext.Enabled = chkEnableApprovals.Checked;
                     btnDoNotApprove.Enabled = btnSave.Enabled = true;
                     btnSkip.Enabled = btnPrelimApprove.Enabled = true;
+                    btnSubmitForReview.Enabled = btnSubmitForReviewNext.Enabled = btnTranSave.Enabled = btnSkipTrans.Enabled = true;
+                    btnAddAddendRad.Enabled = btnAddAddendTrans.Enabled = btnAddendTransSave.Enabled = btnAddendSR.Enabled = button1.Enabled = true;
 
                     if (grpIsPreread)
                     {
@@ -866,6 +868,8 @@ namespace VALDATOR.ExaTrans.WinApp
             btnDoNotApprove.Enabled = btnSave.Enabled = false;
             btnSkip.Enabled = btnPrelimApprove.Enabled = false;
             btnAddendApprove.Enabled = btnAddendSaveRad.Enabled = false;
+            btnSubmitForReview.Enabled = btnSubmitForReviewNext.Enabled = btnTranSave.Enabled = btnSkipTrans.Enabled = false;
+            btnAddAddendRad.Enabled = btnAddAddendTrans.Enabled = btnAddendTransSave.Enabled = btnAddendSR.Enabled = button1.Enabled = false;
         }
 
         /// <summary>

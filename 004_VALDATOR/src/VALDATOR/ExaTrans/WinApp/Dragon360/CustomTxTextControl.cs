@@ -7,15 +7,18 @@ namespace VALDATOR.ExaTrans.WinApp.Dragon360
     /// <summary>
     /// Lets the DS360 speech session read and write the report editor: its text, its selection
     /// and replacing the selection with recognised text. Every call runs on the editor's UI
-    /// thread, waiting for the result when it comes from another thread.
+    /// thread, waiting for the result when it comes from another thread. Text it writes is
+    /// handed to textChanged, as the editor's other engines report their edits.
     /// </summary>
     public class CustomTxTextControl : ICustomTextControl
     {
         private readonly TextControl textControl;
+        private readonly Action textChanged;
 
-        public CustomTxTextControl(TextControl textControl)
+        public CustomTxTextControl(TextControl textControl, Action textChanged)
         {
             this.textControl = textControl ?? throw new ArgumentNullException(nameof(textControl));
+            this.textChanged = textChanged;
         }
 
         public string GetText() => OnUiThread(() => textControl.Text);
@@ -38,6 +41,7 @@ namespace VALDATOR.ExaTrans.WinApp.Dragon360
             OnUiThread(() =>
             {
                 textControl.Selection.Text = text ?? string.Empty;
+                textChanged?.Invoke();
                 return true;
             });
         }
