@@ -30,25 +30,26 @@ namespace TXTextControl
         internal PageSize PageSize = new PageSize();
         internal MeasuringUnit PageUnit;
 
-        // Undo actions: the document before BeginUndoAction, and the change count at EndUndoAction.
-        int changes, actionDepth;
-        UndoAction action;
-        readonly Stack<UndoAction> undoActions = new Stack<UndoAction>();
+        // Undo history of its own (not the RichTextBox's): each step is the document before and after one change.
+        int actionDepth;
+        UndoState action;
+        readonly Stack<UndoState[]> undoSteps = new Stack<UndoState[]>(), redoSteps = new Stack<UndoState[]>();
 
-        class UndoAction { internal string Rtf; internal int Start, Length, BeginChanges, EndChanges; }
+        class UndoState { internal string Rtf; internal int Start, Length; }
 
         internal TxDocument(bool withSections)
         {
-            Box.TextChanged += (s, e) => changes++;
+            ((EditorBox)Box).Doc = this;
             if (withSections) Sections = new SectionCollection();
         }
 
-        /// <summary>Runs a programmatic change; a read-only (ReadAndSelect) document still takes it.</summary>
+        /// <summary>Runs a programmatic change as one step of Undo; a read-only (ReadAndSelect) document still takes it.</summary>
         internal void Edit(Action change)
         {
             bool ro = Box.ReadOnly;
             Box.ReadOnly = false;
-            try { change(); } finally { Box.ReadOnly = ro; }
+            BeginUndoAction();
+            try { change(); } finally { Box.ReadOnly = ro; EndUndoAction(); }
         }
 
         internal string Text => Box.Text;
@@ -241,34 +242,53 @@ namespace TXTextControl
 
         internal void BeginUndoAction()
         {
-            if (actionDepth++ == 0) action = new UndoAction { Rtf = Box.Rtf, Start = Box.SelectionStart, Length = Box.SelectionLength, BeginChanges = changes };
+            if (actionDepth++ == 0) action = Snapshot();
         }
 
+        /// <summary>The outermost end records the change since BeginUndoAction as one step, if there is one.</summary>
         internal void EndUndoAction()
         {
-            if (actionDepth > 0 && --actionDepth == 0) { action.EndChanges = changes; undoActions.Push(action); }
+            if (actionDepth == 0 || --actionDepth > 0) return;
+            UndoState after = Snapshot();
+            if (after.Rtf == action.Rtf) return;
+            undoSteps.Push(new[] { action, after });
+            redoSteps.Clear();
         }
 
-        /// <summary>Undoes a whole undo action when it is the last change, else the RichTextBox's last step.</summary>
-        internal void Undo()
+        internal void Undo() => Step(undoSteps, redoSteps, 0);
+
+        internal void Redo() => Step(redoSteps, undoSteps, 1);
+
+        /// <summary>Moves the last step to the other stack and puts the document back as it was before (0) or after (1) it.</summary>
+        void Step(Stack<UndoState[]> from, Stack<UndoState[]> to, int side)
         {
-            if (undoActions.Count > 0 && undoActions.Peek().EndChanges == changes)
-            {
-                UndoAction a = undoActions.Pop();
-                SetRtf(a.Rtf, false);
-                Select(a.Start, a.Length);
-                // An action that ended right where this one began is the next to undo.
-                if (undoActions.Count > 0 && undoActions.Peek().EndChanges == a.BeginChanges) undoActions.Peek().EndChanges = changes;
-                return;
-            }
-            Edit(Box.Undo);
+            if (from.Count == 0) return;
+            UndoState[] step = from.Pop();
+            to.Push(step);
+            actionDepth++;
+            try { SetRtf(step[side].Rtf, false); Select(step[side].Start, step[side].Length); } finally { actionDepth--; }
             Box.Invalidate();
         }
 
         internal void ClearUndo()
         {
-            undoActions.Clear();
-            Box.ClearUndo();
+            undoSteps.Clear();
+            redoSteps.Clear();
+        }
+
+        /// <summary>The document with its selection. Mono's RichTextBox writes a character past \'ff as \'hhhh and
+        /// reads that back as other characters, so those are written as \uN? here.</summary>
+        UndoState Snapshot()
+        {
+            string rtf = Box.Rtf;
+            int at = 0;
+            foreach (char c in Box.Text.Where(ch => ch > 0xff))
+            {
+                string code = @"\'" + ((int)c).ToString("X");
+                if ((at = rtf.IndexOf(code, at, StringComparison.Ordinal)) < 0) break;
+                rtf = rtf.Substring(0, at) + @"\u" + (short)c + "?" + rtf.Substring(at + code.Length);
+            }
+            return new UndoState { Rtf = rtf, Start = Box.SelectionStart, Length = Box.SelectionLength };
         }
 
         // ---- layout: lines, characters, pages ------------------------------------------------
@@ -366,11 +386,30 @@ namespace TXTextControl
     }
 
     /// <summary>The RichTextBox of a document. The real control has no child controls, so code that colours every
-    /// child of a form (004's Theme) leaves the editor as it is: this box ignores colours set from outside.</summary>
+    /// child of a form (004's Theme) leaves the editor as it is: this box ignores colours set from outside.
+    /// A key or mouse-button message, with what the editor's handlers change on it, is one step of the document's
+    /// Undo; Ctrl+Z and Ctrl+Y undo and redo those steps.</summary>
     internal class EditorBox : RichTextBox
     {
+        internal TxDocument Doc;
+
         public override Color BackColor { get => base.BackColor; set { } }
         public override Color ForeColor { get => base.ForeColor; set { } }
+
+        protected override void WndProc(ref Message m)
+        {
+            bool input = m.Msg >= 0x100 && m.Msg <= 0x109 || m.Msg >= 0x201 && m.Msg <= 0x209;
+            if (input) Doc.BeginUndoAction();
+            try { base.WndProc(ref m); } finally { if (input) Doc.EndUndoAction(); }
+        }
+
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            if (!ReadOnly && keyData == (Keys.Control | Keys.Z)) Doc.Undo();
+            else if (!ReadOnly && keyData == (Keys.Control | Keys.Y)) Doc.Redo();
+            else return base.ProcessCmdKey(ref msg, keyData);
+            return true;
+        }
     }
 
     /// <summary>The selected range with its formatting; bound to a document, or a detached set of values that TextControl.Selection = applies.</summary>
@@ -542,7 +581,8 @@ namespace TXTextControl
                 if (TypeOf(p) != ListType.Numbered) return;
                 int n = value ? 1 : PreviousNumber(p) + 1;
                 int sel = doc.Box.SelectionStart, len = doc.Box.SelectionLength;
-                // Renumbers this paragraph and the numbered paragraphs that follow it directly.
+                // Renumbers this paragraph and the numbered paragraphs that follow it directly, as one step of Undo.
+                doc.BeginUndoAction();
                 while (p <= doc.Text.Length)
                 {
                     Match m = Numbered.Match(Head(p));
@@ -555,6 +595,7 @@ namespace TXTextControl
                     if (end < 0) break;
                     p = end + 1;
                 }
+                doc.EndUndoAction();
                 doc.Select(Math.Max(0, sel), len);
             }
         }

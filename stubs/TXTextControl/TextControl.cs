@@ -54,13 +54,13 @@ namespace TXTextControl
 
         public void Undo() => Doc.Undo();
 
-        public void Redo() { Doc.Edit(Doc.Box.Redo); Doc.Box.Invalidate(); }
+        public void Redo() => Doc.Redo();
 
-        public void Cut() => Doc.Box.Cut();
+        public void Cut() => Doc.Edit(Doc.Box.Cut);
 
         public void Copy() => Doc.Box.Copy();
 
-        public void Paste() => Doc.Box.Paste();
+        public void Paste() => Doc.Edit(Doc.Box.Paste);
 
         /// <summary>Shows the find dialog; each search starts after the selection and selects what it finds.</summary>
         public void Find() => Dialogs.Find(this);

@@ -79,28 +79,65 @@ namespace ExaTrans.Tests.Tools
             return titles;
         }
 
-        [Fact]
-        public void ToolbarUndoRedoAndAllCapsActOnTheReport()
+        /// <summary>A window message to the editor's text box, as the keyboard or mouse gives it.</summary>
+        private static void Send(Control box, int msg, int wParam, Point at = default(Point))
         {
+            var m = Message.Create(box.Handle, msg, (IntPtr)wParam, (IntPtr)(at.Y << 16 | at.X));
+            box.WindowTarget.OnMessage(ref m);
+        }
+
+        [Fact]
+        public void UndoAndRedoStepThroughMixedEditsExactlyAcrossASave()
+        {
+            using (Option("DragDropText", true))
             using (var form = Open())
             {
                 var editor = ReportEditor(form);
-                editor.Select(editor.Text.IndexOf("Patchy opacity"), "Patchy opacity".Length);
+                var box = (RichTextBox)editor.Controls[0];
+                Func<int, Point> at = i => box.GetPositionFromCharIndex(i) + new Size(2, 4);
+                var texts = new List<string> { editor.Text };
 
-                Click(Field<PictureBox>(form, "btnAllCaps"));
-                Assert.Contains("FINDINGS: PATCHY OPACITY in", editor.Text);
-                Assert.Equal("PATCHY OPACITY", editor.Selection.Text);
-
-                // All caps is one undo step.
-                Click(Field<PictureBox>(form, "picboxUndo"));
-                Assert.Contains("FINDINGS: Patchy opacity in", editor.Text);
-
+                // Typed at the end: each key is a step; the space autocorrects "teh".
                 editor.Select(editor.Text.Length, 0);
-                editor.Selection.Text = " Stable.";
-                Click(Field<PictureBox>(form, "picboxUndo"));
-                Assert.DoesNotContain("Stable.", editor.Text);
-                Click(Field<PictureBox>(form, "picboxRedo"));
-                Assert.EndsWith(" Stable.", editor.Text);
+                foreach (char key in "teh ")
+                {
+                    Send(box, 0x102, key);
+                    texts.Add(editor.Text);
+                }
+                Assert.EndsWith(" the ", editor.Text);
+
+                // "chest " dragged to the end (the caret is put where the pointer's move would, as
+                // the move handler keeps the option it was compiled with), ALL CAPS on "Patchy", a
+                // template at the caret.
+                int chest = editor.Text.IndexOf("chest ");
+                editor.Select(chest, "chest ".Length);
+                Send(box, 0x202, 0, at(chest));
+                Send(box, 0x201, 1, at(chest + 2));
+                editor.Select(editor.Text.Length, 0);
+                Send(box, 0x202, 0, at(editor.Text.Length));
+                texts.Add(editor.Text);
+                Assert.StartsWith("EXAM: CT without", editor.Text);
+                editor.Select(editor.Text.IndexOf("Patchy"), "Patchy".Length);
+                Click(Field<PictureBox>(form, "btnAllCaps"));
+                Assert.Equal("PATCHY", editor.Selection.Text);
+                texts.Add(editor.Text);
+                editor.Select(editor.Text.IndexOf("FINDINGS"), 0);
+                var templates = Field<ComboBox>(form, "cmbTemplate");
+                templates.SelectedItem = templates.Items.Cast<object>().First(i => i.ToString() == "Impression Only");
+                texts.Add(editor.Text);
+                Click(Field<Button>(form, "btnSave"));
+
+                for (int i = texts.Count - 2; i >= 0; i--)
+                {
+                    Click(Field<PictureBox>(form, "picboxUndo"));
+                    Assert.Equal(texts[i], editor.Text);
+                }
+                for (int i = 1; i < texts.Count; i++)
+                {
+                    Click(Field<PictureBox>(form, "picboxRedo"));
+                    Assert.Equal(texts[i], editor.Text);
+                }
+                Assert.Equal(8, texts.Distinct().Count());
                 form.Close();
             }
         }
