@@ -28,10 +28,14 @@ namespace ExaTrans.Tests.Nvoq
         private static List<string> Column(DataGridView grid, string name) =>
             grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[name].Value?.ToString()).ToList();
 
-        private static void ClickLink(Form form, DataGridView grid, string handler, string link, int row)
+        /// <summary>A left click on the link's word, given to the grid as the mouse's down and up messages.</summary>
+        private static void ClickLink(DataGridView grid, string link, int row)
         {
             int column = grid.Columns.Cast<DataGridViewColumn>().First(c => c is DataGridViewLinkColumn l && l.Text == link).Index;
-            Call(form, handler, grid, new DataGridViewCellEventArgs(column, row));
+            var cell = grid.GetCellDisplayRectangle(column, row, false);
+            var at = (IntPtr)(((cell.Y + cell.Height / 2) << 16) | (cell.X + 8));
+            foreach (int message in new[] { 0x201, 0x202 })
+                typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { Message.Create(grid.Handle, message, (IntPtr)1, at) });
         }
 
         [Fact]
@@ -60,19 +64,20 @@ namespace ExaTrans.Tests.Nvoq
                 form.Show();
                 var grid = Field<DataGridView>(form, "dgvVocabulary");
                 Assert.Equal(new[] { "Dr. Reader" }, Column(grid, "written"));
+                Assert.False(grid.Columns["id"].Visible);
 
                 Field<TextBox>(form, "txtWritten").Text = "Hemangioma";
                 Field<TextBox>(form, "txtSoundsLike").Text = "hem angioma";
                 Assert.Equal(new[] { "Vocabulary updated" }, Engines.EngineHarness.Answering(DialogResult.OK, () => Field<Button>(form, "btnSave").PerformClick()));
                 Assert.Equal(new[] { "Dr. Reader", "Hemangioma" }, Column(grid, "written"));
 
-                ClickLink(form, grid, "dgvVocabulary_CellContentClick", "Edit", 1);
+                ClickLink(grid, "Edit", 1);
                 Assert.Equal("Update", Field<Button>(form, "btnSave").Text);
                 Field<TextBox>(form, "txtSoundsLike").Text = "hemangioma";
                 Engines.EngineHarness.Answering(DialogResult.OK, () => Field<Button>(form, "btnSave").PerformClick());
                 Assert.Equal(new[] { "doctor reader", "hemangioma" }, Column(grid, "soundsLike"));
 
-                Engines.EngineHarness.Answering(DialogResult.Yes, () => ClickLink(form, grid, "dgvVocabulary_CellContentClick", "Delete", 1));
+                Engines.EngineHarness.Answering(DialogResult.Yes, () => ClickLink(grid, "Delete", 1));
                 Assert.Equal(new[] { "Dr. Reader" }, Column(grid, "written"));
 
                 Engines.EngineHarness.Answering(DialogResult.OK, () => form.ImportData(new[] { "written,soundsLike,id", "Dr. Reader,doctor reader,v1", "\"Kerley B\",kerley bee," }));
@@ -97,12 +102,14 @@ namespace ExaTrans.Tests.Nvoq
                 Field<TextBox>(form, "txtOriginal").Text = "c t";
                 Field<TextBox>(form, "txtReplacement").Text = "CT";
                 Engines.EngineHarness.Answering(DialogResult.OK, () => Field<Button>(form, "btnSave").PerformClick());
-                ClickLink(form, grid, "dgvSubstitutions_CellContentClick", "Edit", 1);
+                ClickLink(grid, "Edit", 1);
                 Field<TextBox>(form, "txtReplacement").Text = "CT scan";
                 Engines.EngineHarness.Answering(DialogResult.OK, () => Field<Button>(form, "btnSave").PerformClick());
                 Assert.Equal(new[] { "X-ray", "CT scan" }, Column(grid, "replacement"));
 
-                Engines.EngineHarness.Answering(DialogResult.Yes, () => ClickLink(form, grid, "dgvSubstitutions_CellContentClick", "Delete", 0));
+                Engines.EngineHarness.Answering(DialogResult.Yes, () => ClickLink(grid, "Delete", 0));
+                Assert.Equal(new[] { "CT scan" }, Column(grid, "replacement"));
+                Field<RadioButton>(form, "rdbAccount").PerformClick();
                 Assert.Equal(new[] { "CT scan" }, Column(grid, "replacement"));
                 form.Close();
             }

@@ -48,6 +48,7 @@ namespace VALDATOR.ExaTrans.WinApp
             this.dgvSubstitutions.Size = new System.Drawing.Size(504, 284);
             this.dgvSubstitutions.TabIndex = 19;
             this.dgvSubstitutions.CellContentClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dgvSubstitutions_CellContentClick);
+            this.dgvSubstitutions.CellFormatting += new System.Windows.Forms.DataGridViewCellFormattingEventHandler(this.dgvSubstitutions_CellFormatting);
             // 
             // rdbOrganization
             // 

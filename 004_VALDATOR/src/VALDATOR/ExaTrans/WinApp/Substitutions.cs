@@ -155,6 +155,16 @@ namespace VALDATOR.ExaTrans.WinApp
             btnSave.Text = "Save";
         }
 
+        private void dgvSubstitutions_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
+        {
+            // The link cells that Mono makes for bound rows lose UseColumnTextForLinkValue, so
+            // the columns' words are given here.
+            if (e.RowIndex >= 0 && dgvSubstitutions.Columns[e.ColumnIndex] is DataGridViewLinkColumn link)
+            {
+                e.Value = link.Text;
+            }
+        }
+
         private void dgvSubstitutions_CellContentClick(object sender, DataGridViewCellEventArgs e)
         {
             if (e.RowIndex < 0 || !(dgvSubstitutions.Columns[e.ColumnIndex] is DataGridViewLinkColumn))

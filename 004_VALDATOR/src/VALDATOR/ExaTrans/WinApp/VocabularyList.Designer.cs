@@ -52,6 +52,7 @@ namespace VALDATOR.ExaTrans.WinApp
             this.dgvVocabulary.Size = new System.Drawing.Size(504, 284);
             this.dgvVocabulary.TabIndex = 19;
             this.dgvVocabulary.CellContentClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dgvVocabulary_CellContentClick);
+            this.dgvVocabulary.CellFormatting += new System.Windows.Forms.DataGridViewCellFormattingEventHandler(this.dgvVocabulary_CellFormatting);
             // 
             // rdbOrganization
             // 

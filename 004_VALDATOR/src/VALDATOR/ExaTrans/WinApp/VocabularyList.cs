@@ -93,6 +93,9 @@ namespace VALDATOR.ExaTrans.WinApp
             // Set once the column is in the grid: Mono's link column needs its grid for these.
             deleteBtn.Text = "Delete";
             deleteBtn.UseColumnTextForLinkValue = true;
+            // Declared rather than generated, so the grid keeps it (hidden) when it binds again
+            // on being shown.
+            dgvVocabulary.Columns.Add(new DataGridViewTextBoxColumn { Name = "id", DataPropertyName = "id" });
 
             // Account level passes an empty organization id. Organization level passes the id
             // fetched by GetOrganizationId.
@@ -383,6 +386,16 @@ namespace VALDATOR.ExaTrans.WinApp
                     }
 
                 }
+            }
+        }
+
+        private void dgvVocabulary_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
+        {
+            // The link cells that Mono makes for bound rows lose UseColumnTextForLinkValue, so
+            // the columns' words are given here.
+            if (e.RowIndex >= 0 && dgvVocabulary.Columns[e.ColumnIndex] is DataGridViewLinkColumn link)
+            {
+                e.Value = link.Text;
             }
         }
         private PostResponse DeleteVocabulary(string rowId)
