@@ -114,6 +114,13 @@ namespace ExaTrans.Tests.Engines
             return done();
         }
 
+        /// <summary>A window message to a control, as the keyboard or mouse gives it.</summary>
+        public static void Send(Control control, int msg, int wParam, System.Drawing.Point at = default(System.Drawing.Point))
+        {
+            var m = Message.Create(control.Handle, msg, (IntPtr)wParam, (IntPtr)(at.Y << 16 | at.X));
+            control.WindowTarget.OnMessage(ref m);
+        }
+
         public static T Field<T>(object owner, string name) =>
             (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner);
 

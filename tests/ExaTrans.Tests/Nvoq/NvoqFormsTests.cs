@@ -33,9 +33,9 @@ namespace ExaTrans.Tests.Nvoq
         {
             int column = grid.Columns.Cast<DataGridViewColumn>().First(c => c is DataGridViewLinkColumn l && l.Text == link).Index;
             var cell = grid.GetCellDisplayRectangle(column, row, false);
-            var at = (IntPtr)(((cell.Y + cell.Height / 2) << 16) | (cell.X + 8));
+            var at = new System.Drawing.Point(cell.X + 8, cell.Y + cell.Height / 2);
             foreach (int message in new[] { 0x201, 0x202 })
-                typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { Message.Create(grid.Handle, message, (IntPtr)1, at) });
+                Engines.EngineHarness.Send(grid, message, 1, at);
         }
 
         [Fact]

@@ -79,13 +79,6 @@ namespace ExaTrans.Tests.Tools
             return titles;
         }
 
-        /// <summary>A window message to the editor's text box, as the keyboard or mouse gives it.</summary>
-        private static void Send(Control box, int msg, int wParam, Point at = default(Point))
-        {
-            var m = Message.Create(box.Handle, msg, (IntPtr)wParam, (IntPtr)(at.Y << 16 | at.X));
-            box.WindowTarget.OnMessage(ref m);
-        }
-
         [Fact]
         public void UndoAndRedoStepThroughMixedEditsExactlyAcrossASave()
         {
