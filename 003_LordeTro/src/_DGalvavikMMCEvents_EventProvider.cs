@@ -838,8 +838,8 @@ namespace LordeTro
         }
 
         /// <summary>
-        /// Calls Finalize directly, then SuppressFinalize, so the garbage collector does not run
-        /// the finalizer a second time for this instance.
+        /// Calls Finalize (an ordinary method here, not a finalizer), which unadvises every sink
+        /// and releases the connection point.
         /// </summary>
         public void Dispose()
         {
