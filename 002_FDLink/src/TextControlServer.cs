@@ -60,7 +60,7 @@ namespace FDLink
             if (_unregisterInactiveTextControlsTimer != null)
             {
                 // Set before disposing, so that a callback already running skips its Change call
-                // on the disposed timer.
+                // once it sees the flag.
                 _stopTimer = true;
                 _unregisterInactiveTextControlsTimer.Dispose();
                 _unregisterInactiveTextControlsTimer = null;
@@ -145,10 +145,18 @@ namespace FDLink
             finally
             {
                 // Re-arm only while the server is still live. This runs even after an exception in
-                // the sweep.
-                if (!_stopTimer)
+                // the sweep. Dispose may run on another thread between the check and Change, so the
+                // timer is read once and a timer disposed meanwhile is left alone.
+                var timer = _unregisterInactiveTextControlsTimer;
+                if (!_stopTimer && timer != null)
                 {
-                    _unregisterInactiveTextControlsTimer.Change(UnregisterTimerInterval_Milliseconds, Timeout.Infinite);
+                    try
+                    {
+                        timer.Change(UnregisterTimerInterval_Milliseconds, Timeout.Infinite);
+                    }
+                    catch (ObjectDisposedException)
+                    {
+                    }
                 }
             }
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using FDLink;
 using Xunit;
 
@@ -52,6 +53,41 @@ namespace ExaTrans.Tests.FDLink
             // unregistering from the running object table; a second Dispose has nothing left to revoke
             server.Dispose();
             server.Dispose();
+        }
+
+        [Fact]
+        public void DisposeWhileTheSweepReArmsTheTimer()
+        {
+            // a client disposes the server while the timer's sweep runs on another thread; a throw there ends the process
+            var method = typeof(TextControlServer).GetMethod("UnregisterInactiveTextControls", BindingFlags.NonPublic | BindingFlags.Instance);
+            Action<object> pending = null;
+            Exception thrown = null;
+            bool done = false;
+            var timerThread = new Thread(() =>
+            {
+                while (!Volatile.Read(ref done))
+                {
+                    var sweep = Volatile.Read(ref pending);
+                    if (sweep == null)
+                        continue;
+                    try { sweep(null); } catch (Exception ex) { thrown = ex; }
+                    Volatile.Write(ref pending, null);
+                }
+            });
+            timerThread.Start();
+            var rnd = new Random(1);
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            for (int i = 0; i < 20000 && watch.ElapsedMilliseconds < 1500 && thrown == null; i++)
+            {
+                var server = new TextControlServer();
+                Volatile.Write(ref pending, (Action<object>)Delegate.CreateDelegate(typeof(Action<object>), server, method));
+                Thread.SpinWait(rnd.Next(50));
+                server.Dispose();
+                while (Volatile.Read(ref pending) != null) { }
+            }
+            Volatile.Write(ref done, true);
+            timerThread.Join();
+            Assert.Null(thrown);
         }
     }
 }
