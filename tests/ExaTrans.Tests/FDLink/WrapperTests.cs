@@ -177,5 +177,25 @@ namespace ExaTrans.Tests.FDLink
             fake.RaiseAll();
             Assert.DoesNotContain("again", events);
         }
+
+        [Fact]
+        public void SafetyOptionsAreTheOnesTheScriptHostSets()
+        {
+            IObjectSafety safety = new Application();
+            Guid iid = typeof(IApplication).GUID;
+            int supported, enabled;
+            safety.GetInterfaceSafetyOptions(ref iid, out supported, out enabled);
+            // offers safe for untrusted callers and data, but claims nothing until the host sets it
+            Assert.Equal(new[] { 3, 0 }, new[] { supported, enabled });
+
+            Assert.Equal(0L, safety.SetInterfaceSafetyOptions(ref iid, 1, 1));
+            safety.GetInterfaceSafetyOptions(ref iid, out supported, out enabled);
+            Assert.Equal(1, enabled);
+
+            // an option it does not support (uses IDispatchEx) is refused and changes nothing
+            Assert.NotEqual(0L, safety.SetInterfaceSafetyOptions(ref iid, 4, 4));
+            safety.GetInterfaceSafetyOptions(ref iid, out supported, out enabled);
+            Assert.Equal(1, enabled);
+        }
     }
 }
