@@ -48,6 +48,16 @@ namespace FDLink
             this._impl = impl;
         }
 
+        /// <summary>
+        /// For script that creates the factory by its ProgId: connects to the running application
+        /// as Application.Connect does and wraps its form factory. With no available application,
+        /// Connect returns null and the creation fails.
+        /// </summary>
+        public FluencyFormFactory()
+            : this(new Application().Connect().GetFormFactory())
+        {
+        }
+
         private IFluencyFormFactory _impl;
 
 
