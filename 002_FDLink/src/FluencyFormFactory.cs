@@ -40,8 +40,8 @@ namespace FDLink
     {
 
         /// <summary>
-        /// Internal, so only this assembly can build the wrapper, and impl is not checked for null;
-        /// a null impl fails on first member access.
+        /// Internal, so only this assembly can build the wrapper over a given impl, and impl is not
+        /// checked for null; a null impl fails on first member access.
         /// </summary>
         internal FluencyFormFactory(IFluencyFormFactory impl)
         {
@@ -50,7 +50,7 @@ namespace FDLink
 
         /// <summary>
         /// For script that creates the factory by its ProgId: connects to the running application
-        /// as Application.Connect does and wraps its form factory. With no available application,
+        /// through Application.Connect and wraps its form factory. With no available application,
         /// Connect returns null and the creation fails.
         /// </summary>
         public FluencyFormFactory()
