@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Reflection;
 using FDLink;
+using MModal.Common.WindowsApi;
 using Xunit;
 using WinForms = System.Windows.Forms;
 
@@ -47,6 +49,9 @@ namespace ExaTrans.Tests.FDLink
             while (watch.ElapsedMilliseconds < stopAt + 2500)
                 WinForms.Application.DoEvents();
             Assert.Single(users);
+            // each tick closed the process handle it opened
+            var handles = (System.Collections.IDictionary)typeof(Kernel32).GetField("_processes", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Assert.Equal(0, handles.Count);
             sso.Dispose();
         }
     }
