@@ -40,12 +40,22 @@ namespace FDLink
     {
 
         /// <summary>
-        /// Internal, so only this assembly can build the wrapper, and impl is not checked for null;
-        /// a null impl fails on first member access.
+        /// Internal, so only this assembly can build the wrapper over a given impl, and impl is not
+        /// checked for null; a null impl fails on first member access.
         /// </summary>
         internal FluencyFormFactory(IFluencyFormFactory impl)
         {
             this._impl = impl;
+        }
+
+        /// <summary>
+        /// For script that creates the factory by its ProgId: connects to the running application
+        /// through Application.Connect and wraps its form factory. With no available application,
+        /// Connect returns null and the creation fails.
+        /// </summary>
+        public FluencyFormFactory()
+            : this(new Application().Connect().GetFormFactory())
+        {
         }
 
         private IFluencyFormFactory _impl;
