@@ -17,8 +17,10 @@ namespace ExaTrans.Tests.Editor
             this.exa = exa;
         }
 
-        private static string EditorText(ExaTx form) =>
-            ((TXTextControl.TextControl)typeof(ExaTx).GetField("textControl1", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form)).Text;
+        private static TXTextControl.TextControl Editor(ExaTx form) =>
+            (TXTextControl.TextControl)typeof(ExaTx).GetField("textControl1", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+
+        private static string EditorText(ExaTx form) => Editor(form).Text;
 
         private bool IsLocked(ExaTx form, long studyId) =>
             form.api.getLockTranscription(form.TranscriptionObj.host_name, studyId).Any(l => l.study_id == studyId);
@@ -81,6 +83,50 @@ namespace ExaTrans.Tests.Editor
                 Assert.DoesNotContain("Patchy opacity", EditorText(form));
                 Assert.True(IsLocked(form, 1003));
                 Assert.False(IsLocked(form, 1001));
+
+                // An approved study reloaded into the editor stays read-only.
+                new RunningInstance(form).SecondLaunch(exa.LaunchUrl(1002, 502, 802, "APP"));
+                Assert.Equal(TXTextControl.EditMode.ReadAndSelect, Editor(form).EditMode);
+                form.Close();
+            }
+        }
+
+        /// <summary>
+        /// A later launch that cannot be read is told to the user, and the editor leaves the study
+        /// it had: nothing of it is shown, kept locked or open to a save.
+        /// </summary>
+        [Theory]
+        [InlineData("exat://nowhere/exa/trans?study_id=1003&patient_id=501")]
+        [InlineData("exat://nowhere")]
+        public void SecondLaunchThatCannotBeReadLeavesTheOpenStudy(string url)
+        {
+            using (var form = new ExaTx { rawUrl = exa.LaunchUrl(1001, 501, 801, "DRFT") })
+            {
+                form.Show();
+
+                var said = Engines.EngineHarness.Answering(System.Windows.Forms.DialogResult.OK, () => new RunningInstance(form).SecondLaunch(url));
+
+                Assert.Equal(new[] { "Invalid URL " + url }, said);
+                Assert.Equal("", EditorText(form));
+                Assert.False(Engines.EngineHarness.Field<System.Windows.Forms.Button>(form, "btnSave").Enabled);
+                Assert.False(IsLocked(form, 1001));
+                form.Close();
+            }
+        }
+
+        /// <summary>Refreshing the header keeps the report and the margins of the report settings.</summary>
+        [Fact]
+        public void HeaderRefreshKeepsTheReportAndItsSettingsMargins()
+        {
+            using (var form = new ExaTx { rawUrl = exa.LaunchUrl(1001, 501, 801, "DRFT") })
+            {
+                form.Show();
+
+                form.LoadTransHeaderInfo();
+
+                var margins = Editor(form).PageMargins;
+                Assert.Equal((2.0, 2.0, 2.54, 2.54), (margins.Left, margins.Right, margins.Top, margins.Bottom));
+                Assert.Contains("Patchy opacity in the right lower lobe", EditorText(form));
                 form.Close();
             }
         }

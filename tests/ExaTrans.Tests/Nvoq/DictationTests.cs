@@ -27,6 +27,14 @@ namespace ExaTrans.Tests.Nvoq
             settings.GetType().GetProperty(name).SetValue(settings, value);
         }
 
+        /// <summary>Today's lines of the editor's log file.</summary>
+        private static string[] LogLines()
+        {
+            string path = System.IO.Path.Combine(((FileLogger)Program.Logger).LogFolder, "ExaTrans_" + DateTime.Now.ToString("yyyyMMdd") + ".log");
+            using (var reader = new System.IO.StreamReader(new System.IO.FileStream(path, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite)))
+                return reader.ReadToEnd().Split('\n');
+        }
+
         private static void ClickRecord(ExaTx form) => Call(form, "picRecord_Click", Field<PictureBox>(form, "picRecord"), EventArgs.Empty);
 
         private ExaTx OpenOn(string document, int selStart, int selLength)
@@ -57,9 +65,14 @@ namespace ExaTrans.Tests.Nvoq
                 // Each hypothesis asks for a boundary; without them the phrase is recognised whole.
                 Setting(form, "ShowHypothesis", false);
 
+                int logged = LogLines().Length;
                 ClickRecord(form);
                 Assert.Equal("Recording...", Status(form));
                 Assert.Same(Field<Bitmap>(form, "mic_on"), picRecord.Image);
+                // The start message carries the service password; the log has the message with it masked.
+                var started = LogLines().Skip(logged - 1).Where(l => l.Contains("\"STARTDICTATION\"")).ToList();
+                Assert.Contains(started, l => l.Contains("\"authorization\":\"***\""));
+                Assert.DoesNotContain(started, l => l.Contains("nvoqpass"));
                 Pump(() => false, 3500);
 
                 ClickRecord(form);

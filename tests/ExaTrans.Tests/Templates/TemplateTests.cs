@@ -153,6 +153,26 @@ namespace ExaTrans.Tests.Templates
             }
         }
 
+        /// <summary>A repaint of part of the template manager keeps the whole panel in view, rounded at its corners.</summary>
+        [Fact]
+        public void TemplateManagerStaysWholeWhenPartOfItIsRepainted()
+        {
+            using (var form = Open())
+            {
+                Run(form, "btnTemplate_Click");
+                var panel = Get<Panel>(form, "pnlTemplate");
+                for (int i = 0; i < 10; i++)
+                    Application.DoEvents();
+
+                panel.Invalidate(new System.Drawing.Rectangle(20, 20, 40, 30));
+                panel.Update();
+
+                using (var graphics = panel.CreateGraphics())
+                    Assert.Equal(new System.Drawing.Rectangle(0, 0, panel.ClientSize.Width - 1, panel.ClientSize.Height - 1), System.Drawing.Rectangle.Round(panel.Region.GetBounds(graphics)));
+                form.Close();
+            }
+        }
+
         [Fact]
         public void FacilityChoiceReloadsTheReportFormatThroughTheCache()
         {

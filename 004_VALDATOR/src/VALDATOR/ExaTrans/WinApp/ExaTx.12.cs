@@ -120,7 +120,8 @@ namespace VALDATOR.ExaTrans.WinApp
 
         private void SendTextMessageToServer(string textMessage)
         {
-            logger.LogDebug("SendTextMessageToServer({Message})", textMessage);
+            // The start message carries the service password as "authorization"; it is masked in the log.
+            logger.LogDebug("SendTextMessageToServer({Message})", System.Text.RegularExpressions.Regex.Replace(textMessage, @"(""authorization"":"")(?:[^""\\]|\\.)*""", "$1***\""));
 
             try
             {
@@ -156,10 +157,11 @@ namespace VALDATOR.ExaTrans.WinApp
         private void pnlTemplate_Paint(object sender, PaintEventArgs e)
         {
             Graphics graph = e.Graphics;
-            // The width and height are reduced by one so the right and bottom edges of the outline
-            // fall inside the clip rectangle.
-            DrawRoundRect(graph, Pens.Transparent, e.ClipRectangle.Left, e.ClipRectangle.Top, e.ClipRectangle.Width - 1,
-                    e.ClipRectangle.Height - 1, 10);
+            // The outline (and the region set from it) is the whole panel's, whatever part is
+            // repainted; the width and height are reduced by one so the right and bottom edges
+            // fall inside the panel.
+            DrawRoundRect(graph, Pens.Transparent, pnlTemplate.ClientRectangle.Left, pnlTemplate.ClientRectangle.Top, pnlTemplate.ClientRectangle.Width - 1,
+                    pnlTemplate.ClientRectangle.Height - 1, 10);
             base.OnPaint(e);
         }
 
@@ -582,9 +584,8 @@ namespace VALDATOR.ExaTrans.WinApp
         {
             logger.LogDebug("GetCurrentStudy({Msg})", msg);
 
-            // Parses everything from the first '?' onward; a message without '?' makes IndexOf
-            // return -1 and Substring throws.
-            var _queryString = HttpUtility.ParseQueryString(msg.Substring(msg.IndexOf("?"), msg.Length - msg.IndexOf("?")));
+            // Parses everything after the first '?'; a message without '?' is parsed whole.
+            var _queryString = HttpUtility.ParseQueryString(msg.Substring(msg.IndexOf("?") + 1));
             // A missing or empty study_id yields 0, which callers treat as no study.
             if (string.IsNullOrEmpty(_queryString[@"study_id"]))
                 return 0;

@@ -411,7 +411,7 @@ namespace VALDATOR.ExaTrans.WinApp
                                 logger.LogInformation("Download DelayExec.exe completed");
                                    
                             }
-                            myVerCheck.DownloadHttp(sProtocol + "//" + sServer + ":" + sPort + "/opalweb/files/ExaTrans.exe", "c:\\opal\\bin\\OpalTrans1.exe");
+                            myVerCheck.DownloadHttp(sProtocol + "//" + sServer + ":" + sPort + "/opalweb/files/ExaTrans.exe", "c:\\opal\\bin\\ExaTrans1.exe");
                             logger.LogInformation("Download Exatrans.exe completed");
                            
                             Process nwProcess = new Process();
@@ -516,7 +516,15 @@ namespace VALDATOR.ExaTrans.WinApp
 #pragma warning restore CS4014
             }
             rawUrl = url;
-            SetUrl();
+            // SetUrl has told the user why a launch cannot be read or its server reached; the
+            // editor then leaves the earlier study as the closing jobs do, rather than reloading
+            // it or keeping it under this launch's study.
+            if (!SetUrl())
+            {
+                ClearTextBoxesLabels(true);
+                disableButtons();
+                return;
+            }
             ShowLoading(true);
             string param = string.Empty;
             string transInfoJson = RemoteCall.Send(this.url.Replace("cmd/" + TranscriptionObj.company_code, string.Format("study_transcription/{0}", TranscriptionObj.study_id)), param, "GET", 
@@ -651,7 +659,7 @@ namespace VALDATOR.ExaTrans.WinApp
                     splashScreen.UpdateProgress(60);
                     logger.LogInformation("UpdateProgress(60)");
 
-                    if (studyStatus != "APPROVED" || studyStatus != "APP")
+                    if (studyStatus != "APPROVED" && studyStatus != "APP")
                     {
                         LoadFont();
                     }

@@ -541,7 +541,8 @@ namespace VALDATOR.ExaTrans.WinApp {
                   //wait for the textcontrol form to be initialized
                   while (!this.textControl1.Created) { }
 
-                  File.WriteAllBytes(@"c:\zalviria\exa\datcontent.bin", img);
+                  // The merged document is kept in the temp folder, which every machine has.
+                  File.WriteAllBytes(Path.Combine(Path.GetTempPath(), "datcontent.bin"), img);
                   this.textControl1.Load(img, BinaryStreamType.InternalUnicodeFormat);
 
                   this.textControl1.PageUnit = MeasuringUnit.Inch;
@@ -644,6 +645,19 @@ namespace VALDATOR.ExaTrans.WinApp {
                if (dataColumns.Contains("pageHeader")) {
                   headerFooter = settingsDetails.Rows[0]["pageHeader"] == null ? string.Empty : settingsDetails.Rows[0]["pageHeader"].ToString();
                }
+
+               // The margins are read as LoadTransInfo reads them: 2.54 for one missing or unreadable.
+               Func<string, double> margin = key => {
+                  try {
+                     return dataColumns.Contains(key) && settingsDetails.Rows[0][key] != null ? Convert.ToDouble(settingsDetails.Rows[0][key]) : 2.54;
+                  } catch {
+                     return 2.54;
+                  }
+               };
+               pageMargins.Left = margin("margin_left");
+               pageMargins.Right = margin("margin_right");
+               pageMargins.Top = margin("margin_top");
+               pageMargins.Bottom = margin("margin_bottom");
 
                loadSettings.ApplicationFieldFormat = ApplicationFieldFormat.MSWord;
                loadSettings.ApplicationFieldTypeNames = new String[] { "MERGEFIELD" };
