@@ -144,8 +144,8 @@ Api("GET", "/exa/transcriptions/addenda", (r, s) => Http.Rows(store.Transcriptio
     .Where(t => t.transcription_type == "A")
     .Select(t => new Obj { ["id"] = t.id.ToString(), ["addendum_no"] = t.addendum_no.ToString(), ["created_date"] = t.created_date })));
 
-// The stored report of a study: the latest addendum and the main report, each block only when
-// there is one (an empty array there would make the editor drop the whole reply).
+// The stored report of a study: the latest addendum (an empty list when there is none, as the
+// Exa server sends it) and the main report when there is one.
 Api("GET", "/exa/transcription", (r, s) =>
 {
     var study = store.Study(r.Long("id"));
@@ -160,8 +160,7 @@ Api("GET", "/exa/transcription", (r, s) =>
     var result = new Obj();
     var addendum = store.LatestAddendum(study.id);
     var main = store.MainReport(study.id);
-    if (addendum != null)
-        result["addendum_studies"] = new[] { Block(addendum) };
+    result["addendum_studies"] = addendum != null ? new[] { Block(addendum) } : Array.Empty<Obj>();
     if (main != null)
         result["report_data"] = new[] { Block(main) };
     return Http.Json(new Obj { ["result"] = result });

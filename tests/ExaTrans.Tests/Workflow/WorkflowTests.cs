@@ -87,9 +87,12 @@ namespace ExaTrans.Tests.Workflow
             Open(1001, userType);
             Type(" Lobar pneumonia.");
             Click(button);
+            // A second save updates the report the first one stored.
+            Type(" Resolving.");
+            Assert.Empty(Click(button));
 
             var stored = Stored(1001);
-            Assert.Contains("Lobar pneumonia.", stored.report);
+            Assert.Contains("Lobar pneumonia. Resolving.", stored.report);
             Assert.Equal(("DRFT", true), (stored.status, stored.locked));
             Assert.Equal("Record Updated Successfully", EngineHarness.Status(form));
         }

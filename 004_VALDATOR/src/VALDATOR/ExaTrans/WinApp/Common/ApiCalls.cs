@@ -549,13 +549,11 @@ namespace VALDATOR.ExaTrans.WinApp.Common
 
                         if (transcriptions?.Result != null)
                         {
-                            // The "?[0]" indexer guards only against a missing key. An empty array
-                            // throws here, and that exception goes to the catch below, which
-                            // retries the response as the rows shape.
-                            Dictionary<string, object> addendum = ((ArrayList)ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "addendum_studies"))?[0] as Dictionary<string, object>;
-                            Dictionary<string, object> report = ((ArrayList)ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "report_data"))?[0] as Dictionary<string, object>;
-                            Dictionary<string, object> template = ((ArrayList)ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "template_data"))?[0] as Dictionary<string, object>;
-                            Dictionary<string, object> main = ((ArrayList)ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "main_data"))?[0] as Dictionary<string, object>;
+                            // A missing key or an empty array gives no block.
+                            Dictionary<string, object> addendum = ((ArrayList)ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "addendum_studies"))?.Cast<object>().FirstOrDefault() as Dictionary<string, object>;
+                            Dictionary<string, object> report = ((ArrayList)ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "report_data"))?.Cast<object>().FirstOrDefault() as Dictionary<string, object>;
+                            Dictionary<string, object> template = ((ArrayList)ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "template_data"))?.Cast<object>().FirstOrDefault() as Dictionary<string, object>;
+                            Dictionary<string, object> main = ((ArrayList)ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "main_data"))?.Cast<object>().FirstOrDefault() as Dictionary<string, object>;
 
                             // Precedence is addendum, then saved report, then template, then main
                             // data. Only the first non-empty block is used, so an existing
@@ -669,10 +667,10 @@ namespace VALDATOR.ExaTrans.WinApp.Common
 
                         if (transcriptions?.Result != null)
                         {
-                            Dictionary<string, object> addendum = ((ArrayList)ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "addendum_studies"))?[0] as Dictionary<string, object>;
-                            Dictionary<string, object> report = ((ArrayList)ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "report_data"))?[0] as Dictionary<string, object>;
-                            Dictionary<string, object> template = ((ArrayList)ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "template_data"))?[0] as Dictionary<string, object>;
-                            Dictionary<string, object> main = ((ArrayList)ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "main_data"))?[0] as Dictionary<string, object>;
+                            Dictionary<string, object> addendum = ((ArrayList)ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "addendum_studies"))?.Cast<object>().FirstOrDefault() as Dictionary<string, object>;
+                            Dictionary<string, object> report = ((ArrayList)ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "report_data"))?.Cast<object>().FirstOrDefault() as Dictionary<string, object>;
+                            Dictionary<string, object> template = ((ArrayList)ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "template_data"))?.Cast<object>().FirstOrDefault() as Dictionary<string, object>;
+                            Dictionary<string, object> main = ((ArrayList)ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "main_data"))?.Cast<object>().FirstOrDefault() as Dictionary<string, object>;
 
                             if (addendum?.Count > 0)
                             {

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -9,14 +10,20 @@ namespace VALDATOR.ExaTrans.WinApp.Common
         public static TResult RunSync<TResult>(Func<Task<TResult>> func)
         {
             TResult result = default(TResult);
+            ExceptionDispatchInfo error = null;
             // Task.Run moves the work off the calling thread, so a UI caller blocked on WaitOne
-            // does not deadlock; the finally sets the signal even when res.Result throws.
-            AutoResetEvent signal = new AutoResetEvent(false);
+            // does not deadlock; the finally sets the signal even when res.Result throws, and
+            // that exception is thrown again to the caller after the wait.
+            using AutoResetEvent signal = new AutoResetEvent(false);
             Task.Run(func).ContinueWith(res =>
             {
                 try
                 {
                     result = res.Result;
+                }
+                catch (AggregateException ex)
+                {
+                    error = ExceptionDispatchInfo.Capture(ex.InnerException);
                 }
                 finally
                 {
@@ -25,15 +32,19 @@ namespace VALDATOR.ExaTrans.WinApp.Common
             });
 
             signal.WaitOne();
+            error?.Throw();
 
             return result;
         }
 
         public static void RunSync(Func<Task> func)
         {
-            AutoResetEvent signal = new AutoResetEvent(false);
-            Task.Run(func).ContinueWith(res => signal.Set());
+            using AutoResetEvent signal = new AutoResetEvent(false);
+            Task task = Task.Run(func);
+            task.ContinueWith(res => signal.Set());
             signal.WaitOne();
+            // Throws the work's own exception, if it failed, to the caller.
+            task.GetAwaiter().GetResult();
         }
     }
 }
