@@ -73,6 +73,9 @@ namespace VALDATOR.ExaTrans.WinApp
             {
                 logger.LogError(ex, "Unable to get organization ID");
                 this.ShowMessageBox($"Organization ID not found {ex.Message}");
+                // Without the id the account's list is what binds, so the account level is
+                // selected again.
+                rdbAccount.Checked = true;
             }
         }
 

@@ -124,6 +124,9 @@ namespace VALDATOR.ExaTrans.WinApp
             {
                 logger.LogError(ex, "Unable to get organization ID");
                 this.ShowMessageBox($"Organization ID not found {ex.Message}");
+                // Without the id the account's list is what binds, so the account level is
+                // selected again.
+                rdbAccount.Checked = true;
             }
         }
 
@@ -220,7 +223,7 @@ namespace VALDATOR.ExaTrans.WinApp
 
         private void btnImport_Click(object sender, EventArgs e)
         {
-            OpenFileDialog openFileDialog1 = new OpenFileDialog();
+            using OpenFileDialog openFileDialog1 = new OpenFileDialog();
             if (openFileDialog1.ShowDialog() == DialogResult.OK)
             {
                 string file = openFileDialog1.FileName;
@@ -297,7 +300,7 @@ namespace VALDATOR.ExaTrans.WinApp
             if (csvItems.Count > 0)
             {
 
-                var fileDialog = new SaveFileDialog();
+                using var fileDialog = new SaveFileDialog();
 
                 fileDialog.Filter = "CSV (*.csv)|*.csv";
                 fileDialog.FileName = "VocabularyOutput.csv";

@@ -1809,10 +1809,10 @@ namespace VALDATOR.ExaTrans.WinApp.Common
                                     {
                                         InsertMergeValues(dt, newRow, newMergeTable, examDictionary);
                                         newMergeTable.Columns.Add("Date&Time");
-                                        // The timestamp is client local time in 12-hour form
-                                        // without AM/PM, for example "03/07/24 02:05:09". It is
-                                        // only added when exam details came back.
-                                        newRow["Date&Time"] = DateTime.Now.ToString("MM/dd/yy hh:mm:ss");
+                                        // The timestamp is client local time in 24-hour form,
+                                        // for example "03/07/24 14:05:09". It is only added
+                                        // when exam details came back.
+                                        newRow["Date&Time"] = DateTime.Now.ToString("MM/dd/yy HH:mm:ss");
                                     }
                                     break;
 
@@ -2193,7 +2193,7 @@ namespace VALDATOR.ExaTrans.WinApp.Common
                 request.AddParameter("criticalFindingDescription", findingDesc);
                 request.AddParameter("criticalFindingId", findingId);
                 request.AddParameter("screenName", "Transcription");
-                request.AddParameter("sessionID", sessionId);
+                request.AddParameter("sessionID", session_id);
 
                 IRestResponse response = client.Execute(request);
 
@@ -2250,10 +2250,10 @@ namespace VALDATOR.ExaTrans.WinApp.Common
                 {
                     var detail = serializer.Deserialize<ExaRowsResult>(response.Content);
 
-                    // In the rows shape, the first row is cast to a string. In the other shape,
-                    // Result is itself the string, and InvalidOperationException from the first
-                    // deserialization selects that path.
-                    result = (dynamic)detail.Result?[0];
+                    // In the rows shape, the first row's value (its one column) is the text. In
+                    // the other shape, Result is itself the string, and InvalidOperationException
+                    // from the first deserialization selects that path.
+                    result = (dynamic)detail.Result?.FirstOrDefault()?.Values.FirstOrDefault();
                     error = string.IsNullOrEmpty(detail.Error);
                 }
                 catch (Exception shape) when (shape is InvalidOperationException || shape is InvalidCastException) // Mono's serializer throws InvalidCastException here
@@ -2468,9 +2468,9 @@ namespace VALDATOR.ExaTrans.WinApp.Common
                 var timePart = string.Empty;
                 if (dateSplit.Length > 1)
                 {
-                    // A time part is expected as two space-separated tokens, such as "10:30 AM".
-                    // It is appended unchanged after the reformatted date.
-                    timePart = dateSplit[1] + " " + dateSplit[2];
+                    // The time part, such as "10:30 AM" or "14:30", is appended unchanged after
+                    // the reformatted date.
+                    timePart = string.Join(" ", dateSplit.Skip(1));
                 }
 
                 // Without a DateFormat setting, the date is returned exactly as given.

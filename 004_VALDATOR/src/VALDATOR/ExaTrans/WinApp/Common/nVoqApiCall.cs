@@ -120,12 +120,11 @@ namespace VALDATOR.ExaTrans.WinApp.Common
             {
                 NullValueHandling = NullValueHandling.Ignore,
             };
-           // Null properties are left out here, but the request body below is built separately
-           // from aAccount.
+           // Null properties are left out of the request body.
            string foo= JsonConvert.SerializeObject(aAccount, settings);
 
             var request = new RestRequest(Method.POST);
-            request.AddJsonBody(aAccount);
+            request.AddParameter("application/json", foo, ParameterType.RequestBody);
 
             IRestResponse response = GetResponse(request, client);
 
