@@ -44,8 +44,8 @@ public static class Program
 
         try
         {
-            // Only the first argument is logged; an empty args array logs an empty string.
-            Logger.LogInformation("App Start - {Args}", args.Length > 0 ? args[0] : string.Empty);
+            // Only the first argument is logged, its nVoq password masked; an empty args array logs an empty string.
+            Logger.LogInformation("App Start - {Args}", args.Length > 0 ? System.Text.RegularExpressions.Regex.Replace(args[0], "(nVoqPass=)[^&]*", "$1***") : string.Empty);
 
             ApplicationBase.Run(args);
         }
