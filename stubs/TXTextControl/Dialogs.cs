@@ -22,7 +22,7 @@ namespace TXTextControl
                 var next = new Button { Location = new Point(260, 8), Text = "Find next", Width = 90 };
                 next.Click += (s, e) =>
                 {
-                    FindOptions o = matchCase.Checked ? FindOptions.MatchCase : FindOptions.None;
+                    FindOptions o = (matchCase.Checked ? FindOptions.MatchCase : FindOptions.None) | FindOptions.NoMessageBox;
                     int i = tc.Find(text.Text, tc.Selection.Start + tc.Selection.Length, o);
                     if (i < 0) i = tc.Find(text.Text, 0, o);
                     if (i < 0) { MessageBox.Show(f, "The text was not found.", "Find"); return; }

@@ -49,8 +49,17 @@ namespace TXTextControl
 
         public void SelectAll() => Doc.Box.SelectAll();
 
-        /// <summary>The zero-based position of the text, or -1; the selection is left as it is.</summary>
-        public int Find(string text, int start, FindOptions options) => Doc.Find(text, start, options);
+        /// <summary>
+        /// The zero-based position of the text, or -1; the selection is left as it is. A miss
+        /// tells the user "The text was not found." unless NoMessageBox is given.
+        /// </summary>
+        public int Find(string text, int start, FindOptions options)
+        {
+            int found = Doc.Find(text, start, options);
+            if (found < 0 && (options & FindOptions.NoMessageBox) == 0)
+                MessageBox.Show(FindForm(), "The text was not found.", "Find");
+            return found;
+        }
 
         public void Undo() => Doc.Undo();
 

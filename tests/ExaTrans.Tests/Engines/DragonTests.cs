@@ -72,7 +72,7 @@ namespace ExaTrans.Tests.Engines
                 form.Close();
             }
             ExaTx.myCommands.Clear();
-            engines.Say("no acute findings", "macro MR cervical spine", "next variable");
+            engines.Say("no acute findings", "macro MR cervical spine", "next variable", "next variable");
             using (var form = engines.Open(Dragon))
             {
                 Assert.True(Loaded(form));
@@ -80,10 +80,15 @@ namespace ExaTrans.Tests.Engines
                 var editor = ReportEditor(form);
                 editor.Text = "Size [size] mm.";
                 editor.Select(editor.Text.Length, 0);
-                Pump(() => editor.Selection.Text == "[size]");
+                // No field after the caret: the search starts over at the top without a not-found message.
+                Assert.Empty(Answering(DialogResult.OK, () => Pump(() => editor.Selection.Text == "[size]")));
                 // A menu macro with no stored content is refused without a stray space.
                 Assert.Equal("Size [size] mm. No acute findings.", editor.Text.TrimEnd('\r', '\n'));
                 Assert.Equal("[size]", editor.Selection.Text);
+                // From inside a field, the "]" ahead of the caret is not taken as the next field's end.
+                editor.Text = "Size [size] mm, [width] wide.";
+                editor.Select(7, 0);
+                Assert.True(Pump(() => editor.Selection.Text == "[width]"), editor.Selection.Text);
                 form.Close();
             }
         }

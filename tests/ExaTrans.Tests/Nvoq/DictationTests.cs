@@ -159,6 +159,7 @@ namespace ExaTrans.Tests.Nvoq
         [InlineData(new[] { "small", "underline that" }, "Size is [value] and [other]. Small", "")]
         [InlineData(new[] { "small", "scratch that" }, "Size is [value] and [other].", "")]
         [InlineData(new[] { "small", "delete that" }, "Size is [value] and [other].", "")]
+        [InlineData(new[] { "select other", "scratch that" }, "Size is [value] and [].", "")]
         [InlineData(new[] { "small", "undo" }, "Size is [value] and [other].", "")]
         [InlineData(new[] { "select size" }, "Size is [value] and [other].", "Size")]
         [InlineData(new[] { "small normal chest ct" }, "Size is [value] and [other]. Small", "")]
@@ -167,14 +168,20 @@ namespace ExaTrans.Tests.Nvoq
             using (var form = OpenOn("Size is [value] and [other].", 28, 0))
             {
                 var editor = ReportOf(form);
-                foreach (var chunk in chunks)
+                // A command's own searches tell the user nothing when they miss.
+                var shown = EngineHarness.Answering(DialogResult.OK, () =>
                 {
-                    string before = editor.Text + "|" + editor.Selection.Start + "|" + editor.Selection.Length;
-                    nvoq.Send("STABLETEXT", chunk);
-                    Pump(() => editor.Text + "|" + editor.Selection.Start + "|" + editor.Selection.Length != before, 3000);
-                }
+                    foreach (var chunk in chunks)
+                    {
+                        string before = editor.Text + "|" + editor.Selection.Start + "|" + editor.Selection.Length;
+                        nvoq.Send("STABLETEXT", chunk);
+                        Pump(() => editor.Text + "|" + editor.Selection.Start + "|" + editor.Selection.Length != before, 3000);
+                    }
+                    Pump(() => editor.Text == expectedText && editor.Selection.Text == expectedSelection, 3000);
+                });
 
-                Assert.True(Pump(() => editor.Text == expectedText && editor.Selection.Text == expectedSelection, 3000), editor.Text + "|" + editor.Selection.Text);
+                Assert.Empty(shown);
+                Assert.True(editor.Text == expectedText && editor.Selection.Text == expectedSelection, editor.Text + "|" + editor.Selection.Text);
                 editor.Select(editor.Text.Length - 5, 5);
                 Assert.Equal(chunks.Last() == "bold that", editor.Selection.Bold);
                 if (chunks.Last() == "underline that")

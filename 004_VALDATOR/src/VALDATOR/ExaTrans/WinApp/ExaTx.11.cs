@@ -531,6 +531,7 @@ namespace VALDATOR.ExaTrans.WinApp
                     // Twips over DPI gives twips per pixel, e.g. 1440 / 96 = 15; the integer cast
                     // truncates, so at 144 DPI it becomes 10.
                     int dpiX = (int)(1440 / graphics.DpiX); // (Twips/100) / device DPI = device independent units
+                    graphics.Dispose();
                     // When the form is wider than the text area the area is centred, so half the
                     // extra width is added to the caret's x position.
                     int offsetBecauseWeCantResizeTextArea = this.Width > textControl1.PreferredSize.Width ? (this.Width - textControl1.PreferredSize.Width) / 2 : 0;
@@ -626,8 +627,8 @@ namespace VALDATOR.ExaTrans.WinApp
                             int selectionLength = textControl1.Selection.Length;
                             int selectionEnd = selectionStart + selectionLength;
 
-                            // Search for the next occurring space after the selection
-                            int nextSpace = textControl1.Find(" ", selectionEnd, FindOptions.MatchCase);
+                            // Search for the next occurring space after the selection (none may follow)
+                            int nextSpace = textControl1.Find(" ", selectionEnd, FindOptions.MatchCase | FindOptions.NoMessageBox);
 
                             // Check if the selection is followed by a space
                             bool deleteTrailingSpace = selectionEnd == nextSpace;
@@ -659,11 +660,12 @@ namespace VALDATOR.ExaTrans.WinApp
                             if (matchText.Length > 0)
                             {
                                 // The loop runs Find until it fails and keeps the previous hit, so
-                                // the last occurrence in the document is the one deleted.
+                                // the last occurrence in the document is the one deleted; that
+                                // final miss shows no message.
                                 do
                                 {
                                     lastFoundPosition = foundPosition;
-                                    foundPosition = textControl1.Find(matchText, searchPosition, FindOptions.MatchCase);
+                                    foundPosition = textControl1.Find(matchText, searchPosition, FindOptions.MatchCase | FindOptions.NoMessageBox);
                                     searchPosition = foundPosition + 1;
                                 }
                                 while (foundPosition >= 0);

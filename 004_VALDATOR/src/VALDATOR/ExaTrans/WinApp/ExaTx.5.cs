@@ -134,9 +134,9 @@ namespace VALDATOR.ExaTrans.WinApp
             }
             catch (Exception ex)
             {
-                // An exception here leaves e.Result unset, so the completion handler's
-                // e.Result.ToString() throws and is logged there.
+                // Passed on to the worker, so the completion handler shows it as e.Error.
                 logger.LogError(ex, "Unable to DragonBW_DoWork");
+                throw;
             }
         }
 
@@ -197,11 +197,11 @@ namespace VALDATOR.ExaTrans.WinApp
                             textControl1.Selection.TextBackColor = Color.White;
                         }
 
-                        // Both brackets are searched from the caret. If a "]" comes before the
-                        // next "[", ten is smaller than tst and the selected length comes out zero
-                        // or negative.
-                        int tst = textControl1.Find("[", textControl1.InputPosition.TextPosition, TXTextControl.FindOptions.MatchCase);
-                        int ten = textControl1.Find("]", textControl1.InputPosition.TextPosition, TXTextControl.FindOptions.MatchCase);
+                        // The "[" is searched from the caret and the "]" from that "[", so a "]"
+                        // between the caret and the next field is not taken as its end. A miss is
+                        // expected here and shows no message.
+                        int tst = textControl1.Find("[", textControl1.InputPosition.TextPosition, TXTextControl.FindOptions.MatchCase | TXTextControl.FindOptions.NoMessageBox);
+                        int ten = textControl1.Find("]", Math.Max(tst, textControl1.InputPosition.TextPosition), TXTextControl.FindOptions.MatchCase | TXTextControl.FindOptions.NoMessageBox);
                         logger.LogTrace("start: {Start} end: {End}", tst, ten);
                         // No "[" after the caret wraps the search to the start of the document, so
                         // repeated "next variable" cycles through the bracketed fields.
@@ -209,16 +209,18 @@ namespace VALDATOR.ExaTrans.WinApp
                         {
                             //VMC-5468 - Cursor Position validation
                             textControl1.InputPosition = new TXTextControl.InputPosition(0);
-                            tst = textControl1.Find("[", 0, TXTextControl.FindOptions.MatchCase);
-                            ten = textControl1.Find("]", 0, TXTextControl.FindOptions.MatchCase);
+                            tst = textControl1.Find("[", 0, TXTextControl.FindOptions.MatchCase | TXTextControl.FindOptions.NoMessageBox);
+                            ten = textControl1.Find("]", Math.Max(tst, 0), TXTextControl.FindOptions.MatchCase | TXTextControl.FindOptions.NoMessageBox);
                         }
-                        // If there is no "[" anywhere, tst stays -1 and that value goes straight
-                        // into Selection.Start; any exception lands in the catch below.
-                        textControl1.Selection.Start = tst;
-                        // The length includes both brackets: "[" at 5 and "]" at 12 selects 8
-                        // characters.
-                        textControl1.Selection.Length = ten - tst + 1;
-                        textControl1.Selection.TextBackColor = System.Drawing.Color.White;
+                        // With no "[" anywhere, or no "]" after it, there is no field to select.
+                        if (tst > -1 && ten > -1)
+                        {
+                            textControl1.Selection.Start = tst;
+                            // The length includes both brackets: "[" at 5 and "]" at 12 selects 8
+                            // characters.
+                            textControl1.Selection.Length = ten - tst + 1;
+                            textControl1.Selection.TextBackColor = System.Drawing.Color.White;
+                        }
                         break;
                 }
             }
@@ -446,9 +448,8 @@ namespace VALDATOR.ExaTrans.WinApp
         //STV-4796
         public void CountCalc()
         {
-            // Words are split on single spaces after line breaks are removed, so double spaces add
-            // to the count and empty text counts as 1.
-            WordCount = textControl1.Text.Replace("\r\n", "").Split(' ').Count();
+            // Words are split on spaces, tabs and line breaks; runs of them and empty text add none.
+            WordCount = textControl1.Text.Split(new[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Count();
             CharCount = textControl1.TextChars.Count;
             seLabelTextThreadSafe(lblWordCount, "W - " + WordCount.ToString());
             seLabelTextThreadSafe(lblChCount, "Ch - " + CharCount.ToString());

@@ -558,7 +558,7 @@ namespace VALDATOR.ExaTrans.WinApp
         private void SetMacroCommands()
         {
             var macros = api.macroList.Select(x => x.MacroKeyword).ToArray();
-            // Keywords are joined as-is, so any regex characters in them act as pattern syntax.
+            // Keywords come normalised to letters, digits and spaces, so none carries regex syntax.
             // With no macros the group is empty, and the pattern matches an empty string at any
             // word boundary.
             macroCommandsRegex = new Regex(@"\b(" + string.Join("|", macros) + @")\b", RegexOptions.IgnoreCase | RegexOptions.Compiled);
