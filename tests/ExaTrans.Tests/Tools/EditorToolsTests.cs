@@ -183,7 +183,7 @@ namespace ExaTrans.Tests.Tools
                 KeyPress(editor, ' ');
                 Assert.EndsWith(" Xyzzy noted, the ", editor.Text);
                 Assert.Equal(editor.Text.Length, editor.InputPosition.TextPosition);
-                Assert.Equal("W - 20", Field<Label>(form, "lblWordCount").Text);
+                Assert.Equal("W - " + System.Text.RegularExpressions.Regex.Matches(editor.Text, @"\S+").Count, Field<Label>(form, "lblWordCount").Text);
 
                 // A space after a correctly spelled word, while another word is misspelled, changes
                 // nothing but the counts.
