@@ -582,7 +582,7 @@ namespace VALDATOR.ExaTrans.WinApp
 
         public long GetCurrentStudy(string msg)
         {
-            logger.LogDebug("GetCurrentStudy({Msg})", System.Text.RegularExpressions.Regex.Replace(msg, "(nVoqPass=)[^&]*", "$1***"));
+            logger.LogDebug("GetCurrentStudy({Msg})", Program.LaunchUrlForLog(msg));
 
             // Parses everything after the first '?'; a message without '?' is parsed whole.
             var _queryString = HttpUtility.ParseQueryString(msg.Substring(msg.IndexOf("?") + 1));

@@ -45,7 +45,7 @@ public static class Program
         try
         {
             // Only the first argument is logged, its nVoq password masked; an empty args array logs an empty string.
-            Logger.LogInformation("App Start - {Args}", args.Length > 0 ? System.Text.RegularExpressions.Regex.Replace(args[0], "(nVoqPass=)[^&]*", "$1***") : string.Empty);
+            Logger.LogInformation("App Start - {Args}", args.Length > 0 ? LaunchUrlForLog(args[0]) : string.Empty);
 
             ApplicationBase.Run(args);
         }
@@ -60,6 +60,12 @@ public static class Program
             Logger.LogInformation("Program Terminated");
         }
     }
+
+    /// <summary>
+    /// A launch URL as it may be logged: its nVoq password masked.
+    /// </summary>
+    internal static string LaunchUrlForLog(string launchUrl) =>
+        System.Text.RegularExpressions.Regex.Replace(launchUrl, "(nVoqPass=)[^&]*", "$1***");
 
     private static void ApplicationOnThreadException(object sender, ThreadExceptionEventArgs e)
     {
