@@ -37,20 +37,29 @@ namespace ExaTrans.Tests.Nvoq
             Exa = new ExaServerFixture();
 
             var dll = Path.Combine(RepoRoot(), "stubs", "NvoqServer", "bin", "Debug", "net10.0", "NvoqServer.dll");
-            HttpPort = FreePort();
-            HttpsPort = FreePort();
-            nvoq = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --urls \"http://127.0.0.1:{HttpPort};https://127.0.0.1:{HttpsPort}\"")
+            // A port found free can be taken before the server binds it; the server then exits,
+            // and it is started again on others.
+            for (int attempt = 0; ; attempt++)
             {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true,
-                WorkingDirectory = Path.GetDirectoryName(dll)
-            });
-            nvoq.OutputDataReceived += (s, e) => { };
-            nvoq.ErrorDataReceived += (s, e) => { };
-            nvoq.BeginOutputReadLine();
-            nvoq.BeginErrorReadLine();
-            WaitForPort(HttpsPort);
+                HttpPort = FreePort();
+                HttpsPort = FreePort();
+                nvoq = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --urls \"http://127.0.0.1:{HttpPort};https://127.0.0.1:{HttpsPort}\"")
+                {
+                    UseShellExecute = false,
+                    RedirectStandardOutput = true,
+                    RedirectStandardError = true,
+                    WorkingDirectory = Path.GetDirectoryName(dll)
+                });
+                nvoq.OutputDataReceived += (s, e) => { };
+                nvoq.ErrorDataReceived += (s, e) => { };
+                nvoq.BeginOutputReadLine();
+                nvoq.BeginErrorReadLine();
+                if (WaitForPort(HttpsPort, nvoq))
+                    break;
+                nvoq.Dispose();
+                if (attempt == 2)
+                    throw new InvalidOperationException("The nVoq stand-in did not start");
+            }
 
             PeerPort = FreePort();
             peerServer = new WebSocketServer($"ws://127.0.0.1:{PeerPort}");
@@ -191,16 +200,16 @@ namespace ExaTrans.Tests.Nvoq
             return port;
         }
 
-        private static void WaitForPort(int port)
+        private static bool WaitForPort(int port, Process server)
         {
-            for (int i = 0; i < 150; i++)
+            for (int i = 0; i < 150 && !server.HasExited; i++)
             {
                 try
                 {
                     using (var client = new TcpClient())
                     {
                         client.Connect(IPAddress.Loopback, port);
-                        return;
+                        return true;
                     }
                 }
                 catch (SocketException)
@@ -208,7 +217,9 @@ namespace ExaTrans.Tests.Nvoq
                     Thread.Sleep(200);
                 }
             }
-            throw new InvalidOperationException("The nVoq stand-in did not start");
+            if (!server.HasExited)
+                server.Kill();
+            return false;
         }
 
         private sealed class Restore : IDisposable
