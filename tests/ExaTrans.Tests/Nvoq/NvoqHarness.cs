@@ -2,8 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -37,31 +35,12 @@ namespace ExaTrans.Tests.Nvoq
             Exa = new ExaServerFixture();
 
             var dll = Path.Combine(RepoRoot(), "stubs", "NvoqServer", "bin", "Debug", "net10.0", "NvoqServer.dll");
-            // A port found free can be taken before the server binds it; the server then exits,
-            // and it is started again on others.
-            for (int attempt = 0; ; attempt++)
-            {
-                HttpPort = FreePort();
-                HttpsPort = FreePort();
-                nvoq = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --urls \"http://127.0.0.1:{HttpPort};https://127.0.0.1:{HttpsPort}\"")
-                {
-                    UseShellExecute = false,
-                    RedirectStandardOutput = true,
-                    RedirectStandardError = true,
-                    WorkingDirectory = Path.GetDirectoryName(dll)
-                });
-                nvoq.OutputDataReceived += (s, e) => { };
-                nvoq.ErrorDataReceived += (s, e) => { };
-                nvoq.BeginOutputReadLine();
-                nvoq.BeginErrorReadLine();
-                if (WaitForPort(HttpsPort, nvoq))
-                    break;
-                nvoq.Dispose();
-                if (attempt == 2)
-                    throw new InvalidOperationException("The nVoq stand-in did not start");
-            }
+            var ports = new int[2];
+            nvoq = ExaServerFixture.StartStandIn(dll, p => $"--urls \"http://127.0.0.1:{p[0]};https://127.0.0.1:{p[1]}\"", ports);
+            HttpPort = ports[0];
+            HttpsPort = ports[1];
 
-            PeerPort = FreePort();
+            PeerPort = ExaServerFixture.FreePort();
             peerServer = new WebSocketServer($"ws://127.0.0.1:{PeerPort}");
             peerServer.AddWebSocketService("/dictation", () => new Peer(this));
             peerServer.Start();
@@ -189,37 +168,6 @@ namespace ExaTrans.Tests.Nvoq
                 if (p.ExitCode != 0)
                     throw new InvalidOperationException(program + " failed: " + arguments);
             }
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
-        private static bool WaitForPort(int port, Process server)
-        {
-            for (int i = 0; i < 150 && !server.HasExited; i++)
-            {
-                try
-                {
-                    using (var client = new TcpClient())
-                    {
-                        client.Connect(IPAddress.Loopback, port);
-                        return true;
-                    }
-                }
-                catch (SocketException)
-                {
-                    Thread.Sleep(200);
-                }
-            }
-            if (!server.HasExited)
-                server.Kill();
-            return false;
         }
 
         private sealed class Restore : IDisposable

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Windows.Forms;
 using ExaTrans.Tests.Editor;
@@ -36,10 +34,7 @@ namespace ExaTrans.Tests.PlayerPanel
         public PlayerPanelTests(ExaServerFixture exa)
         {
             this.exa = exa;
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            int port = ExaServerFixture.FreePort();
             player = new WebSocketServer($"ws://127.0.0.1:{port}");
             player.AddWebSocketService<Peer>("/ws");
             player.Start();
