@@ -138,15 +138,7 @@ namespace ExaTrans.Tests.Nvoq
         {
             peerSocket?.Close();
             peerServer.Stop();
-            try
-            {
-                if (!nvoq.HasExited)
-                    nvoq.Kill();
-            }
-            catch (InvalidOperationException)
-            {
-            }
-            nvoq.Dispose();
+            ExaServerFixture.Stop(nvoq);
             Exa.Dispose();
             Environment.SetEnvironmentVariable("STUB_MIC_WAV", null);
             Directory.Delete(work, true);
