@@ -94,7 +94,7 @@ namespace CLI
         {
             // The call receives m_instance unchecked, so stop must not be called after disposal
             // has cleared it.
-            Module1.kmhawin_exa_mic_controller_stop(m_instance);
+            Module1.exa_mic_controller_stop(m_instance);
         }
 
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]

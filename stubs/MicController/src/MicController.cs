@@ -38,7 +38,7 @@ public static unsafe class Module1
     {
     }
 
-    public static void kmhawin_exa_mic_controller_stop(exa.mic_controller* controller)
+    public static void exa_mic_controller_stop(exa.mic_controller* controller)
     {
         if (controller == null)
             throw new NullReferenceException("mic_controller is null");
