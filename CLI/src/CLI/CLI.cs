@@ -24,19 +24,15 @@ namespace CLI
 
         private void AutoDispose()
         {
-            exa.mic_controller* instance;
             // The null check plus clearing m_instance after release makes repeated disposal a
             // no-op, so the native controller is destroyed and deleted at most once.
-            exa.mic_controller* current = m_instance; if (current != null)
+            exa.mic_controller* instance = m_instance; if (instance != null)
             {
-                instance = current;
-                {
-                    // Destroy runs before delete so the controller is shut down while its memory
-                    // is still valid; reversing them would touch freed memory.
-                    Module1.exa_mic_controller_destroy(instance);
-                    Module1.delete((void*)instance);
-                    m_instance = null;
-                }
+                // Destroy runs before delete so the controller is shut down while its memory
+                // is still valid; reversing them would touch freed memory.
+                Module1.exa_mic_controller_destroy(instance);
+                Module1.delete(instance);
+                m_instance = null;
             }
         }
 
