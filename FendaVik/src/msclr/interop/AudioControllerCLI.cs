@@ -46,9 +46,9 @@ namespace msclr.interop
 		/// Only the explicit Dispose path frees the list; there is no finalizer, so a context that
 		/// is never disposed leaves its native buffers allocated.
 		/// </summary>
-		protected virtual void Dispose(bool A_0)
+		protected virtual void Dispose(bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				Cleanup();
 			}
@@ -78,9 +78,9 @@ namespace msclr.interop
 		/// twice.
 		/// </summary>
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual unsafe void Dispose(bool A_0)
+		protected virtual unsafe void Dispose(bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				NativeHeap.Delete(_ptr);
 			}
@@ -130,9 +130,9 @@ namespace msclr.interop
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose(bool A_0)
+		protected virtual void Dispose(bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				Cleanup();
 			}
@@ -343,9 +343,9 @@ namespace FendaVik
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose(bool A_0)
+		protected virtual void Dispose(bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				Cleanup();
 			}
@@ -575,9 +575,9 @@ namespace FendaVik
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose(bool A_0)
+		protected virtual void Dispose(bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				Cleanup();
 			}
