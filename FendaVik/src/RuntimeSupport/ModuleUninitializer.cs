@@ -63,9 +63,8 @@ namespace RuntimeSupport
 				Monitor.Enter(ModuleUninitializer.@lock, ref lockTaken);
 				// The lock is held across all handlers, so a handler calling AddHandler on another
 				// thread waits until they finish.
-				foreach (object obj in this)
+				foreach (EventHandler eventHandler in this)
 				{
-					EventHandler eventHandler = (EventHandler)obj;
 					eventHandler(source, arguments);
 				}
 			}

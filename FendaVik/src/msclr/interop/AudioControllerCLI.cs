@@ -111,8 +111,7 @@ namespace msclr.interop
 		/// </summary>
 		public unsafe hglobal_string_context_node(char** _to_object, string _from_object)
 		{
-			IntPtr a = Marshal.StringToHGlobalUni(_from_object);
-			_ip = a;
+			_ip = Marshal.StringToHGlobalUni(_from_object);
 			*_to_object = (char*)_ip.ToPointer();
 		}
 
