@@ -40,27 +40,27 @@ namespace FendaVik
 
             // Each instance is created once here, so every call with the same code returns the
             // same object.
-            exceptionMap[1] = new UnspecifiedErrorException();
-            exceptionMap[2] = new InvalidArgumentException();
-            // This entry, like those for 10 and 12, must resolve to a type derived from
-            // AudioControllerCLIException rather than the System exception of the same name, or
-            // the assignment would not compile.
-            exceptionMap[3] = new OutOfMemoryException();
-            exceptionMap[4] = new OutOfDiskspaceException();
-            exceptionMap[5] = new DeviceNotOpenException();
-            exceptionMap[6] = new DeviceNotClosedException();
-            exceptionMap[7] = new RealTimeViolationException();
-            exceptionMap[8] = new InternalAudioErrorException();
-            exceptionMap[9] = new InternalMixerErrorException();
-            exceptionMap[10] = new FileNotFoundException();
-            exceptionMap[11] = new ConversionErrorException();
-            exceptionMap[12] = new NotSupportedException();
-            exceptionMap[13] = new ProcedureNotFoundException();
-            exceptionMap[14] = new FailureActionStoppedException();
-            exceptionMap[15] = new RecordingDeviceInUseException();
-            exceptionMap[16] = new PlaybackDeviceInUseException();
-            exceptionMap[17] = new NotSupportedByAudioDeviceException();
-            exceptionMap[18] = new AudioDeviceNotAvailableException();
+            exceptionMap[(int)RetError.UnspecifiedError] = new UnspecifiedErrorException();
+            exceptionMap[(int)RetError.InvalidArgument] = new InvalidArgumentException();
+            // This entry, like those for FileNotFound and NotSupported, must resolve to a type
+            // derived from AudioControllerCLIException rather than the System exception of the
+            // same name, or the assignment would not compile.
+            exceptionMap[(int)RetError.OutOfMemory] = new OutOfMemoryException();
+            exceptionMap[(int)RetError.OutOfDiskspace] = new OutOfDiskspaceException();
+            exceptionMap[(int)RetError.DeviceNotOpen] = new DeviceNotOpenException();
+            exceptionMap[(int)RetError.DeviceNotClosed] = new DeviceNotClosedException();
+            exceptionMap[(int)RetError.RealTimeViolation] = new RealTimeViolationException();
+            exceptionMap[(int)RetError.InternalAudioError] = new InternalAudioErrorException();
+            exceptionMap[(int)RetError.InternalMixerError] = new InternalMixerErrorException();
+            exceptionMap[(int)RetError.FileNotFound] = new FileNotFoundException();
+            exceptionMap[(int)RetError.ConversionError] = new ConversionErrorException();
+            exceptionMap[(int)RetError.NotSupported] = new NotSupportedException();
+            exceptionMap[(int)RetError.ProcedureNotFound] = new ProcedureNotFoundException();
+            exceptionMap[(int)RetError.FailureActionStopped] = new FailureActionStoppedException();
+            exceptionMap[(int)RetError.RecordingDeviceInUse] = new RecordingDeviceInUseException();
+            exceptionMap[(int)RetError.PlaybackDeviceInUse] = new PlaybackDeviceInUseException();
+            exceptionMap[(int)RetError.NotSupportedByAudioDevice] = new NotSupportedByAudioDeviceException();
+            exceptionMap[(int)RetError.AudioDeviceNotAvailable] = new AudioDeviceNotAvailableException();
         }
 
         /// <summary>
