@@ -102,16 +102,16 @@ namespace LordeTro
             }
         }
         /// <summary>
-        /// The only callback that returns a value. With no handler set it returns 0, and b and c go
-        /// back to the caller unchanged.
+        /// The only callback that returns a value. With no handler set it returns 0, and
+        /// cServerAddress and cFileName go back to the caller unchanged.
         /// </summary>
-        public short Load(bool a, ref sbyte b, ref sbyte c)
+        public short Load(bool bRecord, ref sbyte cServerAddress, ref sbyte cFileName)
         {
             if ((this.m_LoadDelegate != null))
             {
-                // b and c are passed by ref, so any changes the handler makes reach the COM
-                // caller.
-                return this.m_LoadDelegate(a, ref b, ref c);
+                // cServerAddress and cFileName are passed by ref, so any changes the handler makes
+                // reach the COM caller.
+                return this.m_LoadDelegate(bRecord, ref cServerAddress, ref cFileName);
             }
             return 0;
         }
@@ -132,13 +132,13 @@ namespace LordeTro
             }
         }
         /// <summary>
-        /// The handler receives a unchanged. With no handler set, the value is ignored.
+        /// The handler receives bNewDictation unchanged. With no handler set, the value is ignored.
         /// </summary>
-        public void OnUploadLoose(short a)
+        public void OnUploadLoose(short bNewDictation)
         {
             if ((this.m_OnUploadLooseDelegate != null))
             {
-                this.m_OnUploadLooseDelegate(a);
+                this.m_OnUploadLooseDelegate(bNewDictation);
                 return;
             }
         }
