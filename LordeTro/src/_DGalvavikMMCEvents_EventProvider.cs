@@ -28,13 +28,13 @@ namespace LordeTro
             IConnectionPoint pCP = null;
             // These 16 bytes are the interface ID of the event interface the connection point is
             // looked up by. Guid(byte[]) throws unless the array holds exactly 16 entries.
-            Guid tmp = new Guid(new byte[] {
+            Guid eventsInterfaceId = new Guid(new byte[] {
                                                 0x85, 0xa5, 0x00, 0xdf, 0x3d, 0x3c, 0x49, 0x4f, 
                                                 0x89, 0x84, 0xde, 0x58, 0xe6, 0x9a, 0xfd, 0x80 
                                             });
             // FindConnectionPoint is declared without PreserveSig, so a failing HRESULT surfaces
             // as an exception. Both fields then stay null, and the next add tries again.
-            m_ConnectionPointContainer.FindConnectionPoint(ref tmp, out pCP);
+            m_ConnectionPointContainer.FindConnectionPoint(ref eventsInterfaceId, out pCP);
             m_ConnectionPoint = (IConnectionPoint)pCP;
             m_aEventSinkHelpers = new ArrayList();
         }
