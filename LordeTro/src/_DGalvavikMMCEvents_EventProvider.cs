@@ -35,7 +35,7 @@ namespace LordeTro
             // FindConnectionPoint is declared without PreserveSig, so a failing HRESULT surfaces
             // as an exception. Both fields then stay null, and the next add tries again.
             m_ConnectionPointContainer.FindConnectionPoint(ref eventsInterfaceId, out pCP);
-            m_ConnectionPoint = (IConnectionPoint)pCP;
+            m_ConnectionPoint = pCP;
             m_aEventSinkHelpers = new ArrayList();
         }
 
