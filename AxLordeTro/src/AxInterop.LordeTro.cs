@@ -46,56 +46,47 @@ namespace AxLordeTro
         /// </summary>
         public virtual void OnPlay()
         {
-            System.EventArgs e = new System.EventArgs();
-            parent.RaiseOnOnPlay(parent, e);
+            parent.RaiseOnOnPlay(parent, new System.EventArgs());
         }
 
         public virtual void OnStop()
         {
-            System.EventArgs e = new System.EventArgs();
-            parent.RaiseOnOnStop(parent, e);
+            parent.RaiseOnOnStop(parent, new System.EventArgs());
         }
 
         public virtual void OnRecord()
         {
-            System.EventArgs e = new System.EventArgs();
-            parent.RaiseOnOnRecord(parent, e);
+            parent.RaiseOnOnRecord(parent, new System.EventArgs());
         }
 
         public virtual void OnPause()
         {
-            System.EventArgs e = new System.EventArgs();
-            parent.RaiseOnOnPause(parent, e);
+            parent.RaiseOnOnPause(parent, new System.EventArgs());
         }
 
         public virtual void OnForward()
         {
-            System.EventArgs e = new System.EventArgs();
-            parent.RaiseOnOnForward(parent, e);
+            parent.RaiseOnOnForward(parent, new System.EventArgs());
         }
 
         public virtual void OnReverse()
         {
-            System.EventArgs e = new System.EventArgs();
-            parent.RaiseOnOnReverse(parent, e);
+            parent.RaiseOnOnReverse(parent, new System.EventArgs());
         }
 
         public virtual void OnAccelerate()
         {
-            System.EventArgs e = new System.EventArgs();
-            parent.RaiseOnOnAccelerate(parent, e);
+            parent.RaiseOnOnAccelerate(parent, new System.EventArgs());
         }
 
         public virtual void OnDecelerate()
         {
-            System.EventArgs e = new System.EventArgs();
-            parent.RaiseOnOnDecelerate(parent, e);
+            parent.RaiseOnOnDecelerate(parent, new System.EventArgs());
         }
 
         public virtual void OnPlayPauseStop()
         {
-            System.EventArgs e = new System.EventArgs();
-            parent.RaiseOnOnPlayPauseStop(parent, e);
+            parent.RaiseOnOnPlayPauseStop(parent, new System.EventArgs());
         }
 
         public virtual short Load(bool bRecord, ref sbyte cServerAddress, ref sbyte cFileName)
@@ -113,14 +104,12 @@ namespace AxLordeTro
 
         public virtual void OnShutdown()
         {
-            System.EventArgs e = new System.EventArgs();
-            parent.RaiseOnOnShutdown(parent, e);
+            parent.RaiseOnOnShutdown(parent, new System.EventArgs());
         }
 
         public virtual void OnUpload()
         {
-            System.EventArgs e = new System.EventArgs();
-            parent.RaiseOnOnUpload(parent, e);
+            parent.RaiseOnOnUpload(parent, new System.EventArgs());
         }
 
         /// <summary>
@@ -128,8 +117,7 @@ namespace AxLordeTro
         /// </summary>
         public virtual void OnUploadLoose(short bNewDictation)
         {
-            _DGalvavikMMCEvents_OnUploadLooseEvent e = new _DGalvavikMMCEvents_OnUploadLooseEvent(bNewDictation);
-            parent.RaiseOnOnUploadLoose(parent, e);
+            parent.RaiseOnOnUploadLoose(parent, new _DGalvavikMMCEvents_OnUploadLooseEvent(bNewDictation));
         }
     }
 
