@@ -68,9 +68,7 @@ namespace FDLink
 
                 // Process.Start does not wait for the COM server, so Connect polls for it. The
                 // result can be null even after a successful launch.
-                IApplicationServer appObj = this.Connect();
-
-                return appObj;
+                return this.Connect();
             }
             catch (Exception ex)
             {

@@ -54,44 +54,37 @@ namespace FDLink
 
         public IControlBar GetControlBar()
         {
-            var impl = this._impl.GetControlBar();
-            return new ControlBar(impl);
+            return new ControlBar(this._impl.GetControlBar());
         }
 
         public ILoginManager GetLoginManager()
         {
-            var impl = this._impl.GetLoginManager();
-            return new LoginManager(impl);
+            return new LoginManager(this._impl.GetLoginManager());
         }
 
         public ISpecialtyManager GetSpecialtyManager()
         {
-            var impl = this._impl.GetSpecialtyManager();
-            return new SpecialtyManager(impl);
+            return new SpecialtyManager(this._impl.GetSpecialtyManager());
         }
 
         public IFluencyFormFactory GetFormFactory()
         {
-            var impl = this._impl.GetFormFactory();
-            return new FluencyFormFactory(impl);
+            return new FluencyFormFactory(this._impl.GetFormFactory());
         }
 
         public IDictationControl GetDictationControl()
         {
-            var impl = this._impl.GetDictationControl();
-            return new DictationControl(impl);
+            return new DictationControl(this._impl.GetDictationControl());
         }
 
         public IDictationSpinner GetDictationSpinner()
         {
-            var impl = this._impl.GetDictationSpinner();
-            return new DictationSpinner(impl);
+            return new DictationSpinner(this._impl.GetDictationSpinner());
         }
 
         public ISpeechMikeHandler GetSpeechMikeHandler()
         {
-            var impl = this._impl.GetSpeechMikeHandler();
-            return new SpeechMikeHandler(impl);
+            return new SpeechMikeHandler(this._impl.GetSpeechMikeHandler());
         }
 
         public void Exit()

@@ -44,8 +44,7 @@ namespace FDLink
         /// </summary>
         public IFluencyForm GetForm()
         {
-            var impl = this._impl.GetForm();
-            return new FluencyForm(impl);
+            return new FluencyForm(this._impl.GetForm());
         }
 
         #region IObjectSafety Members

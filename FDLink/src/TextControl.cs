@@ -425,8 +425,7 @@ namespace FDLink
 			// This is the time since the last ITextControl call, or since construction if there
 			// was none. For example, with the last call at 30 s and a read at 90 s, it returns 60
 			// s. Calling this does not reset the clock.
-			TimeSpan inactive = DateTime.Now - _lastActivityTime;
-			return inactive;
+			return DateTime.Now - _lastActivityTime;
 		}
 		#endregion
 	}
