@@ -210,8 +210,8 @@ namespace FDLink
                         // regardless of case, but it also lower-cases the returned path, which
                         // works because Windows paths are case-insensitive.
                         string inprocKeyValueStr = inprocKeyValue.ToString().ToLower();
-                        string inprocDirtPath = inprocKeyValueStr.Replace("file:///", string.Empty).Replace(@"/evnorexcaptureuilib.dll", string.Empty);
-                        string assembledPath = Path.Combine(inprocDirtPath, "FluencyLauncher.exe");
+                        string inprocDirPath = inprocKeyValueStr.Replace("file:///", string.Empty).Replace(@"/evnorexcaptureuilib.dll", string.Empty);
+                        string assembledPath = Path.Combine(inprocDirPath, "FluencyLauncher.exe");
 
                         if (File.Exists(assembledPath))
                         {

@@ -16,12 +16,11 @@ namespace FDLink
         private IDictationControl _impl;
 
         /// <summary>
-        /// The parameter shadows the field, so the this. prefix is required. Without it, the field
-        /// would stay null.
+        /// Created only by ApplicationServer.GetDictationControl. impl is not checked for null.
         /// </summary>
-        internal DictationControl(IDictationControl _impl)
+        internal DictationControl(IDictationControl impl)
         {
-            this._impl = _impl;
+            this._impl = impl;
         }
 
         public void SetEnabled(bool enabled)

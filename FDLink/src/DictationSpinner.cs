@@ -15,12 +15,11 @@ namespace FDLink
         private IDictationSpinner _impl;
 
         /// <summary>
-        /// The parameter shadows the field, so removing this. would leave _impl null and every call
-        /// would fail.
+        /// Created only by ApplicationServer.GetDictationSpinner. impl is not checked for null.
         /// </summary>
-        internal DictationSpinner(IDictationSpinner _impl)
+        internal DictationSpinner(IDictationSpinner impl)
         {
-            this._impl = _impl;
+            this._impl = impl;
         }
 
         public void SetEnabled(bool value)
