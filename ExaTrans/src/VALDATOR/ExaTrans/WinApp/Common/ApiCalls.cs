@@ -55,15 +55,15 @@ namespace VALDATOR.ExaTrans.WinApp.Common
 
                 var serializer = new JavaScriptSerializer();
 
-                var templates = serializer.Deserialize<ExaRowsResult>(response.Content);
+                var version = serializer.Deserialize<ExaRowsResult>(response.Content);
 
                 logger.LogTrace("GetExaTransServerVersion Response: {Content}", response.Content);
 
                 // The version is read from the first row only. Null is returned when there are no
                 // rows or the call fails.
-                if (templates?.Result?.Length > 0)
+                if (version?.Result?.Length > 0)
                 {
-                    return ResultHelpers.TryGet<string>(templates.Result[0], "ExaTransSetup");
+                    return ResultHelpers.TryGet<string>(version.Result[0], "ExaTransSetup");
                 }
             }
             catch (Exception ex)
@@ -234,17 +234,17 @@ namespace VALDATOR.ExaTrans.WinApp.Common
 
                 var serializer = new JavaScriptSerializer();
 
-                var templates = serializer.Deserialize<ExaRowsResult>(response.Content);
+                var flags = serializer.Deserialize<ExaRowsResult>(response.Content);
 
                 list.Add(new TemplateListItem("-1", "Select", "", null, null));
 
-                if (templates.Result != null)
+                if (flags.Result != null)
                 {
-                    for (int i = 0; i < templates.Result.Length; i++)
+                    for (int i = 0; i < flags.Result.Length; i++)
                     {
-                        var id = ResultHelpers.TryGet<string>(templates.Result[i], "id");
-                        var is_active = ResultHelpers.TryGet<bool>(templates.Result[i], "is_active");
-                        var description = ResultHelpers.TryGet<string>(templates.Result[i], "description");
+                        var id = ResultHelpers.TryGet<string>(flags.Result[i], "id");
+                        var is_active = ResultHelpers.TryGet<bool>(flags.Result[i], "is_active");
+                        var description = ResultHelpers.TryGet<string>(flags.Result[i], "description");
 
                         // Only active flags are offered.
                         if (!string.IsNullOrEmpty(id) & is_active)
@@ -332,14 +332,14 @@ namespace VALDATOR.ExaTrans.WinApp.Common
 
                 var serializer = new JavaScriptSerializer();
 
-                var flags = serializer.Deserialize<ExaRowsResult>(response.Content);
+                var modalities = serializer.Deserialize<ExaRowsResult>(response.Content);
 
                 // Unlike the other lists, this one has no "Select" entry. A response without
                 // Result throws, and the method returns an empty list.
-                for (int i = 0; i < flags.Result.Length; i++)
+                for (int i = 0; i < modalities.Result.Length; i++)
                 {
-                    var id = ResultHelpers.TryGet<int?>(flags.Result[i], "id");
-                    var value = ResultHelpers.TryGet<string>(flags.Result[i], "modality_code");
+                    var id = ResultHelpers.TryGet<int?>(modalities.Result[i], "id");
+                    var value = ResultHelpers.TryGet<string>(modalities.Result[i], "modality_code");
 
                     if (id != null)
                     {
@@ -550,10 +550,10 @@ namespace VALDATOR.ExaTrans.WinApp.Common
                         if (transcriptions?.Result != null)
                         {
                             // A missing key or an empty array gives no block.
-                            Dictionary<string, object> addendum = ((ArrayList)ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "addendum_studies"))?.Cast<object>().FirstOrDefault() as Dictionary<string, object>;
-                            Dictionary<string, object> report = ((ArrayList)ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "report_data"))?.Cast<object>().FirstOrDefault() as Dictionary<string, object>;
-                            Dictionary<string, object> template = ((ArrayList)ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "template_data"))?.Cast<object>().FirstOrDefault() as Dictionary<string, object>;
-                            Dictionary<string, object> main = ((ArrayList)ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "main_data"))?.Cast<object>().FirstOrDefault() as Dictionary<string, object>;
+                            Dictionary<string, object> addendum = ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "addendum_studies")?.Cast<object>().FirstOrDefault() as Dictionary<string, object>;
+                            Dictionary<string, object> report = ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "report_data")?.Cast<object>().FirstOrDefault() as Dictionary<string, object>;
+                            Dictionary<string, object> template = ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "template_data")?.Cast<object>().FirstOrDefault() as Dictionary<string, object>;
+                            Dictionary<string, object> main = ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "main_data")?.Cast<object>().FirstOrDefault() as Dictionary<string, object>;
 
                             // Precedence is addendum, then saved report, then template, then main
                             // data. Only the first non-empty block is used, so an existing
@@ -667,10 +667,10 @@ namespace VALDATOR.ExaTrans.WinApp.Common
 
                         if (transcriptions?.Result != null)
                         {
-                            Dictionary<string, object> addendum = ((ArrayList)ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "addendum_studies"))?.Cast<object>().FirstOrDefault() as Dictionary<string, object>;
-                            Dictionary<string, object> report = ((ArrayList)ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "report_data"))?.Cast<object>().FirstOrDefault() as Dictionary<string, object>;
-                            Dictionary<string, object> template = ((ArrayList)ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "template_data"))?.Cast<object>().FirstOrDefault() as Dictionary<string, object>;
-                            Dictionary<string, object> main = ((ArrayList)ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "main_data"))?.Cast<object>().FirstOrDefault() as Dictionary<string, object>;
+                            Dictionary<string, object> addendum = ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "addendum_studies")?.Cast<object>().FirstOrDefault() as Dictionary<string, object>;
+                            Dictionary<string, object> report = ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "report_data")?.Cast<object>().FirstOrDefault() as Dictionary<string, object>;
+                            Dictionary<string, object> template = ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "template_data")?.Cast<object>().FirstOrDefault() as Dictionary<string, object>;
+                            Dictionary<string, object> main = ResultHelpers.TryGet<ArrayList>(transcriptions.Result, "main_data")?.Cast<object>().FirstOrDefault() as Dictionary<string, object>;
 
                             if (addendum?.Count > 0)
                             {
@@ -747,7 +747,7 @@ namespace VALDATOR.ExaTrans.WinApp.Common
             string save_type, string exatrans_launched_from, int provider_contact_id, int provider_id, int referring_phy_id,
             int specialist_id, int facility_id, string txPlainText, double reportCount)
         {
-            var serialize = new Dictionary<string, object>();
+            var result = new Dictionary<string, object>();
             try
             {
                 string source = ConfigurationManager.AppSettings["transcription_save"];
@@ -893,8 +893,8 @@ namespace VALDATOR.ExaTrans.WinApp.Common
 
                 if (ValidateResponseOnSave(response))
                 {
-                    serialize.Add("error", "INVALID_SESSION");
-                    return serialize;
+                    result.Add("error", "INVALID_SESSION");
+                    return result;
                 }
 
 
@@ -909,13 +909,13 @@ namespace VALDATOR.ExaTrans.WinApp.Common
 
                 var serializer = new JavaScriptSerializer();
 
-                serialize = serializer.Deserialize<Dictionary<string, object>>(response.Content);
+                result = serializer.Deserialize<Dictionary<string, object>>(response.Content);
             }
             catch (Exception ex)
             {
                 logger.LogError(ex, "Unable to SaveTranscriptionData");
             }
-            return serialize;
+            return result;
         }
 
         public async Task<Dictionary<string, object>> SaveTranscriptionDataAsync(long patient_id, long study_id, long order_id, string url,
@@ -924,7 +924,7 @@ namespace VALDATOR.ExaTrans.WinApp.Common
             string save_type, string exatrans_launched_from, int provider_contact_id, int provider_id, int referring_phy_id,
             int specialist_id, int facility_id, string txPlainText, double reportCount, bool isViewerOpen)
         {
-            var serialize = new Dictionary<string, object>();
+            var result = new Dictionary<string, object>();
             try
             {
                 string source = ConfigurationManager.AppSettings["transcription_save"];
@@ -1070,13 +1070,13 @@ namespace VALDATOR.ExaTrans.WinApp.Common
 
                 var serializer = new JavaScriptSerializer();
 
-                serialize = serializer.Deserialize<Dictionary<string, object>>(response.Content);
+                result = serializer.Deserialize<Dictionary<string, object>>(response.Content);
             }
             catch (Exception ex)
             {
                 logger.LogError(ex, "Unable to SaveTranscriptionDataAsync");
             }
-            return serialize;
+            return result;
         }
 
         public Dictionary<string, object> UpdateTranscription(long patient_id, long study_id, long order_id, string url,
@@ -1247,7 +1247,7 @@ namespace VALDATOR.ExaTrans.WinApp.Common
             string study_status, string save_type, string exatrans_launched_from, int provider_contact_id, int provider_id,
             int referring_phy_id, int specialist_id, int facility_id, string txPlainText, double reportCount, bool isViewerOpen)
         {
-            var serialize = new Dictionary<string, object>();
+            var result = new Dictionary<string, object>();
             try
             {
                 var client = new RestClient(host_name);
@@ -1389,27 +1389,27 @@ namespace VALDATOR.ExaTrans.WinApp.Common
 
                 var serializer = new JavaScriptSerializer();
 
-                serialize = serializer.Deserialize<Dictionary<string, object>>(response.Content);
+                result = serializer.Deserialize<Dictionary<string, object>>(response.Content);
             }
             catch (Exception ex)
             {
                 logger.LogError(ex, "Unable to UpdateTranscriptionAsync");
             }
-            return serialize;
+            return result;
         }
 
         /// <summary>
         /// Only keys that are columns of dtfrom and have non-null values are copied. Keys the
         /// server sends that have no merge-field definition are dropped.
         /// </summary>
-        public void InsertMergeValues(DataTable dtfrom, DataRow dr, DataTable dTo, Dictionary<string, object> obj)
+        public void InsertMergeValues(DataTable dtfrom, DataRow dr, DataTable dTo, Dictionary<string, object> values)
         {
             for (int i = 0; i < dtfrom.Columns.Count; i++)
             {
                 string colName = dtfrom.Columns[i].ColumnName;
-                if (obj.Count > 0 && obj.ContainsKey(colName))
+                if (values.Count > 0 && values.ContainsKey(colName))
                 {
-                    if (obj[colName] != null)
+                    if (values[colName] != null)
                     {
                         // Every merge column is added under its plain name and again under a
                         // table-qualified name such as "Patient.first_name". DataTable.ToString
@@ -1418,10 +1418,10 @@ namespace VALDATOR.ExaTrans.WinApp.Common
                         // remaining merges, and the caller's catch returns the table filled so
                         // far.
                         dTo.Columns.Add(colName);
-                        dr[colName] = obj[colName];
+                        dr[colName] = values[colName];
 
                         dTo.Columns.Add(dtfrom.ToString() + "." + colName);
-                        dr[dtfrom.ToString() + "." + colName] = obj[colName];
+                        dr[dtfrom.ToString() + "." + colName] = values[colName];
                     }
                 }
             }
@@ -1537,16 +1537,16 @@ namespace VALDATOR.ExaTrans.WinApp.Common
         private void AddDataColumns(DataTable table, Dictionary<string, object> dictionary, DataRow row)
         {
 
-            foreach (var dict in dictionary)
+            foreach (var entry in dictionary)
             {
-                if (dict.Key == "display_name") //Replacing sapce with empty 
+                if (entry.Key == "display_name") //Replacing sapce with empty 
                 {
                     // Column names are display names with all spaces removed, so "Patient Name "
                     // becomes "PatientName". Two display names that differ only in spaces collapse
                     // into one column.
-                    string Colnames = ((string)dict.Value).Trim().ToString().Replace(" ", "");
-                    if (!table.Columns.Contains(Colnames))
-                        table.Columns.Add(Colnames);
+                    string columnName = ((string)entry.Value).Trim().Replace(" ", "");
+                    if (!table.Columns.Contains(columnName))
+                        table.Columns.Add(columnName);
                 }
             }
         }
@@ -2405,15 +2405,15 @@ namespace VALDATOR.ExaTrans.WinApp.Common
 
                 var serializer = new JavaScriptSerializer();
 
-                var templates = serializer.Deserialize<ExaRowsResult>(response.Content);
+                var configs = serializer.Deserialize<ExaRowsResult>(response.Content);
 
-                if (templates != null)
+                if (configs != null)
                 {
                     // A null Result throws here, and the catch returns the controls added so far,
                     // which is none.
-                    for (int i = 0; i < templates.Result.Length; i++)
+                    for (int i = 0; i < configs.Result.Length; i++)
                     {
-                        Dictionary<string, dynamic> dict = templates.Result[i];
+                        Dictionary<string, dynamic> dict = configs.Result[i];
                         if (dict != null)
                         {
                             // Every missing action shares one default KeyShortcut instance.
@@ -2474,7 +2474,7 @@ namespace VALDATOR.ExaTrans.WinApp.Common
                 }
 
                 // Without a DateFormat setting, the date is returned exactly as given.
-                string sFormat = !string.IsNullOrEmpty(ConfigurationManager.AppSettings["DateFormat"]) ? ConfigurationManager.AppSettings["DateFormat"].ToString() : "";
+                string sFormat = !string.IsNullOrEmpty(ConfigurationManager.AppSettings["DateFormat"]) ? ConfigurationManager.AppSettings["DateFormat"] : "";
 
                 if (sFormat != string.Empty)
                 {
