@@ -121,19 +121,18 @@ namespace VALDATOR.ExaTrans.WinApp.Common
                 NullValueHandling = NullValueHandling.Ignore,
             };
            // Null properties are left out of the request body.
-           string foo= JsonConvert.SerializeObject(aAccount, settings);
+           string json= JsonConvert.SerializeObject(aAccount, settings);
 
             var request = new RestRequest(Method.POST);
-            request.AddParameter("application/json", foo, ParameterType.RequestBody);
+            request.AddParameter("application/json", json, ParameterType.RequestBody);
 
             IRestResponse response = GetResponse(request, client);
 
-            PostResponse ires = new PostResponse
+            return new PostResponse
             {
                 StatusCode = response.StatusCode.ToString(),
                 content = JsonConvert.SerializeObject(response.Content, Formatting.Indented)
             };
-            return ires;
         }
 
         /// <summary>
