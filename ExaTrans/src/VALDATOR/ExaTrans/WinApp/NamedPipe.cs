@@ -9,20 +9,20 @@ public class NamedPipe
 
     private readonly ILogger logger = Program.Logger;
 
-    private readonly string pn;
+    private readonly string pipeName;
 
     public NamedPipe(string pipeName)
     {
-        pn = pipeName;
+        this.pipeName = pipeName;
     }
 
     public void SendMessage(string msg)
     {
-        using (var pipeStream = new NamedPipeClientStream(".", pn, PipeDirection.InOut))
+        using (var pipeStream = new NamedPipeClientStream(".", pipeName, PipeDirection.InOut))
         {
             try
             {
-                logger.LogInformation("Connecting to... {PipeName}", pn);
+                logger.LogInformation("Connecting to... {PipeName}", pipeName);
                 // Waits at most 2000 ms for the viewer; a timeout lands in the catch and is only
                 // logged.
                 pipeStream.Connect(2000);
