@@ -22,20 +22,20 @@ namespace VALDATOR.ExaTrans.WinApp.UserSettings
 
         public async Task LoadAsync(ExaClient exaApi, string host, long userId)
         {
-            var d1 = await exaApi.GetUserSettingsAsync(userId);  // server settings
-            var d2 = VoiceSettingsStore.Read(host, userId);      // local settings
+            var serverSettings = await exaApi.GetUserSettingsAsync(userId);
+            var localSettings = VoiceSettingsStore.Read(host, userId);
             // Each field takes the server value, then the local value, then a fixed default. A
             // null server or local result skips only that source.
-            HoldToRecord = d1?.HoldToRecord ?? d2?.HoldToRecord ?? false;
-            KeepDelimiters = d1?.KeepDelimiters ?? d2?.KeepDelimiters ?? false;
-            PinHypothesis = d1?.PinHypothesis ?? d2?.PinHypothesis ?? true;
-            ReplaceEntireWord = d1?.ReplaceEntireWord ?? d2?.ReplaceEntireWord ?? false;
-            ShowEnableApprovals = d1?.ShowEnableApprovals ?? d2?.ShowEnableApprovals ?? false;
-            ShowHypothesis = d1?.ShowHypothesis ?? d2?.ShowHypothesis ?? true;
-            Theme = d1?.Theme ?? d2?.Theme ?? "Light";
+            HoldToRecord = serverSettings?.HoldToRecord ?? localSettings?.HoldToRecord ?? false;
+            KeepDelimiters = serverSettings?.KeepDelimiters ?? localSettings?.KeepDelimiters ?? false;
+            PinHypothesis = serverSettings?.PinHypothesis ?? localSettings?.PinHypothesis ?? true;
+            ReplaceEntireWord = serverSettings?.ReplaceEntireWord ?? localSettings?.ReplaceEntireWord ?? false;
+            ShowEnableApprovals = serverSettings?.ShowEnableApprovals ?? localSettings?.ShowEnableApprovals ?? false;
+            ShowHypothesis = serverSettings?.ShowHypothesis ?? localSettings?.ShowHypothesis ?? true;
+            Theme = serverSettings?.Theme ?? localSettings?.Theme ?? "Light";
             // The array is taken whole from the first source that has one, with no merging of
             // entries. Entry 0 is the generic fallback and entry 1 is the Philips set.
-            MicrophoneButtonMaps = d1?.MicrophoneButtonMaps ?? d2?.MicrophoneButtonMaps ?? new ButtonMapSet[]
+            MicrophoneButtonMaps = serverSettings?.MicrophoneButtonMaps ?? localSettings?.MicrophoneButtonMaps ?? new ButtonMapSet[]
             {
                 new ButtonMapSet() // Entry 0: Generic (the settings for "any" microphone)
                 {
