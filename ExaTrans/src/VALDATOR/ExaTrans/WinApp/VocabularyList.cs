@@ -99,8 +99,7 @@ namespace VALDATOR.ExaTrans.WinApp
 
             // Account level passes an empty organization id. Organization level passes the id
             // fetched by GetOrganizationId.
-            BindingList<Vocabulary> tempVocabulary = new BindingList<Vocabulary>(api.GetVocabulary(rdbAccount.Checked ? string.Empty : OrganizationID));
-            dgvVocabulary.DataSource = tempVocabulary;
+            dgvVocabulary.DataSource = new BindingList<Vocabulary>(api.GetVocabulary(rdbAccount.Checked ? string.Empty : OrganizationID));
             // The id column is hidden but still read by Edit and Delete.
             dgvVocabulary.Columns["id"].Visible = false;
             dgvVocabulary.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
@@ -223,10 +222,10 @@ namespace VALDATOR.ExaTrans.WinApp
 
         private void btnImport_Click(object sender, EventArgs e)
         {
-            using OpenFileDialog openFileDialog1 = new OpenFileDialog();
-            if (openFileDialog1.ShowDialog() == DialogResult.OK)
+            using OpenFileDialog openFileDialog = new OpenFileDialog();
+            if (openFileDialog.ShowDialog() == DialogResult.OK)
             {
-                string file = openFileDialog1.FileName;
+                string file = openFileDialog.FileName;
                 // The extension check is exact and case-sensitive, so a file named "list.CSV" is
                 // rejected.
                 if (Path.GetExtension(file) == ".csv")
@@ -257,7 +256,7 @@ namespace VALDATOR.ExaTrans.WinApp
         {
             try
             {
-                var searchText = (BindingList<Vocabulary>)dgvVocabulary.DataSource;
+                var existing = (BindingList<Vocabulary>)dgvVocabulary.DataSource;
                 // The first line is skipped as the header. Each row is split on every comma and
                 // quotes are removed, so "New York",NY becomes written New York and sounds like
                 // NY. A row with fewer than two fields throws, which the catch below reports as a
@@ -268,7 +267,7 @@ namespace VALDATOR.ExaTrans.WinApp
                        written = a.separated[0].Replace("\"", ""),
                        soundsLike = a.separated[1].Replace("\"", "")
                    })
-                    .Where(a => !searchText.Any(x => x.written == a.written && x.soundsLike == a.soundsLike))
+                    .Where(a => !existing.Any(x => x.written == a.written && x.soundsLike == a.soundsLike))
                        .ToList();
                 // Imported rows carry no id and always go with scope 0, the same scope Save uses
                 // for a new entry.
@@ -404,8 +403,7 @@ namespace VALDATOR.ExaTrans.WinApp
         private PostResponse DeleteVocabulary(string rowId)
         {
             var list = new List<Vocabulary>() { new Vocabulary { id = rowId } };
-            var response = api.UpdateVocabulary(list, rdbAccount.Checked, 2, OrganizationID);
-            return response;
+            return api.UpdateVocabulary(list, rdbAccount.Checked, 2, OrganizationID);
         }
     }
 }
