@@ -22,8 +22,7 @@ namespace VALDATOR.ExaTrans.WinApp
                 Version runningVer = new Version(currentVer);
                 Version webVer = new Version(versionOnServer);
                
-                int VerDiff = runningVer.CompareTo(webVer);
-                return VerDiff;
+                return runningVer.CompareTo(webVer);
             }
             catch (Exception ex)
             {
