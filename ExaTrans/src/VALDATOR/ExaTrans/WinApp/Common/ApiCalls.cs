@@ -1085,7 +1085,7 @@ namespace VALDATOR.ExaTrans.WinApp.Common
             string study_status, string save_type, string exatrans_launched_from, int provider_contact_id, int provider_id,
             int referring_phy_id, int specialist_id, int facility_id, string txPlainText, double reportCount)
         {
-            var dict = new Dictionary<string, object>();
+            var result = new Dictionary<string, object>();
             try
             {
                 var client = new RestClient(host_name);
@@ -1226,19 +1226,19 @@ namespace VALDATOR.ExaTrans.WinApp.Common
 
                 if (ValidateResponseOnSave(response))
                 {
-                    dict.Add("error", "INVALID_SESSION");
-                    return dict;
+                    result.Add("error", "INVALID_SESSION");
+                    return result;
                 }
 
                 var serializer = new JavaScriptSerializer();
 
-                dict = serializer.Deserialize<Dictionary<string, object>>(response.Content);
+                result = serializer.Deserialize<Dictionary<string, object>>(response.Content);
             }
             catch (Exception ex)
             {
                 logger.LogError(ex, "Unable to UpdateTranscription");
             }
-            return dict;
+            return result;
         }
 
         public async Task<Dictionary<string, object>> UpdateTranscriptionAsync(long patient_id, long study_id, long order_id, string url,
