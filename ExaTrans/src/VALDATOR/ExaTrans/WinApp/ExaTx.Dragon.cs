@@ -109,13 +109,13 @@ namespace VALDATOR.ExaTrans.WinApp
                         if (Options.MicOn)
                         {
                             axDgnMicBtn1.MicState = DgnMicStateConstants.DNS_MIC_ON;
-                            seLabelTextThreadSafe(lblDgnMicStatus, "Dragon Mic On");
+                            setLabelTextThreadSafe(lblDgnMicStatus, "Dragon Mic On");
                             logger.LogDebug("Mic On...");
                         }
                         else
                         {
                             axDgnMicBtn1.MicState = DgnMicStateConstants.DNS_MIC_OFF;
-                            seLabelTextThreadSafe(lblDgnMicStatus, "Dragon Mic Off");
+                            setLabelTextThreadSafe(lblDgnMicStatus, "Dragon Mic Off");
                         }
                     }
                     catch (Exception exdev)
@@ -249,7 +249,7 @@ namespace VALDATOR.ExaTrans.WinApp
                 else
                 {
                     logger.LogInformation("Dragon BW Completed..");
-                    seLabelTextThreadSafe(lblStatus, e.Result.ToString());
+                    setLabelTextThreadSafe(lblStatus, e.Result.ToString());
                 }
             }
             catch (Exception ex)
@@ -451,8 +451,8 @@ namespace VALDATOR.ExaTrans.WinApp
             // Words are split on spaces, tabs and line breaks; runs of them and empty text add none.
             WordCount = textControl1.Text.Split(new[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Count();
             CharCount = textControl1.TextChars.Count;
-            seLabelTextThreadSafe(lblWordCount, "W - " + WordCount.ToString());
-            seLabelTextThreadSafe(lblChCount, "Ch - " + CharCount.ToString());
+            setLabelTextThreadSafe(lblWordCount, "W - " + WordCount.ToString());
+            setLabelTextThreadSafe(lblChCount, "Ch - " + CharCount.ToString());
         }
 
         private void StartFD()

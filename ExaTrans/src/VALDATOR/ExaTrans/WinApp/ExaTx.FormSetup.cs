@@ -115,7 +115,7 @@ public partial class ExaTx : Form
             KeyValueConfigurationCollection settings = config.AppSettings.Settings;
 
             string value = "";
-            List<string> arList = [];
+            List<string> savedNames = [];
             while (txSpellChecker1.Dictionaries.MoveNext())
             {
                 // The medspell.txd dictionary is never written back or listed in UserDic.
@@ -125,13 +125,13 @@ public partial class ExaTx : Form
                         // A dictionary name already written in this save gets "1" appended to its
                         // base name. Two dictionaries named "user.txd" are saved as "user.txd" and
                         // "user1.txd".
-                        string nm = arList.IndexOf(ud.Name) == -1 ? ud.Name : Path.GetFileNameWithoutExtension(ud.Name) + "1";
-                        arList.Add(nm);
-                        nm = Path.ChangeExtension(Path.Combine(folder, nm), ".txd");
-                        ud.Save(nm);
+                        string fileName = savedNames.IndexOf(ud.Name) == -1 ? ud.Name : Path.GetFileNameWithoutExtension(ud.Name) + "1";
+                        savedNames.Add(fileName);
+                        fileName = Path.ChangeExtension(Path.Combine(folder, fileName), ".txd");
+                        ud.Save(fileName);
                         // Builds the stored value as comma-separated "path?language" pairs. A
                         // dictionary with no language leaves nothing after the "?".
-                        value += value.Length > 0 ? "," + nm : nm;
+                        value += value.Length > 0 ? "," + fileName : fileName;
                         value += "?" + ud.Language?.ToString();
                     }
             }
@@ -462,10 +462,9 @@ public partial class ExaTx : Form
             // screen.
             button.Click += (object btn, EventArgs ev) =>
             {
-                var id = screen.DeviceName;
                 // The old setup id is passed on only while its screen is not found. This keeps the
                 // "Not connected" button showing after the form is moved to another monitor.
-                SelectMonitor(id, setupScreen == null ? setupScreenId : null);
+                SelectMonitor(screen.DeviceName, setupScreen == null ? setupScreenId : null);
             };
 
             tabMonitorSettings.Controls.Add(button);
@@ -492,8 +491,7 @@ public partial class ExaTx : Form
             button.Bounds = new Rectangle(minX, 0, width, minY / 2);
             button.Click += (object btn, EventArgs ev) =>
             {
-                var id = setupScreenId;
-                SelectMonitor(id, setupScreenId);
+                SelectMonitor(setupScreenId, setupScreenId);
             };
 
             tabMonitorSettings.Controls.Add(button);
@@ -565,7 +563,7 @@ public partial class ExaTx : Form
                 // anchored to the bottom right.
                 axDgnMicBtn1.Top = lblStatus.Top;
                 this.axDgnMicBtn1.Left = (lblWordCount.Left) - 25;
-                this.axDgnMicBtn1.Anchor = ((AnchorStyles)(AnchorStyles.Bottom | AnchorStyles.Right));
+                this.axDgnMicBtn1.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
                 this.tabTrans.Controls.Add(this.axDgnMicBtn1);
 
                 // 
@@ -642,7 +640,7 @@ public partial class ExaTx : Form
 
     private void updateStatusLine(string status)
     {
-        seLabelTextThreadSafe(lblStatus, status);
+        setLabelTextThreadSafe(lblStatus, status);
     }
 
     private bool LoadSpeakerAndTopic(string username)

@@ -172,7 +172,7 @@ namespace VALDATOR.ExaTrans.WinApp {
             }
          }
       }
-      private void GetviewerToolsConfig(String modality) {
+      private void GetViewerToolsConfig(String modality) {
          logger.LogDebug("GetViewerToolsConfig({Modality})", modality);
          ExaTranskeyShortcuts = api.getViewerToolsConfig(TranscriptionObj.host_name, TranscriptionObj.user_id);
          List<KeyShortcutControls> selectedShortcuts = new List<KeyShortcutControls>();

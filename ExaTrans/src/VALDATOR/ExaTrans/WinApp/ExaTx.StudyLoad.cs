@@ -69,7 +69,6 @@ namespace VALDATOR.ExaTrans.WinApp
                 if (Screen.AllScreens.Length > 1)
                 {
 
-                    XmlDocument xd = new XmlDocument();
                     string host = string.Empty;
                     if (!string.IsNullOrEmpty(Options.ScreenName))
                     {
@@ -216,9 +215,9 @@ namespace VALDATOR.ExaTrans.WinApp
                 timer1.Stop();
                 bool isValidUrl = false;
 
-                string pat = @"^(?:(?<network>exat|http|https)|file)://(?(network)(?:(?<scheme>http:|https:)@))(?<host>[_\-\w\d\.]+?)(?::(?<port>\d*))?/(?<page>(?<path>[^?]*)(?:\?(?<query>.*))?)$";
+                string pattern = @"^(?:(?<network>exat|http|https)|file)://(?(network)(?:(?<scheme>http:|https:)@))(?<host>[_\-\w\d\.]+?)(?::(?<port>\d*))?/(?<page>(?<path>[^?]*)(?:\?(?<query>.*))?)$";
 
-                Match m = Regex.Match(rawUrl, pat);
+                Match m = Regex.Match(rawUrl, pattern);
 
                 if (m.Success)
                 {
@@ -479,7 +478,7 @@ namespace VALDATOR.ExaTrans.WinApp
         }
 
 
-        private void seLabelTextThreadSafe(System.Windows.Forms.Label l, string text)
+        private void setLabelTextThreadSafe(System.Windows.Forms.Label l, string text)
         {
             if (l.InvokeRequired)
             {
@@ -591,7 +590,7 @@ namespace VALDATOR.ExaTrans.WinApp
                         LoadTemplates(cmbTemplate);
                     }
 
-                    GetviewerToolsConfig(root.response.modality);
+                    GetViewerToolsConfig(root.response.modality);
 
                     LoadFlags();
 
@@ -649,7 +648,7 @@ namespace VALDATOR.ExaTrans.WinApp
                         LoadTemplates(cmbTemplate);
                     }
 
-                    GetviewerToolsConfig(root.response.modality);
+                    GetViewerToolsConfig(root.response.modality);
 
 
                     LoadFlags();

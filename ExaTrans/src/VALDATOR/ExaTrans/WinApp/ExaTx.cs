@@ -395,7 +395,7 @@ public partial class ExaTx : Form
 		{
 			if (i >= 1)
 			{
-				cmbReportCount.Items.Add(((double)i - 0.5).ToString("0.0"));
+				cmbReportCount.Items.Add((i - 0.5).ToString("0.0"));
 			}
 
 			cmbReportCount.Items.Add(i.ToString());
@@ -412,32 +412,32 @@ public partial class ExaTx : Form
 		folder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 		// The bundled medical dictionary is optional. It is used only if the file sits beside the
 		// executable.
-		string text = Path.Combine(folder, "medspell.txd");
-		if (File.Exists(text))
+		string medspellPath = Path.Combine(folder, "medspell.txd");
+		if (File.Exists(medspellPath))
 		{
-			UserDictionary userDictionary = new UserDictionary(text);
+			UserDictionary userDictionary = new UserDictionary(medspellPath);
 			userDictionary.IsGetSuggestionsEnabled = true;
 			userDictionary.Language = new CultureInfo("en-US");
 			txSpellChecker1.Dictionaries.Add(userDictionary);
 		}
 
 		string[] userDicFiles = Options.UserDicFiles;
-		foreach (string text2 in userDicFiles)
+		foreach (string userDicFile in userDicFiles)
 		{
 			// Each entry has the form "path" or "path?culture". With no culture part, the current
 			// culture is used. An unknown culture name throws and is logged. Empty files are
 			// skipped.
-			string[] array = text2.Split('?');
-			if (File.Exists(array[0]))
+			string[] parts = userDicFile.Split('?');
+			if (File.Exists(parts[0]))
 			{
 				try
 				{
-					FileInfo fileInfo = new FileInfo(array[0]);
+					FileInfo fileInfo = new FileInfo(parts[0]);
 					if (fileInfo.Length > 0)
 					{
-						UserDictionary userDictionary2 = new UserDictionary(array[0]);
+						UserDictionary userDictionary2 = new UserDictionary(parts[0]);
 						userDictionary2.IsGetSuggestionsEnabled = true;
-						userDictionary2.Language = ((array.Length == 1) ? CultureInfo.CurrentCulture : new CultureInfo(array[1]));
+						userDictionary2.Language = ((parts.Length == 1) ? CultureInfo.CurrentCulture : new CultureInfo(parts[1]));
 						txSpellChecker1.Dictionaries.Add(userDictionary2);
 					}
 				}
@@ -453,9 +453,9 @@ public partial class ExaTx : Form
 			OpenOfficeDictionary dictionary = new OpenOfficeDictionary(Path.Combine(folder, "en_US_OpenMedSpel.dic"));
 			txSpellChecker1.Dictionaries.Add(dictionary);
 		}
-		catch (Exception exception2)
+		catch (Exception exception)
 		{
-			logger.LogError(exception2, "Unable to load OpenMedSpell dictionary");
+			logger.LogError(exception, "Unable to load OpenMedSpell dictionary");
 		}
 
 		// The autocorrect list beside the program, which textControl1_KeyPress reads.
@@ -580,7 +580,7 @@ public partial class ExaTx : Form
 			logger.LogDebug("Player message recvd - {Message}", e.Message);
 			PlayerResponse playerResponse = JsonConvert.DeserializeObject<PlayerResponse>(e.Message);
 			// Messages with an empty id or the status "EMPTY" are ignored.
-			if (!(playerResponse.id != string.Empty) || !(playerResponse.status != "EMPTY"))
+			if (playerResponse.id == string.Empty || playerResponse.status == "EMPTY")
 			{
 				return;
 			}
@@ -635,9 +635,9 @@ public partial class ExaTx : Form
 				}
 			}
 		}
-		catch (Exception e2)
+		catch (Exception ex)
 		{
-			logger.LogError(e2, "Unable to receive player message");
+			logger.LogError(ex, "Unable to receive player message");
 		}
 	}
 
@@ -727,9 +727,9 @@ public partial class ExaTx : Form
 					break;
 			}
 		}
-		catch (Exception e2)
+		catch (Exception ex)
 		{
-			logger.LogError(e2, "Unable to play or pause player");
+			logger.LogError(ex, "Unable to play or pause player");
 		}
 	}
 
@@ -758,9 +758,9 @@ public partial class ExaTx : Form
 			sh.msg = $"DICT SEEK {TranscriptionObj.study_id} {TranscriptionObj.base_session_id} {trackBar.Value}";
 			sh.Send();
 		}
-		catch (Exception e2)
+		catch (Exception ex)
 		{
-			logger.LogError(e2, "Unable to seek player");
+			logger.LogError(ex, "Unable to seek player");
 		}
 	}
 
@@ -774,13 +774,13 @@ public partial class ExaTx : Form
 		{
 			if (ms > 0)
 			{
-				string[] array = new string[3]
+				string[] parts = new string[3]
 				{
 					(ms / 60000).ToString(),
 					(ms / 1000 - ms / 60000 * 60).ToString(),
 					(ms % 1000 / 10).ToString()
 				};
-				return array[0] + ":" + array[1] + ":" + array[2];
+				return parts[0] + ":" + parts[1] + ":" + parts[2];
 			}
 
 			return "00:00:00";
