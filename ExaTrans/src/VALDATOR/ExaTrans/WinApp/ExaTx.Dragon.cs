@@ -32,7 +32,7 @@ namespace VALDATOR.ExaTrans.WinApp
             try
             {
                 // The argument list is ordered: form handle, text control handle, Dragon user
-                // name, as built in StartFD.
+                // name, as built in LoadDragon.
                 ArrayList oParms = (ArrayList)e.Argument;
                 string loadUserName = Convert.ToString(oParms[2]);
 
@@ -70,8 +70,8 @@ namespace VALDATOR.ExaTrans.WinApp
                             VMenu = VCmd.MenuCreate("OpalTrans", "Main Window", DgnLanguageConstants.DGN_LANG_ENGLISH, "", (DNSTools.CREATEFLAGS)DgnCreateFlagConstants.DGN_CREATE_LARGE);
                             // Menu ids drive VCmd_CommandRecognize: 1 is ignored, 2 inserts a
                             // macro by phrase, 3 jumps to the next bracketed field.
-                            VMenu.Add(1, "Approve", "Opal Commands", "Skips approve button click simulation", null, (DgnActionConstants)DgnActionConstants.DGN_ACT_DELAY);
-                            VMenu.Add(2, "macro MR cervical spine", "Opal Commands", "Skips approve button click simulation", null, (DgnActionConstants)DgnActionConstants.DGN_ACT_DELAY);
+                            VMenu.Add(1, "Approve", "Opal Commands", "Skips approve button click simulation", null, DgnActionConstants.DGN_ACT_DELAY);
+                            VMenu.Add(2, "macro MR cervical spine", "Opal Commands", "Skips approve button click simulation", null, DgnActionConstants.DGN_ACT_DELAY);
                             VMenu.Add(2, "macro DR cervical spine", "Opal Commands", "Skips approve button click simulation", null);
                             VMenu.Add(3, "next variable", "Opal Commands", "Skips approve button click simulation", null);
                             LoadMyCommandsXML();
@@ -82,7 +82,7 @@ namespace VALDATOR.ExaTrans.WinApp
                                 foreach (string commandType in myCommands)
                                 {
                                     logger.LogDebug("Command added: {Command}", commandType);
-                                    VMenu.Add(2, commandType, "Opal Commands", "Skips approve button click simulation", null, (DgnActionConstants)DgnActionConstants.DGN_ACT_DELAY);
+                                    VMenu.Add(2, commandType, "Opal Commands", "Skips approve button click simulation", null, DgnActionConstants.DGN_ACT_DELAY);
                                 }
                             }
 
@@ -118,7 +118,7 @@ namespace VALDATOR.ExaTrans.WinApp
                             setLabelTextThreadSafe(lblDgnMicStatus, "Dragon Mic Off");
                         }
                     }
-                    catch (Exception exdev)
+                    catch (Exception)
                     {
                         // A microphone failure ends loading here, so bDgnUserLoaded stays false.
                         e.Result = "The speech engine was unable to turn on the microphone or audio input device";
@@ -156,24 +156,24 @@ namespace VALDATOR.ExaTrans.WinApp
                         int tPosition = textControl1.InputPosition.TextPosition;
                         // The recognized phrase is the key into myCommands; the fixed "macro ...
                         // cervical spine" entries also carry id 2, and a phrase with no entry
-                        // there throws at f.Length, before anything is inserted, and is logged below.
-                        string f = myCommands[eventArgs.command];
-                        logger.LogTrace("Content: {Content}", f);
+                        // there throws at macroText.Length, before anything is inserted, and is logged below.
+                        string macroText = myCommands[eventArgs.command];
+                        logger.LogTrace("Content: {Content}", macroText);
                         logger.LogTrace("Input pos: {Position}", tPosition);
-                        if (f.Length > 0)
+                        if (macroText.Length > 0)
                         {
                             // A single space goes in before the macro so the inserted text does not
                             // run into the preceding word.
                             textControl1.Selection.Load(" ", StringStreamType.PlainText);
                             // Content holding an RTF header is loaded as rich text; anything else
                             // is inserted as plain text.
-                            if (f.Contains("{\\rtf"))
+                            if (macroText.Contains("{\\rtf"))
                             {
-                                textControl1.Selection.Load(f, StringStreamType.RichTextFormat);
+                                textControl1.Selection.Load(macroText, StringStreamType.RichTextFormat);
                             }
                             else
                             {
-                                textControl1.Selection.Load(f, StringStreamType.PlainText);
+                                textControl1.Selection.Load(macroText, StringStreamType.PlainText);
                             }
                             bTxChanged = true;
                             doAutoSave = true;
@@ -200,25 +200,25 @@ namespace VALDATOR.ExaTrans.WinApp
                         // The "[" is searched from the caret and the "]" from that "[", so a "]"
                         // between the caret and the next field is not taken as its end. A miss is
                         // expected here and shows no message.
-                        int tst = textControl1.Find("[", textControl1.InputPosition.TextPosition, TXTextControl.FindOptions.MatchCase | TXTextControl.FindOptions.NoMessageBox);
-                        int ten = textControl1.Find("]", Math.Max(tst, textControl1.InputPosition.TextPosition), TXTextControl.FindOptions.MatchCase | TXTextControl.FindOptions.NoMessageBox);
-                        logger.LogTrace("start: {Start} end: {End}", tst, ten);
+                        int fieldStart = textControl1.Find("[", textControl1.InputPosition.TextPosition, TXTextControl.FindOptions.MatchCase | TXTextControl.FindOptions.NoMessageBox);
+                        int fieldEnd = textControl1.Find("]", Math.Max(fieldStart, textControl1.InputPosition.TextPosition), TXTextControl.FindOptions.MatchCase | TXTextControl.FindOptions.NoMessageBox);
+                        logger.LogTrace("start: {Start} end: {End}", fieldStart, fieldEnd);
                         // No "[" after the caret wraps the search to the start of the document, so
                         // repeated "next variable" cycles through the bracketed fields.
-                        if (tst == -1)
+                        if (fieldStart == -1)
                         {
                             //VMC-5468 - Cursor Position validation
                             textControl1.InputPosition = new TXTextControl.InputPosition(0);
-                            tst = textControl1.Find("[", 0, TXTextControl.FindOptions.MatchCase | TXTextControl.FindOptions.NoMessageBox);
-                            ten = textControl1.Find("]", Math.Max(tst, 0), TXTextControl.FindOptions.MatchCase | TXTextControl.FindOptions.NoMessageBox);
+                            fieldStart = textControl1.Find("[", 0, TXTextControl.FindOptions.MatchCase | TXTextControl.FindOptions.NoMessageBox);
+                            fieldEnd = textControl1.Find("]", Math.Max(fieldStart, 0), TXTextControl.FindOptions.MatchCase | TXTextControl.FindOptions.NoMessageBox);
                         }
                         // With no "[" anywhere, or no "]" after it, there is no field to select.
-                        if (tst > -1 && ten > -1)
+                        if (fieldStart > -1 && fieldEnd > -1)
                         {
-                            textControl1.Selection.Start = tst;
+                            textControl1.Selection.Start = fieldStart;
                             // The length includes both brackets: "[" at 5 and "]" at 12 selects 8
                             // characters.
-                            textControl1.Selection.Length = ten - tst + 1;
+                            textControl1.Selection.Length = fieldEnd - fieldStart + 1;
                             textControl1.Selection.TextBackColor = System.Drawing.Color.White;
                         }
                         break;
@@ -303,8 +303,8 @@ namespace VALDATOR.ExaTrans.WinApp
             try
             {
                 e.haveChanges = true;
-                e.start = (int)0;
-                e.numChars = (int)-1;
+                e.start = 0;
+                e.numChars = -1;
 
                 // Dragon is handed the whole document on every call: start 0 with numChars -1
                 // marks the full text as changed. CRLF is folded to LF to match the LineTerminator
@@ -316,14 +316,14 @@ namespace VALDATOR.ExaTrans.WinApp
                 if (textControl1.Selection.Length == 0)
                 {
                     e.selStart = textControl1.InputPosition.TextPosition;
-                    e.selNumChars = (int)0;
+                    e.selNumChars = 0;
                 }
                 else
                 {
                     e.selStart = textControl1.Selection.Start;
                     e.selNumChars = textControl1.Selection.Length;
                 }
-                e.visibleStart = (int)0;
+                e.visibleStart = 0;
                 e.visibleNumChars = textControl1.Text.Length;
                 axDgnDictCustom1.ShowResultsBox = true;
             }

@@ -30,7 +30,7 @@ namespace VALDATOR.ExaTrans.WinApp
 			bool isOperationSuccessful = false;
 			try
 			{
-				double vp = Convert.ToDouble(cmbReportCount.SelectedItem);
+				double reportCount = Convert.ToDouble(cmbReportCount.SelectedItem);
 
 				// The contact id wins when it is positive; otherwise the provider radiology id is
 				// sent for the transcription history.
@@ -45,14 +45,14 @@ namespace VALDATOR.ExaTrans.WinApp
 						TranscriptionObj.transcription_id, TranscriptionObj.company_id, TranscriptionObj.client_ip, TranscriptionObj.user_id, TranscriptionObj.study_status,
 						from, TranscriptionObj.exatrans_launched_from, selected_special_for_trans_history, TranscriptionObj.provider_radiology_id,
 						TranscriptionObj.referring_phy_id, TranscriptionObj.specialist_id, TranscriptionObj.facility_id,
-						txTransPlainText, vp);
+						txTransPlainText, reportCount);
 
 					if (htResult.ContainsKey("error"))
 					{
-						htResult.TryGetValue("error", out var obj);
+						htResult.TryGetValue("error", out var error);
 						// An expired session ends the edit. Fields are cleared, buttons disabled,
 						// the window minimized and the viewer closed, with no success message.
-						if (obj == "INVALID_SESSION")
+						if (error == "INVALID_SESSION")
 						{
 							ClearTextBoxesLabels(true);
 							lblStatus.Text = "";
@@ -83,12 +83,12 @@ namespace VALDATOR.ExaTrans.WinApp
 						TranscriptionObj.transcription_type,
 						TranscriptionObj.session_id, TranscriptionObj.company_id, TranscriptionObj.client_ip, TranscriptionObj.user_id, TranscriptionObj.study_status,
 						from, TranscriptionObj.exatrans_launched_from, selected_special_for_trans_history, TranscriptionObj.provider_radiology_id, TranscriptionObj.referring_phy_id,
-						TranscriptionObj.specialist_id, TranscriptionObj.facility_id, txTransPlainText, vp);
+						TranscriptionObj.specialist_id, TranscriptionObj.facility_id, txTransPlainText, reportCount);
 
 					if (htResult.ContainsKey("error"))
 					{
-						htResult.TryGetValue("error", out var obj);
-						if (obj == "INVALID_SESSION")
+						htResult.TryGetValue("error", out var error);
+						if (error == "INVALID_SESSION")
 						{
 							ClearTextBoxesLabels(true);
 							lblStatus.Text = "";
@@ -114,8 +114,7 @@ namespace VALDATOR.ExaTrans.WinApp
 						if (htResult.ContainsKey("result") && htResult["result"][0].ContainsKey("msg") && htResult["result"][0]["msg"] == "EXISTS")
 						{
 							lblStatus.Text = "";
-							Control control = this;
-							ControlExtensions.ShowMessageBox(control, "Template is already used in current study");
+							this.ShowMessageBox("Template is already used in current study");
 						}
 						else
 						{

@@ -25,9 +25,7 @@ namespace VALDATOR.ExaTrans.WinApp
 
             try
             {
-                ComboBox cmb = (ComboBox)cmbReportCount;
-
-                double RC = Convert.ToDouble(cmb.SelectedItem);
+                double reportCount = Convert.ToDouble(cmbReportCount.SelectedItem);
                 // A contact id of zero or less falls back to the provider id, so the server always
                 // gets a non-zero contact when one of them is set.
                 int provider_radiology_contact_id = TranscriptionObj.provider_radiology_contact_id > 0
@@ -64,7 +62,7 @@ namespace VALDATOR.ExaTrans.WinApp
                      specialist_id: TranscriptionObj.specialist_id,
                      facility_id: TranscriptionObj.facility_id,
                      txPlainText: txTransPlainText,
-                     reportCount: RC,
+                     reportCount: reportCount,
                      isViewerOpen: TranscriptionObj.isViewerOpen
                     );
 
@@ -121,7 +119,7 @@ namespace VALDATOR.ExaTrans.WinApp
                     specialist_id: TranscriptionObj.specialist_id,
                     facility_id: TranscriptionObj.facility_id,
                     txPlainText: txTransPlainText,
-                    reportCount: RC,
+                    reportCount: reportCount,
                     isViewerOpen: TranscriptionObj.isViewerOpen);
 
                     
