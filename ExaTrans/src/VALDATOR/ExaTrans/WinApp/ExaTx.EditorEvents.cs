@@ -158,22 +158,22 @@ namespace VALDATOR.ExaTrans.WinApp
             if (textControl1.MisspelledWords == null || textControl1.MisspelledWords.Count == 0) return;
 
             var currentPosition = textControl1.InputPosition.TextPosition;
-            var mw = textControl1.MisspelledWords.GetItem(currentPosition);
+            var misspelledWord = textControl1.MisspelledWords.GetItem(currentPosition);
             // Autocorrect acts only when the misspelled word ends right at the caret, i.e. at the
             // word just typed before this separator key; no misspelled word there means nothing to do.
-            if (mw == null) return;
-            if (((mw.Start + mw.Length) != currentPosition + 1))
+            if (misspelledWord == null) return;
+            if (((misspelledWord.Start + misspelledWord.Length) != currentPosition + 1))
             {
-                previousText = mw.Text;
+                previousText = misspelledWord.Text;
                 return;
             }
-            if (mw.Text == previousText)
+            if (misspelledWord.Text == previousText)
             {
-                previousText = mw.Text;
+                previousText = misspelledWord.Text;
                 return;
             }
 
-            previousText = mw.Text;
+            previousText = misspelledWord.Text;
             if (htAutoCorrect != null && htAutoCorrect.Count > 0)
             {
                 if (htAutoCorrect.ContainsKey(previousText))
@@ -181,11 +181,11 @@ namespace VALDATOR.ExaTrans.WinApp
                     // Handled suppresses the typed separator, because the replacement text already
                     // ends with a space.
                     e.Handled = true;
-                    var existingWord = htAutoCorrect[previousText]?.ToString() + " ";
-                    textControl1.MisspelledWords.Remove(mw, existingWord);
-                    // Places the caret after the replacement and its trailing space (mw.Start is
+                    var replacement = htAutoCorrect[previousText]?.ToString() + " ";
+                    textControl1.MisspelledWords.Remove(misspelledWord, replacement);
+                    // Places the caret after the replacement and its trailing space (misspelledWord.Start is
                     // one-based, Select zero-based).
-                    textControl1.Select(mw.Start - 1 + existingWord.Length, 0);
+                    textControl1.Select(misspelledWord.Start - 1 + replacement.Length, 0);
                 }
             }
             CountCalc();
@@ -571,9 +571,7 @@ namespace VALDATOR.ExaTrans.WinApp
                     // The scroll bar is shown for a moment so that setting InputPosition can
                     // scroll the view, then hidden again.
                     textControl1.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
-                    TXTextControl.InputPosition ip;
-                    ip = new TXTextControl.InputPosition(currentPage, 1, 0);
-                    textControl1.InputPosition = ip;
+                    textControl1.InputPosition = new TXTextControl.InputPosition(currentPage, 1, 0);
                     textControl1.ScrollBars = System.Windows.Forms.ScrollBars.None;
                 }
 
@@ -593,9 +591,7 @@ namespace VALDATOR.ExaTrans.WinApp
                 if (currentPage > 0)
                 {
                     textControl1.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
-                    TXTextControl.InputPosition ip;
-                    ip = new TXTextControl.InputPosition(currentPage, 1, 0);
-                    textControl1.InputPosition = ip;
+                    textControl1.InputPosition = new TXTextControl.InputPosition(currentPage, 1, 0);
                     textControl1.ScrollBars = System.Windows.Forms.ScrollBars.None;
                 }
 
@@ -820,17 +816,17 @@ namespace VALDATOR.ExaTrans.WinApp
         private void MicrophoneOnButtonPress(object sender, MicrophoneButtonEventArgs e)
         {
             logger.LogDebug("MicrophoneOnButtonPress()");
-            string Oper = string.Empty;
+            string recordAction = string.Empty;
             switch (e.Button)
             {
                 case MicrophoneButtons.Pause:
                 case MicrophoneButtons.Stop:
-                    Oper = picRecord.Tag.ToString();
+                    recordAction = picRecord.Tag.ToString();
                     // Pause and Stop only toggle while recording, so they never start a recording.
                     // Record always toggles.
                     if (lblRecordStatus.Text == "Recording...")
                     {
-                        if (Oper == "Stop" || Oper == "Pause")
+                        if (recordAction == "Stop" || recordAction == "Pause")
                         {
                             ToggleMicEvent();
                         }

@@ -200,21 +200,21 @@ namespace VALDATOR.ExaTrans.WinApp
                         if (lowerVoiceText.IndexOf("select", StringComparison.CurrentCultureIgnoreCase) == 0 && lowerVoiceText.Length > 6)
                         {
                             // Remove the command out of the text
-                            string thisText = Regex.Replace(lowerVoiceText, "^select", "", RegexOptions.IgnoreCase);
+                            string searchText = Regex.Replace(lowerVoiceText, "^select", "", RegexOptions.IgnoreCase);
 
                             // The document belongs to the UI thread; the spoken text is lower case, so
                             // the search ignores case.
                             this.RunOnUiThread(() =>
                             {
                                 // Attempt to find the string in the text
-                                int foundPos = textControl1.Find(thisText.Trim(), textControl1.InputPosition.TextPosition, FindOptions.NoMessageBox);
+                                int foundPos = textControl1.Find(searchText.Trim(), textControl1.InputPosition.TextPosition, FindOptions.NoMessageBox);
                                 // On a miss from the caret onward, the caret is moved to the start and
                                 // the search runs once more over the whole document, so a spoken
                                 // phrase above the caret is still found.
                                 if (foundPos == -1)
                                 {
                                     textControl1.InputPosition = new InputPosition(0);
-                                    foundPos = textControl1.Find(thisText.Trim(), 0, FindOptions.NoMessageBox);
+                                    foundPos = textControl1.Find(searchText.Trim(), 0, FindOptions.NoMessageBox);
                                 }
 
                                 // If you still don't have any luck, we give up
@@ -223,7 +223,7 @@ namespace VALDATOR.ExaTrans.WinApp
                                     return;
                                 }
                                 textControl1.Selection.Start = foundPos;
-                                textControl1.Selection.Length = thisText.Trim().Length;
+                                textControl1.Selection.Length = searchText.Trim().Length;
                                 textControl1.Selection.TextBackColor = Color.LightBlue;
 
                                 // Trigger an autosave when the text of the doc changes
@@ -358,7 +358,7 @@ namespace VALDATOR.ExaTrans.WinApp
             }
         }
 
-        private delegate void GetTransTextDelete(string content);
+        private delegate void GetTransTextDelegate(string content);
 
         private void GetTransText(string content)
         {
@@ -366,7 +366,7 @@ namespace VALDATOR.ExaTrans.WinApp
             // control's UI thread and this call returns before the text is inserted.
             if (textControl1.InvokeRequired)
             {
-                textControl1.BeginInvoke(new GetTransTextDelete(GetTransText), new object[] { content });
+                textControl1.BeginInvoke(new GetTransTextDelegate(GetTransText), new object[] { content });
             }
             else
             {
@@ -488,7 +488,7 @@ namespace VALDATOR.ExaTrans.WinApp
             }
         }
 
-        private delegate void GetHypoTransTextDelete(string content);
+        private delegate void GetHypoTransTextDelegate(string content);
 
         private void GetHypoTransText(string content)
         {
@@ -498,7 +498,7 @@ namespace VALDATOR.ExaTrans.WinApp
                 // Check if invoking is required
                 if (textControl1.InvokeRequired)
                 {
-                    textControl1.BeginInvoke(new GetHypoTransTextDelete(GetHypoTransText), new object[] { content });
+                    textControl1.BeginInvoke(new GetHypoTransTextDelegate(GetHypoTransText), new object[] { content });
                     return;
                 }
 
@@ -530,13 +530,13 @@ namespace VALDATOR.ExaTrans.WinApp
                     Graphics graphics = textControl1.CreateGraphics();
                     // Twips over DPI gives twips per pixel, e.g. 1440 / 96 = 15; the integer cast
                     // truncates, so at 144 DPI it becomes 10.
-                    int dpiX = (int)(1440 / graphics.DpiX); // (Twips/100) / device DPI = device independent units
+                    int twipsPerPixel = (int)(1440 / graphics.DpiX); // (Twips/100) / device DPI = device independent units
                     graphics.Dispose();
                     // When the form is wider than the text area the area is centred, so half the
                     // extra width is added to the caret's x position.
                     int offsetBecauseWeCantResizeTextArea = this.Width > textControl1.PreferredSize.Width ? (this.Width - textControl1.PreferredSize.Width) / 2 : 0;
-                    int deviceIndependentUnitX = (textControl1.InputPosition.Location.X / dpiX) + offsetBecauseWeCantResizeTextArea + 100;
-                    int deviceIndependentUnitY = (textControl1.InputPosition.Location.Y / dpiX) + 20;
+                    int deviceIndependentUnitX = (textControl1.InputPosition.Location.X / twipsPerPixel) + offsetBecauseWeCantResizeTextArea + 100;
+                    int deviceIndependentUnitY = (textControl1.InputPosition.Location.Y / twipsPerPixel) + 20;
                     location = new Point(deviceIndependentUnitX, deviceIndependentUnitY);
 
                     // Show the tooltip at the caret location
@@ -549,13 +549,13 @@ namespace VALDATOR.ExaTrans.WinApp
             }
         }
 
-        private delegate void BindVoiceCommandsDelete(string content, TemplateListItem item);
+        private delegate void BindVoiceCommandsDelegate(string content, TemplateListItem item);
 
         private void BindVoiceCommands(string content, TemplateListItem item)
         {
             if (textControl1.InvokeRequired)
             {
-                textControl1.BeginInvoke(new BindVoiceCommandsDelete(BindVoiceCommands), new object[] { content, item });
+                textControl1.BeginInvoke(new BindVoiceCommandsDelegate(BindVoiceCommands), new object[] { content, item });
             }
             else
             {
@@ -601,13 +601,12 @@ namespace VALDATOR.ExaTrans.WinApp
                     }
                     else if ((content == "bold that" || content == "underline that") && textControl1.Selection.Length == 0)
                     {
-                        int searchP = 0;
                         // With nothing selected, the first occurrence of the last spoken text in
                         // the document is formatted, not necessarily the most recent one.
-                        var foundP = textControl1.Find(lastSpokenContent, searchP, FindOptions.MatchCase);
-                        if (foundP != -1)
+                        var foundPosition = textControl1.Find(lastSpokenContent, 0, FindOptions.MatchCase);
+                        if (foundPosition != -1)
                         {
-                            var selMemory = new Selection(foundP, lastSpokenContent.Length);
+                            var selMemory = new Selection(foundPosition, lastSpokenContent.Length);
                             selMemory.Text = lastSpokenContent;
                             SetTextSelection(content, selMemory);
                             textControl1.Selection = selMemory;

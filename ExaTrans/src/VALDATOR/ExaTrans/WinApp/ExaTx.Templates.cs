@@ -53,8 +53,7 @@ namespace VALDATOR.ExaTrans.WinApp
                     var provider_id = string.Empty;
 
 
-                    var dict = new Dictionary<string, string>();
-                    dict = api.GetTranscriptionData(patient_id, study_id, order_id, url, host_name, screen_name, transcription_type);
+                    var dict = api.GetTranscriptionData(patient_id, study_id, order_id, url, host_name, screen_name, transcription_type);
                     dict.TryGetValue("content", out content);
                     dict.TryGetValue("id", out id);
                     dict.TryGetValue("study_status", out status);
@@ -227,11 +226,11 @@ namespace VALDATOR.ExaTrans.WinApp
             try
             {
                 CurrentTemplateID = selectedItem.Id;
-                var Id2 = long.Parse(CurrentTemplateID);
+                var templateId = long.Parse(CurrentTemplateID);
                 var repText = api.GetReportTemplate(
                     TranscriptionObj.host_name,
                     TranscriptionObj.company_id,
-                    Id2,
+                    templateId,
                     selectedItem.LastUpdatedDate);
                 var position = textControl1.Selection.Start;
                 bool hasMergeFields = false;
