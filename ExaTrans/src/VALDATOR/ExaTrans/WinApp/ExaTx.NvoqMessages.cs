@@ -93,9 +93,9 @@ namespace VALDATOR.ExaTrans.WinApp
             {
                 // The held-over command is cleared before it runs so a re-entrant call cannot
                 // execute it twice.
-                string cmd2 = voiceCommandHoldover;
+                string command = voiceCommandHoldover;
                 voiceCommandHoldover = null;
-                GetTransText(cmd2);
+                GetTransText(command);
             }
         }
 
@@ -149,9 +149,9 @@ namespace VALDATOR.ExaTrans.WinApp
                 }
             };
 
-            string txt = Newtonsoft.Json.JsonConvert.SerializeObject(msg, Newtonsoft.Json.Formatting.None, jsonSettings);
+            string json = Newtonsoft.Json.JsonConvert.SerializeObject(msg, Newtonsoft.Json.Formatting.None, jsonSettings);
 
-            SendTextMessageToServer(txt);
+            SendTextMessageToServer(json);
         }
 
         private void pnlTemplate_Paint(object sender, PaintEventArgs e)
@@ -585,12 +585,12 @@ namespace VALDATOR.ExaTrans.WinApp
             logger.LogDebug("GetCurrentStudy({Msg})", Program.LaunchUrlForLog(msg));
 
             // Parses everything after the first '?'; a message without '?' is parsed whole.
-            var _queryString = HttpUtility.ParseQueryString(msg.Substring(msg.IndexOf("?") + 1));
+            var query = HttpUtility.ParseQueryString(msg.Substring(msg.IndexOf("?") + 1));
             // A missing or empty study_id yields 0, which callers treat as no study.
-            if (string.IsNullOrEmpty(_queryString[@"study_id"]))
+            if (string.IsNullOrEmpty(query[@"study_id"]))
                 return 0;
             else
-                return Convert.ToInt64(_queryString[@"study_id"]);
+                return Convert.ToInt64(query[@"study_id"]);
         }
 
         public void StudyLock(string btnAction = "", long study_id = 0)
