@@ -32,12 +32,12 @@ public partial class ExaTx : Form
             }
     }
 
-    private void SetFindings(string cfd)
+    private void SetFindings(string findingId)
     {
-        logger.LogDebug("SetFindings({cfd})", cfd);
+        logger.LogDebug("SetFindings({cfd})", findingId);
 
         foreach (VALDATOR.ExaTrans.WinApp.Common.TemplateListItem ci in cmbFindings.Items)
-            if (ci.Id == cfd)
+            if (ci.Id == findingId)
             {
                 cmbFindings.SelectedItem = ci;
                 break;

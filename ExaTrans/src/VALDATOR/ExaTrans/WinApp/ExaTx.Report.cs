@@ -287,10 +287,10 @@ namespace VALDATOR.ExaTrans.WinApp {
             // The study must carry opal/study/crypt-id. If it is missing, InnerText throws and
             // nothing is sent.
             String cryptedId = result.SelectSingleNode("opal/study/crypt-id").InnerText;
-            String[] s = sPage.Split('?');
-            s[0] = s[0].Replace("Transprocessor.aspx", "");
+            String[] pageParts = sPage.Split('?');
+            pageParts[0] = pageParts[0].Replace("Transprocessor.aspx", "");
             String fileListHandler = "FileListHandler.ashx?STUDYID=" + cryptedId;
-            String viewerurl = "opal://" + sProtocol + "@" + sServer + ":" + sPort + "/" + s[0] + fileListHandler;
+            String viewerurl = "opal://" + sProtocol + "@" + sServer + ":" + sPort + "/" + pageParts[0] + fileListHandler;
             logger.LogDebug("Viewerurl: {Url}", viewerurl);
             namedPipe = namedPipe.Substring(namedPipe.LastIndexOf("\\"));
             NamedPipe np = new NamedPipe(namedPipe);

@@ -83,7 +83,7 @@ namespace VALDATOR.ExaTrans.WinApp
                             SetFormSize(screen);
 
                             logger.LogInformation("Screen name used for loading: {DeviceName}", screen.DeviceName);
-                            s = screen;
+                            startScreen = screen;
 
                             StartPosition = FormStartPosition.Manual;
                             logger.LogInformation("screen.WorkingArea.Location.Y-{ScreenLocationY}  screen.Bounds.Height-{ScreenBoundsHeight}  this.Height-{Height}", screen.WorkingArea.Location.Y, screen.Bounds.Height, Height);
@@ -132,11 +132,11 @@ namespace VALDATOR.ExaTrans.WinApp
             try
             {
 
-                Screen s = Screen.FromControl(this);
+                Screen screen = Screen.FromControl(this);
 
                 Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
                 config.AppSettings.Settings.Remove("ScreenName");
-                config.AppSettings.Settings.Add("ScreenName", s.DeviceName);
+                config.AppSettings.Settings.Add("ScreenName", screen.DeviceName);
                 config.Save(ConfigurationSaveMode.Modified);
                 ConfigurationManager.RefreshSection(config.AppSettings.SectionInformation.Name);
             }

@@ -214,7 +214,7 @@ public partial class ExaTx : Form
 
 	public bool bPrelimStatus;
 
-	private Screen s;
+	private Screen startScreen;
 
 	public bool bScreenPosSet;
 
