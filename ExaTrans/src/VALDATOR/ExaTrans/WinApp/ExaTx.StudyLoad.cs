@@ -69,7 +69,6 @@ namespace VALDATOR.ExaTrans.WinApp
                 if (Screen.AllScreens.Length > 1)
                 {
 
-                    XmlDocument xd = new XmlDocument();
                     string host = string.Empty;
                     if (!string.IsNullOrEmpty(Options.ScreenName))
                     {
@@ -84,7 +83,7 @@ namespace VALDATOR.ExaTrans.WinApp
                             SetFormSize(screen);
 
                             logger.LogInformation("Screen name used for loading: {DeviceName}", screen.DeviceName);
-                            s = screen;
+                            startScreen = screen;
 
                             StartPosition = FormStartPosition.Manual;
                             logger.LogInformation("screen.WorkingArea.Location.Y-{ScreenLocationY}  screen.Bounds.Height-{ScreenBoundsHeight}  this.Height-{Height}", screen.WorkingArea.Location.Y, screen.Bounds.Height, Height);
@@ -133,11 +132,11 @@ namespace VALDATOR.ExaTrans.WinApp
             try
             {
 
-                Screen s = Screen.FromControl(this);
+                Screen screen = Screen.FromControl(this);
 
                 Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
                 config.AppSettings.Settings.Remove("ScreenName");
-                config.AppSettings.Settings.Add("ScreenName", s.DeviceName);
+                config.AppSettings.Settings.Add("ScreenName", screen.DeviceName);
                 config.Save(ConfigurationSaveMode.Modified);
                 ConfigurationManager.RefreshSection(config.AppSettings.SectionInformation.Name);
             }
@@ -216,9 +215,9 @@ namespace VALDATOR.ExaTrans.WinApp
                 timer1.Stop();
                 bool isValidUrl = false;
 
-                string pat = @"^(?:(?<network>exat|http|https)|file)://(?(network)(?:(?<scheme>http:|https:)@))(?<host>[_\-\w\d\.]+?)(?::(?<port>\d*))?/(?<page>(?<path>[^?]*)(?:\?(?<query>.*))?)$";
+                string pattern = @"^(?:(?<network>exat|http|https)|file)://(?(network)(?:(?<scheme>http:|https:)@))(?<host>[_\-\w\d\.]+?)(?::(?<port>\d*))?/(?<page>(?<path>[^?]*)(?:\?(?<query>.*))?)$";
 
-                Match m = Regex.Match(rawUrl, pat);
+                Match m = Regex.Match(rawUrl, pattern);
 
                 if (m.Success)
                 {
@@ -479,7 +478,7 @@ namespace VALDATOR.ExaTrans.WinApp
         }
 
 
-        private void seLabelTextThreadSafe(System.Windows.Forms.Label l, string text)
+        private void setLabelTextThreadSafe(System.Windows.Forms.Label l, string text)
         {
             if (l.InvokeRequired)
             {
@@ -591,7 +590,7 @@ namespace VALDATOR.ExaTrans.WinApp
                         LoadTemplates(cmbTemplate);
                     }
 
-                    GetviewerToolsConfig(root.response.modality);
+                    GetViewerToolsConfig(root.response.modality);
 
                     LoadFlags();
 
@@ -649,7 +648,7 @@ namespace VALDATOR.ExaTrans.WinApp
                         LoadTemplates(cmbTemplate);
                     }
 
-                    GetviewerToolsConfig(root.response.modality);
+                    GetViewerToolsConfig(root.response.modality);
 
 
                     LoadFlags();
